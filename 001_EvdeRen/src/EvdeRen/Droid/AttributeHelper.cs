@@ -1,0 +1,31 @@
+using Android.Content;
+using Android.Graphics;
+using Android.Graphics.Drawables;
+using Android.Util;
+
+namespace EvdeRen.Droid
+{
+    public static class AttributeHelper
+    {
+        public static Color GetColorFromAttribute(Context context, int attrId)
+        {
+            var typedValue = new TypedValue();
+            context.Theme.ResolveAttribute(attrId, typedValue, true);
+            return context.Resources.GetColor(typedValue.ResourceId);
+        }
+
+        public static Drawable GetDrawableFromAttribute(Context context, int attrId)
+        {
+            var typedValue = new TypedValue();
+            context.Theme.ResolveAttribute(attrId, typedValue, true);
+            return context.Resources.GetDrawable(typedValue.ResourceId);
+        }
+
+        public static int GetDrawableIdFromAttribute(Context context, int attrId)
+        {
+            var typedValue = new TypedValue();
+            context.Theme.ResolveAttribute(attrId, typedValue, true);
+            return typedValue.ResourceId;
+        }
+    }
+}

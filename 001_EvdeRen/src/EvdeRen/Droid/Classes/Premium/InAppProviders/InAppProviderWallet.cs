@@ -1,0 +1,57 @@
+using Android.Content;
+using Android.Content.PM;
+using Android.OS;
+using AndroidX.AppCompat.Widget;
+using EvdeRen.Data;
+using EvdeRen.Data.Premium;
+using EvdeRen.Logic;
+using EvdeRen.Logic.ABTesting;
+using EvdeRen.Purchases;
+using EvdeRen.Droid.Classes.Premium.Experiments;
+using EvdeRen.Droid.Premium.InAppProviders;
+using EvdeRen.Droid.Utils;
+using Logic.SaleSpace;
+using Debug = System.Diagnostics.Debug;
+
+namespace EvdeRen.Droid.Classes.Premium.InAppProviders
+{
+	public class InAppProviderWallet: BaseInAppProvider, IInAppProvider
+	{
+		private readonly IAbTestingService abTestingService;
+		private readonly ISaleService saleService;
+		private readonly ISaleManager saleManager;
+		private readonly IAndroidUtils androidUtils;
+        private readonly IPriceDiscriminationManager priceDiscriminationManager;
+
+        public InAppProviderWallet(IAbTestingService abTestingService,
+			ISaleService saleService,
+			ISaleManager saleManager,
+			IAndroidUtils androidUtils,
+            IPriceDiscriminationManager priceDiscriminationManager)
+            : base(androidUtils, abTestingService)
+		{
+            this.priceDiscriminationManager = priceDiscriminationManager;
+            this.androidUtils = androidUtils;
+			this.saleManager = saleManager;
+			this.saleService = saleService;
+			this.abTestingService = abTestingService;
+		}
+
+		public bool IsForConfiguration => IsWalletPromoEnabled();
+
+        public ProductId GetInappProductId(ProductId productId)
+        {
+            switch (productId)
+            {
+                case ProductId.PremiumYear:
+                    return priceDiscriminationManager.GetProductId(GetProductIdConsideringABApril2017(ProductId.PlatinumYear));
+                case ProductId.PremiumMonth:
+                    return priceDiscriminationManager.GetProductId(ProductId.PremiumMonth);
+                case ProductId.PlatinumMonth:
+                    return priceDiscriminationManager.GetProductId(ProductId.PremiumUnlimWallet);
+                default:
+                    return priceDiscriminationManager.GetProductId(ProductId.PlatinumYear);
+            }
+        }
+    }
+}

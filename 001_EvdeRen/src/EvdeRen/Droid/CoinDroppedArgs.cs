@@ -1,0 +1,6 @@
+namespace EvdeRen.Droid;
+
+public class CoinDroppedArgs
+{
+    public CategoryItemView source;
+}

@@ -1,0 +1,13 @@
+using Android.Widget;
+using Java.Lang;
+using System;
+
+namespace EvdeRen.Droid;
+
+public class DrawerItemClickListener : Java.Lang.Object, AdapterView.IOnItemClickListener
+{
+    public void OnItemClick(AdapterView parent, View view, int position, long id)
+    {
+        Console.WriteLine($"DrawerItemClickListener :: position = {position}");
+    }
+}

@@ -1,0 +1,302 @@
+using Android.Content.Res;
+using Android.Graphics;
+using Android.OS;
+using Android.Util;
+using Android.Views;
+using EvdeRen.Logic;
+using System;
+
+namespace EvdeRen.Droid
+{
+    public static class MultipleScreens
+    {
+        private static DisplayMetrics _displayMetrics = new DisplayMetrics();
+        private static Resources _resources;
+        private static Android.Content.Context _context;
+
+        public static void Init(Android.Content.Context context)
+        {
+            _context = context;
+            _resources = context.Resources;
+            _displayMetrics = _resources.DisplayMetrics;
+            initialized = true;
+        }
+
+        public static int DpToPx(float dp)
+        {
+            return (int)TypedValue.ApplyDimension(ComplexUnitType.Dip, dp, _displayMetrics);
+        }
+
+        private static bool initialized = false;
+
+        public static int ScreenWidth
+        {
+            get
+            {
+                if (!initialized)
+                {
+                    throw new Exception("Call MultipleScreens.Init first");
+                }
+                return _displayMetrics.WidthPixels;
+            }
+        }
+        public static int ScreenHeight
+        {
+            get
+            {
+                if (!initialized)
+                {
+                    throw new Exception("Call MultipleScreens.Init first");
+                }
+                return _displayMetrics.HeightPixels;
+            }
+        }
+        public static int AvailableScreenHeight
+        {
+            get
+            {
+                if (!initialized)
+                {
+                    throw new Exception("Call MultipleScreens.Init first");
+                }
+                return ScreenHeight - ActionBarHeight - StatusBarHeight;
+            }
+        }
+
+        /// <summary>
+        /// Get Top Bar Height
+        /// </summary>
+        public static int ActionBarHeight
+        {
+            get
+            {
+                if (!initialized)
+                {
+                    throw new Exception("CallMultipleScreens.Init first");
+                }
+                var tv = new TypedValue();
+                int actionBarHeight = 0;
+                if (_context.Theme.ResolveAttribute(Resource.Attribute.actionBarSize, tv, true))
+                    actionBarHeight = TypedValue.ComplexToDimensionPixelSize(tv.Data, _context.Resources.DisplayMetrics);
+                return actionBarHeight;
+            }
+        }
+
+        public static int StatusBarHeight
+        {
+            get
+            {
+                int result = 0;
+                int resourceId = _context.Resources.GetIdentifier("status_bar_height", "dimen", "android");
+                if (resourceId > 0)
+                {
+                    result = _context.Resources.GetDimensionPixelSize(resourceId);
+                }
+                return result;
+            }
+        }
+
+        public static float ScreenDensityFactor
+        {
+            get
+            {
+                if (!initialized)
+                {
+                    throw new Exception("Call MultipleScreens.Init first");
+                }
+                return _displayMetrics.Density;
+            }
+        }
+        public static int LowerBarHeight
+        {
+            get
+            {
+                if (!initialized)
+                {
+                    throw new Exception("Call MultipleScreens.Init first");
+                }
+                return (int)(0 * _displayMetrics.Density);
+            }
+        }
+        public static int PanelHeight
+        {
+            get
+            {
+                if (!initialized)
+                {
+                    throw new Exception("Call MultipleScreens.Init first");
+                }
+                return (int)((AvailableScreenHeight) / 5.0);
+            }
+        }
+        public static int IncomePanelHeight
+        {
+            get
+            {
+                if (!initialized)
+                {
+                    throw new Exception("Call MultipleScreens.Init first");
+                }
+                return PanelHeight;
+            }
+        }
+        public static int AccountPanelHeight
+        {
+            get
+            {
+                if (!initialized)
+                {
+                    throw new Exception("Call MultipleScreens.Init first");
+                }
+                return PanelHeight;
+            }
+        }
+        public static int CoinDiameter
+        {
+            get
+            {
+                if (!initialized)
+                {
+                    throw new Exception("Call MultipleScreens.Init first");
+                }
+                return (int)((ItemHeight - (35 * _displayMetrics.Density)) * 0.7);
+            }
+        }
+        public static int CoinIconDiameter(Resources resources)
+        {
+            if (resources.GetString(Resource.String.Display) != "hdpi" || ScreenHeight >= 1000)
+            {
+                return CoinDiameter;
+            }
+            return (int)(CoinDiameter * 0.6f);
+        }
+        public static int CoinDiameterOpened
+        {
+            get
+            {
+                if (!initialized)
+                {
+                    throw new Exception("Call MultipleScreens.Init first");
+                }
+                return (int)((ItemHeight - 35 * _displayMetrics.Density) * 0.7 * 1.05);
+            }
+        }
+
+        public static int LogTransactionHintTextSize(Resources resources)
+        {
+            if (resources.GetString(Resource.String.Display) != "hdpi")
+            {
+                return 22;
+            }
+            return 18;
+        }
+
+        public static int ItemWidth
+        {
+            get
+            {
+                if (!initialized)
+                {
+                    throw new Exception("Call MultipleScreens.Init first");
+                }
+                return (int)(ScreenWidth / 4.0);
+            }
+        }
+        public static int ItemHeight
+        {
+            get
+            {
+                if (!initialized)
+                {
+                    throw new Exception("Call MultipleScreens.Init first");
+                }
+                return (int)((AvailableScreenHeight) / 5.0);
+            }
+        }
+        public static int IncomePanelPaddingTop
+        {
+            get
+            {
+                if (!initialized)
+                {
+                    throw new Exception("Call MultipleScreens.Init first");
+                }
+                return (int)(3 * _displayMetrics.Density);
+            }
+        }
+        public static int IncomePanelPaddingBottom
+        {
+            get
+            {
+                if (!initialized)
+                {
+                    throw new Exception("Call MultipleScreens.Init first");
+                }
+                return 0;
+            }
+        }
+        public static int AccountPanelPaddingTop
+        {
+            get
+            {
+                if (!initialized)
+                {
+                    throw new Exception("Call MultipleScreens.Init first");
+                }
+                return (int)(3 * _displayMetrics.Density);
+            }
+        }
+        public static int AccountPanelPaddingBottom
+        {
+            get
+            {
+                if (!initialized)
+                {
+                    throw new Exception("Call MultipleScreens.Init first");
+                }
+                return 0;
+            }
+        }
+        public static int ScrollEdgeWidth
+        {
+            get
+            {
+                if (!initialized)
+                {
+                    throw new Exception("Call MultipleScreens.Init first");
+                }
+                return (int)(15 * _displayMetrics.Density);
+            }
+        }
+
+        public static int FeedNewsCardHeight
+        {
+            get
+            {
+                if (!initialized)
+                {
+                    throw new Exception("Call MultipleScreens.Init first");
+                }
+
+                var textSpace = DpToPx(210f);
+                var imageSpace = (int)(0.5 * FeedNewsCardBodyImageWidth);
+
+                return textSpace + imageSpace;
+            }
+        }
+
+        public static int FeedNewsCardBodyImageWidth
+        {
+            get
+            {
+                if (!initialized)
+                {
+                    throw new Exception("Call MultipleScreens.Init first");
+                }
+                var containerMargin = (int)_context.Resources.GetDimension(Resource.Dimension.PanelViewLayoutPadding);
+                var innerMargin = DpToPx(2);
+                return ScreenWidth - 2 * (containerMargin - innerMargin);
+            }
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace EvdeRen.Droid.Premium
+{
+    public interface IPitchPageTouchListener
+    {
+        void OnTouch();
+    }
+}

@@ -1,0 +1,18 @@
+using Android.Views;
+using Android.Widget;
+using Java.Lang;
+
+namespace EvdeRen.Droid.Sms
+{
+    public class SmsItemViewHolder : Object
+    {
+        public TextView Message {get;set;}
+        public TextView Date { get; set; }
+
+        public SmsItemViewHolder(View itemView)
+        {
+            Message = itemView.FindViewById<TextView>(Resource.Id.card_number_sms_message);
+            Date = itemView.FindViewById<TextView>(Resource.Id.card_number_sms_date);
+        }
+    }
+}

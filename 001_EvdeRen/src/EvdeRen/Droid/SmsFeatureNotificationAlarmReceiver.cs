@@ -1,0 +1,24 @@
+using System;
+using Android.Content;
+using EvdeRen.Data.Common;
+using EvdeRen.Logic;
+
+namespace EvdeRen.Droid
+{
+    public class SmsFeatureNotificationAlarmReceiver : BroadcastReceiver
+    {
+        public override void OnReceive(Context context, Intent intent)
+        {
+            try
+            {
+                var service = new Intent(context, typeof(SmsFeatureNotificationAlarmService));
+                service.PutExtras(intent);
+                context.StartService(service);
+            }
+            catch (Exception ex)
+            {
+                IoCContainer.Container.Resolve<ILogger>().Report(ex, "SmsFeatureNotificationAlarmReceiver :: OnReceive");
+            }
+        }
+    }
+}

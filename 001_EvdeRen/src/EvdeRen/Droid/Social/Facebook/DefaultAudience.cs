@@ -1,0 +1,10 @@
+namespace EvdeRen.Droid.Social.Facebook
+{
+    public enum DefaultAudience
+    {
+        None,
+        OnlyMe,
+        Friends,
+        Everyone
+    }
+}

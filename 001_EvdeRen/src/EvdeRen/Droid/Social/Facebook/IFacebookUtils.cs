@@ -1,0 +1,26 @@
+namespace EvdeRen.Droid.Social.Facebook
+{
+    using System.Collections.Generic;
+    using Android.App;
+    using Android.Content;
+    using Android.OS;
+
+    public interface IFacebookUtils
+    {
+        string GetFbNativeProtocolAudienceName(DefaultAudience defaultAudience);
+
+        LoginBehavior GetFbLoginBehaviorByName(string name);
+
+        DefaultAudience GetFbAudienceByNativeProtocolName(string name);
+
+        Bundle ParseResponseUri(string urlString);
+
+        bool TryParseAndSaveAuthResult(int requestCode, Result resultCode, Intent data);
+
+        string GetAuthUrlForWebViewLogin();
+
+        Intent CreateProxyAuthIntent(
+            Context context, string applicationId, List<string> permissions, string e2e,
+            bool isRerequest, bool isForPublish, DefaultAudience defaultAudience);
+    }
+}

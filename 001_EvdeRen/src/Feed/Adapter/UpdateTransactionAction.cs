@@ -1,0 +1,10 @@
+namespace Feed.Adapter
+{
+    public enum UpdateTransactionAction
+    {
+        DeleteSection,
+        UpdateSection,
+        RemoveItem,
+        AddItem
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Feed.Model
+{
+    public class BalanceCardModel : IModelCard
+    {
+        public int Order { get; set; }
+
+        public DateTime Date { get; }
+    }
+}

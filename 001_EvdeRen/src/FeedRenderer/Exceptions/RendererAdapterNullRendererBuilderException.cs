@@ -1,0 +1,9 @@
+namespace FeedRenderer.Exceptions
+{
+    public class RendererAdapterNullRendererBuilderException : System.Exception
+    {
+        public RendererAdapterNullRendererBuilderException(string message) : base(message)
+        {
+        }
+    }
+}

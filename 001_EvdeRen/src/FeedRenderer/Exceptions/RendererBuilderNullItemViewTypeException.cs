@@ -1,0 +1,9 @@
+namespace FeedRenderer.Exceptions
+{
+    public class RendererBuilderNullItemViewTypeException : System.Exception
+    {
+        public RendererBuilderNullItemViewTypeException(string message) : base(message)
+        {
+        }
+    }
+}

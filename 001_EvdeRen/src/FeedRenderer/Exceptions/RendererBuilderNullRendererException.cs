@@ -1,0 +1,9 @@
+namespace FeedRenderer.Exceptions
+{
+    public class RendererBuilderNullRendererException : System.Exception
+    {
+        public RendererBuilderNullRendererException(string message) : base(message)
+        {
+        }
+    }
+}

@@ -1,0 +1,22 @@
+using System;
+
+namespace Utils
+{
+    public class JavaObjectWrapper<T> : Java.Lang.Object
+    {
+        private T _managedObject;
+
+        public JavaObjectWrapper(T managedObject)
+        {
+            _managedObject = managedObject;
+        }
+
+        public T Value
+        {
+            get
+            {
+                return _managedObject;
+            }
+        }
+    }
+}

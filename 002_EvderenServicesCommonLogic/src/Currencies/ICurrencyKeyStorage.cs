@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+namespace Evderen.Services.CommonLogic.Currencies
+{
+    public interface ICurrencyKeyStorage
+    {
+        Dictionary<string, string> SelectAllSigns();
+        Dictionary<string, string> SelectAllFormats();
+        HashSet<string> SelectAllIds();
+    }
+}

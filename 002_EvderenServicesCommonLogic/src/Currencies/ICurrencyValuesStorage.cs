@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace Evderen.Services.CommonLogic.Currencies
+{
+    public interface ICurrencyValuesStorage
+    {
+        Dictionary<string, decimal> SelectRates();
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Evderen.Services.CommonLogic.Enums
+{
+    [Flags]
+    public enum CardPlatform
+    {
+        Ios = 1,
+        Android = 1 << 1
+    }
+}

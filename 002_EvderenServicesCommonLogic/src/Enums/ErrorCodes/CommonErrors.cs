@@ -1,0 +1,7 @@
+namespace Evderen.Services.CommonLogic.Enums.ErrorCodes
+{
+    public enum CommonErrors
+    {
+        Success = 0
+    }
+}

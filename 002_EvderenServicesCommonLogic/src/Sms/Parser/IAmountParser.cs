@@ -1,0 +1,8 @@
+namespace Evderen.Services.CommonLogic.Sms.Parser
+{
+    public interface IAmountParser
+    {
+        decimal Parse(string message);
+        decimal ParseAmountString(string value, int n = 3);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Evderen.Services.CommonLogic.Sms.Parser
+{
+    public interface IMerchantParser
+    {
+        string Parse(string message, string bankUid);
+    }
+}

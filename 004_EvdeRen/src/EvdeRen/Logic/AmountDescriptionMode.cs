@@ -1,0 +1,8 @@
+namespace EvdeRen.Logic
+{
+	public enum AmountDescriptionMode
+	{
+		AmountOnly = 0,
+		LimitAmountOnly = 1
+	}
+}

@@ -1,0 +1,9 @@
+namespace EvdeRen.Logic
+{
+    public enum BudgetType
+    {
+        NotChosen = 0,
+        Manual = 1,
+        Automatic = 2
+    }
+}

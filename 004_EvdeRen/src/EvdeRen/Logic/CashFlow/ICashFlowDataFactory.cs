@@ -1,0 +1,9 @@
+using Evderen.Data.CashFlow;
+
+namespace Evderen.Logic.CashFlow
+{
+    public interface ICashFlowDataFactory
+    {
+        CashFlowData Create(long date, decimal value);
+    }
+}

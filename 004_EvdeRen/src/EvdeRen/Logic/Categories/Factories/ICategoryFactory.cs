@@ -1,0 +1,12 @@
+using EvdeRen.Data;
+using EvdeRen.Data.Categories;
+using Evderen.Services.CommonLogic.Enums;
+
+namespace EvdeRen.Logic.Categories.Factories
+{
+    public interface ICategoryFactory
+    {
+        Category Create(string name, CategoryType type, string iconName, string currencyId, decimal amount, string parentId, int order, bool exceptFromBalance, bool defaultAccount);
+        Category Create(CategoryModel model);
+    }
+}

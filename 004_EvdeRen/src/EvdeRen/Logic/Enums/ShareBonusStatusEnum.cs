@@ -1,0 +1,9 @@
+namespace EvdeRen.Logic.Enums
+{
+    public enum ShareBonusStatusEnum
+    {
+        NotUsed,
+        Used,
+        Requested,
+    }
+}

@@ -1,0 +1,30 @@
+using EvdeRen.Data;
+
+namespace EvdeRen.Logic.Services
+{
+    public interface ICurrencyService
+    {
+        string DefaultCurrencyCode { get; set; }
+
+        string AmountDescription(Category category, AmountDescriptionMode displayMode);
+
+        string GetSymbol(string currencyCode);
+        
+        decimal ConvertToDefault(decimal amount, string currencyId);
+        
+        decimal ConvertToAnotherCurrency(decimal amount, string sourceCurrencyId,
+            string destinationCurrencyId);
+
+        decimal DefaultAmountForTransaction(decimal srcAmount, string srcCurrencyId,
+            decimal dstAmount, string dstCurrencyId);
+
+        decimal GetReverseCrossRate(decimal sourceAmount, string sourceCurrencyId, decimal destinationAmount,
+            string destinationCurrencyId, string fromCurrencyId, string toCurrencyId);
+
+        string FormatMoney(decimal amount, string currencyId = null);
+
+        string FormatMoneyWithoutCurrency(decimal amount);
+
+        string FormatMoneyWithSign(decimal amount, string currencyId = null);
+    }
+}

@@ -1,0 +1,9 @@
+using EvdeRen.Data.Sms;
+
+namespace EvdeRen.Logic.Sms
+{
+    public interface ISmsParser
+    {
+        SmsMetaInfo ParseSmsMessage(SmsMessageHolder sms);
+    }
+}

@@ -1,0 +1,14 @@
+using EvdeRen.Common;
+using EvdeRen.Logic.Sms.Protocol;
+
+namespace EvdeRen.Logic.States
+{
+    public class GetUpdatesState
+    {
+        public GetUpdatesCompletedDelegate Callback
+        {
+            get;
+            set;
+        }
+    }
+}

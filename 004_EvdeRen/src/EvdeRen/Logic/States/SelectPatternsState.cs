@@ -1,0 +1,10 @@
+using EvdeRen.Common;
+using EvdeRen.Logic.Sms.Protocol;
+
+namespace EvdeRen.Logic.States
+{
+    public class SelectPatternsState
+    {
+        public SelectPatternsCompletedDelegate Callback { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace EvdeRen.Logic.Synchronization
+{
+    public interface ILocalDataEraser
+    {
+        event Action LocalDataDeleted;
+
+        void DeleteLocalData(bool fromBalanceRecalculation = false);
+    }
+}

@@ -1,0 +1,9 @@
+using Proto;
+
+namespace EvdeRen.Logic.Synchronization
+{
+    public interface ISyncBuilder
+    {
+        SyncRequest Build();
+    }
+}

@@ -1,0 +1,9 @@
+using Proto;
+
+namespace EvdeRen.Logic.Synchronization
+{
+    public interface ISyncHandler
+    {
+        void Handle(SyncResult response, long localSyncTimestamp);
+    }
+}

@@ -1,0 +1,9 @@
+using EvdeRen.Data;
+
+namespace Evderen.Logic.Transactions.Interfaces
+{
+    public interface ITransactionTypeResolver
+    {
+        TransactionType Resolve(Category source, Category destination, bool isVirtual);
+    }
+}

@@ -1,0 +1,11 @@
+namespace Logic.ABTesting
+{
+    public enum ABTest2017AprilGroup
+    {
+        None = 0,
+
+        Standard = 1,
+
+        ThreeMonth = 2,
+    }
+}

@@ -1,0 +1,9 @@
+using Evderen.Services.CommonLogic.Enums;
+
+namespace Logic.Categories
+{
+    public interface ICategoryAmountValidatorsFactory
+    {
+        ICategoryAmountValidator FromType(CategoryType type);
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Logic.Categories
+{
+    public interface ICategoryNameValidator
+    {
+        Tuple<bool, string> Validate(string name);
+    }
+}

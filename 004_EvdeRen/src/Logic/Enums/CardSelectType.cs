@@ -1,0 +1,8 @@
+namespace Logic.Enums
+{
+    public enum CardSelectType
+    {
+        ByCreateTimestamp,
+        ByUpdateTimestamp,
+    }
+}

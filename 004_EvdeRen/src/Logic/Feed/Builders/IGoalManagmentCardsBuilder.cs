@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+using Evderen.Services.CommonLogic.Common;
+using Logic.Feed.Cards;
+using Logic.Statistics;
+
+namespace Logic.Feed.Builders {
+
+    public interface IGoalManagmentCardsBuilder {
+        IList<GoalManagementCard> BuildCards(FeedFilter filter, DateInterval forPeriod);
+    }
+}

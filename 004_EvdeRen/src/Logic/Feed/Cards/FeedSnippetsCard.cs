@@ -1,0 +1,12 @@
+using System;
+using System.Collections.Generic;
+using EvdeRen.Data.Feed;
+
+namespace Logic.Feed.Cards
+{
+	public class FeedSnippetsCard : ICard
+	{
+		public DateTime Date { get; set; }
+		public IEnumerable<FeedSnippet> Snippets { get; set; } 
+	}
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Logic.Feed.Cards
+{
+	public class GreetingsCard : ICard
+	{
+        public DateTime Date { get; set; }
+
+        public int Order { get; private set; }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Logic.Feed.Cards
+{
+    public interface ICard
+    {
+        DateTime Date { get; }
+    }
+}

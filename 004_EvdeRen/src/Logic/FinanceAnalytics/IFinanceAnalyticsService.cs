@@ -1,0 +1,15 @@
+using System;
+
+namespace Logic.FinanceAnalytics
+{
+    public interface IFinanceAnalyticsService
+    {
+        byte[] SocialImageData { get; }
+
+        string SocialImageUrl { get; }
+
+        event Action<string, bool> AnalyticUrlReceived;
+
+        void RequestAnalyticUrlAsync();
+    }
+}

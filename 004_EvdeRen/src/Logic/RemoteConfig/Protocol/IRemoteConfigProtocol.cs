@@ -1,0 +1,9 @@
+namespace Logic.RemoteConfig.Protocol
+{
+    public delegate void GetRemoteConfigUpdatesCompletedDelegate(Proto.GetRemoteConfigUpdatesCompletedEventArgs agrs);
+
+    public interface IRemoteConfigProtocol
+    {
+        void GetUpdates(long timestamp, GetRemoteConfigUpdatesCompletedDelegate onCompleted);
+    }
+}

@@ -1,0 +1,9 @@
+namespace Logic.Socials
+{
+    public enum SocialServiceType
+    {
+        Vk,
+        Facebook,
+        Twitter
+    }
+}

@@ -1,0 +1,6 @@
+namespace Logic
+{
+    public class TagsMigrationService
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Logic.Widget
+{
+    public interface IWidgetService
+    {
+        void SendInformationToWidget();
+
+        void ProcessInformationFromWidget();
+    }
+}
