@@ -6,6 +6,7 @@ namespace Evderen.Services.CommonLogic.Enums
     public enum CardPlatform
     {
         Ios = 1,
-        Android = 1 << 1
+        Android = 1 << 1,
+        AndroidTest = 1 << 2
     }
 }

@@ -8,6 +8,9 @@ namespace Evderen.Services.CommonLogic.Enums
         Month = 3,
         Quarter = 4,
         Year = 5,
-        Day = 6
+        Day = 6,
+        Months1 = 7,
+        Months3 = 8,
+        Months12 = 9
     }
 }

@@ -7,6 +7,15 @@ namespace Evderen.Services.CommonLogic.Enums
         Orange,
         GreenFull,
         RedFull,
-        Yellow
+        Yellow,
+        Blue,
+        Brown,
+        Color0,
+        Default,
+        Free,
+        GoalDefault,
+        GoalGreen,
+        Natural,
+        Violet
     }
 }

@@ -3,6 +3,8 @@ namespace EvdeRen.Droid;
 public enum ActionButtonEnum
 {
     Positive,
+    Ok = Positive,
+    PositiveButton = Positive,
     Negative,
     Neutral,
     Send,
@@ -12,6 +14,7 @@ public enum ActionButtonEnum
 public enum AnimationDirection
 {
     Right,
+    Horizontal = Right,
     Down
 }
 
@@ -21,6 +24,7 @@ public enum CalcAction
 
     //Digit
     NumpadZero = 0,
+    Zero = NumpadZero,
     NumpadOne = 1,
     NumpadTwo = 2,
     NumpadThree = 3,

@@ -10,5 +10,7 @@ namespace Evderen.Services.CommonLogic.Sms.Parser
         Currency = 6,
         Merchant = 7,
         Service = 8,
+        GenericCurrency = 9,
+        AmountDigit = 10,
     }
 }

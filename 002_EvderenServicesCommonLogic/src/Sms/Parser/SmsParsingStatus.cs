@@ -6,6 +6,7 @@ namespace Evderen.Services.CommonLogic.Sms.Parser
         Recognized = 1,
         Accepted = 2,
         Declined = 3,
-        Fullrecognized = 4
+        Fullrecognized = 4,
+        AddedToCategory = 5
     }
 }

@@ -6,6 +6,7 @@ namespace Evderen.Services.CommonLogic.Sms.Parser
         Transferin = 1,
         Transferout = 2,
         Expense = 3,
-        Service = 4
+        Service = 4,
+        CheckOfF = 5
     }
 }

@@ -1,0 +1,14 @@
+using EvdeRen.Droid.Classes.Premium.TextFormatters;
+using EvdeRen.Droid.Premium.InAppProviders;
+
+namespace EvdeRen.Droid.Classes.Premium
+{
+    public interface IPlatinumPitchFactory
+    {
+        IInAppProvider InAppProvider { get; }
+
+        IPlatinumTextFormatter TextFormatter { get; }
+
+        void ResolveProviders();
+    }
+}

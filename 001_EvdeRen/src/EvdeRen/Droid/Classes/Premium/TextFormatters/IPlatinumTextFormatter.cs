@@ -1,0 +1,9 @@
+namespace EvdeRen.Droid.Classes.Premium.TextFormatters
+{
+    public interface IPlatinumTextFormatter
+    {
+        bool IsForConfiguration { get; }
+
+        string GetPitchTitle();
+    }
+}

@@ -1,0 +1,9 @@
+using Android.Views;
+
+namespace EvdeRen.Droid
+{
+    public interface IPremiumButtonsProvider
+    {
+        View GetPremiumButtons();
+    }
+}

@@ -1,0 +1,6 @@
+namespace Evderen.Services.CommonLogic.RemoteConfig
+{
+    public class Sale
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Evderen.Services.CommonLogic.RemoteConfig
+{
+    public class WebGift
+    {
+        public bool Enabled { get; set; }
+    }
+}
