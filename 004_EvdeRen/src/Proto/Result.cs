@@ -74,6 +74,10 @@ namespace Proto
 
 		CreateOperationError = 17,
 
-		CategoryNotFoundError = 18
+		CategoryNotFoundError = 18,
+
+		Success = OK,
+
+		EmailAlreadyExists = EmailExists
 	}
 }

@@ -8,12 +8,10 @@ using AndroidX.RecyclerView.Widget;
 using Evderen.Services.CommonLogic.Enums;
 using EvdeRen.Droid;
 using EvdeRen.Logic;
-using EvdeRen.Logic.Alerts.Model;
 using EvdeRen.Logic.Categories;
 using EvdeRen.Logic.License;
 using Data;
 using EvdeRen.Data;
-using EvdeRen.Logic.Feed;
 
 namespace Activities.SettingsScreen
 {

@@ -1,6 +1,6 @@
 using System;
 using EvdeRen.Data.Common;
-using CrashlyticsKit;
+using Crashlytics = Bindings.CrashlyticsKit.Crashlytics;
 
 namespace EvdeRen.Common
 {

@@ -4,7 +4,6 @@ using Android.Content;
 using Android.Graphics;
 using Android.OS;
 using Android.Widget;
-using EvdeRen.Data.Uuid;
 using EvdeRen.Data.Sms;
 using EvdeRen.Logic;
 using EvdeRen.Logic.Services;
@@ -13,10 +12,7 @@ using System;
 using System.Threading;
 using Android.Views;
 using EvdeRen.Logic.Categories;
-using Data.Data;
-using Data.Mvvm.Transaction;
 using Android.Net;
-using Data.Net.JavaServices.Responses;
 using EvdeRen.Data;
 using Android.Runtime;
 

@@ -112,7 +112,7 @@ namespace EvdeRen.Droid
             _recurringBtn.SetImageResource(active ? Resource.Drawable.recurring_icon_active : Resource.Drawable.recurring_button_icon);
         }
 
-        public void EnableNoteAndRecurring(bool enableNote, bool enableRecurring)
+        public void EnableNoteAndRecurring(bool enableNote, bool enableRecurring = false)
         {
             _noteBtn.Enabled = enableNote;
             _recurringBtn.Enabled = enableRecurring;

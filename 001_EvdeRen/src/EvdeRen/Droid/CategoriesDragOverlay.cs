@@ -1,5 +1,6 @@
 using EvdeRen.Logic;
 using System;
+using Ids = EvdeRen.Data.Ids;
 using static EvdeRen.Droid.MultipleScreens;
 
 namespace EvdeRen.Droid;

@@ -472,7 +472,7 @@ namespace EvdeRen.Droid
             if (Category.CategoryType == CategoryType.Goal)
                 return;
 
-            IoCContainer.Container.Resolve<IAnalyticsService>().LogEvent(AnalyticEventEnum.EditCategoryClicked, null);
+            IoCContainer.Container.Resolve<IAnalyticsService>().LogEvent(AnalyticEventEnum.EditCategoryClicked);
 
             Intent intent = new Intent(Context, typeof(EditCategoryActivity));
             intent.PutExtra("EditCategoryExtra_CategoryType", (int)_category.CategoryType);
@@ -534,7 +534,7 @@ namespace EvdeRen.Droid
 
         void OnDeleteDialogClosed(ActionButtonEnum action)
         {
-            IoCContainer.Container.Resolve<IAnalyticsService>().LogEvent(AnalyticEventEnum.PressDeleteCategory, null);
+            IoCContainer.Container.Resolve<IAnalyticsService>().LogEvent(AnalyticEventEnum.PressDeleteCategory);
 
             switch (action)
             {

@@ -6,7 +6,6 @@ using Android.Content;
 using Android.Graphics;
 using Android.OS;
 using AndroidX.AppCompat.App;
-using AndroidX.Fragment.App;
 using EvdeRen.Droid.Utils;
 using EvdeRen.Logic;
 using Evderen.Services.CommonLogic.Budgeting;
@@ -21,7 +20,6 @@ namespace EvdeRen.Droid
         private const int FirstCallbackRequestCode = 30000;
 
         private readonly Dictionary<int, ActivityResultCallback> _resultCallbacks = new Dictionary<int, ActivityResultCallback>();
-        private readonly Dictionary<int, Fragment> _fragmentRequests = new Dictionary<int, Fragment>();
         private int _nextRequestCode = FirstCallbackRequestCode;
 
         protected bool resumeFromGooglePlay;
@@ -33,12 +31,6 @@ namespace EvdeRen.Droid
             StartActivityForResult(intent, requestCode);
         }
 
-        public void StartActivityFromFragment(Fragment fragment, Intent intent, int requestCode)
-        {
-            _fragmentRequests[requestCode] = fragment;
-            StartActivityForResult(intent, requestCode);
-        }
-
         protected override void OnActivityResult(int requestCode, Result resultCode, Intent data)
         {
             base.OnActivityResult(requestCode, resultCode, data);
@@ -47,11 +39,6 @@ namespace EvdeRen.Droid
             {
                 _resultCallbacks.Remove(requestCode);
                 callback?.Invoke(resultCode, data);
-            }
-            else if (_fragmentRequests.TryGetValue(requestCode, out var fragment))
-            {
-                _fragmentRequests.Remove(requestCode);
-                fragment.OnActivityResult(requestCode, (int)resultCode, data);
             }
         }
 

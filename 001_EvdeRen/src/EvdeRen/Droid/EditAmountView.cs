@@ -8,7 +8,6 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 using EvdeRen.Data;
-using EvdeRen.Data.Enumerations;
 using Evderen.Logic.Transactions.Interfaces;
 using EvdeRen.Logic;
 using EvdeRen.Logic.Categories;

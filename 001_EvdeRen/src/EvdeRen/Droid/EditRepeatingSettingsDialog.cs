@@ -11,11 +11,9 @@ using Android.Content.Res;
 using System.Linq;
 using EvdeRen.Logic;
 using EvdeRen.Data.Repositories;
-using EvdeRen.Data.Models;
 using EvdeRen.Data.Helpers;
-using EvdeRen.Data.ExchangeRates;
-using EvdeRen.Data.Wallets;
 using EvdeRen.Data.Transactions;
+using RepeatingTransactions = EvdeRen.Data.Transactions.RepeatingTransactions;
 
 namespace EvdeRen.Droid
     {

@@ -10,10 +10,7 @@ using Android.Util;
 using Android.Text;
 using Android.Content.Res;
 using EvdeRen.Data.Repositories;
-using EvdeRen.Data.Models;
 using EvdeRen.Data.Helpers;
-using EvdeRen.Data.ExchangeRates;
-using EvdeRen.Data.Wallets;
 
 namespace EvdeRen.Droid
 {

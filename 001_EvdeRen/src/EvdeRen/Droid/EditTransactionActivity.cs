@@ -13,7 +13,6 @@ using EvdeRen.Data;
 using EvdeRen.Data.Transactions.RepeatingTransactions;
 using EvdeRen.Logic;
 using EvdeRen.Logic.Categories;
-using EvdeRen.Logic.Settings;
 using EvdeRen.Logic.Transactions.Repeating;
 using Evderen.Services.CommonLogic.Enums;
 using Logic.Extensions;

@@ -12,7 +12,7 @@ namespace EvdeRen.Droid
 {
     public class ExpensesFragment : BaseHistoryStatsFragment, IChartFragment
     {
-        private Logic.ColumnStats.ExpensesStatistics _expensesStatistics;
+        private EvdeRen.Logic.ColumnStats.ExpensesStatistics _expensesStatistics;
         private ChartView _chartView;
         private ListView _listView;
         private ExpensesListViewAdapter _adapter;
@@ -76,7 +76,7 @@ namespace EvdeRen.Droid
             }
         }
 
-        public void UpdateStatistics(Logic.ColumnStats.ExpensesStatistics expensesStatistics, Logic.ColumnStats.ExpensesStatistics incomeStatistics)
+        public void UpdateStatistics(EvdeRen.Logic.ColumnStats.ExpensesStatistics expensesStatistics, EvdeRen.Logic.ColumnStats.ExpensesStatistics incomeStatistics)
         {
             _expensesStatistics = expensesStatistics;
         }
@@ -91,7 +91,7 @@ namespace EvdeRen.Droid
 
         private void OnCategorySelected(string uid, string name)
         {
-            Logic.ColumnStats.ExpensesStatistics statistic;
+            EvdeRen.Logic.ColumnStats.ExpensesStatistics statistic;
 
             if (string.IsNullOrEmpty(uid))
             {

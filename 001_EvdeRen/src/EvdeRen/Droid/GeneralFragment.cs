@@ -20,8 +20,8 @@ namespace EvdeRen.Droid
         private TextView _maxExpensesValue;
         private TextView _averageExpensesValue;
         private TextView _minExpensesValue;
-        private Logic.ColumnStats.ExpensesStatistics _incomeStatistics;
-        private Logic.ColumnStats.ExpensesStatistics _expensesStatistics;
+        private EvdeRen.Logic.ColumnStats.ExpensesStatistics _incomeStatistics;
+        private EvdeRen.Logic.ColumnStats.ExpensesStatistics _expensesStatistics;
         private ChartView _chartView;
 
         public static GeneralFragment NewInstance()
@@ -88,7 +88,7 @@ namespace EvdeRen.Droid
             _minExpensesValue.Text = IoCContainer.Container.Resolve<ICurrencyService>().FormatMoneyWithoutCurrency(_expensesStatistics.GetMin(year));
         }
 
-        public void UpdateStatistics(Logic.ColumnStats.ExpensesStatistics expensesStatistics, Logic.ColumnStats.ExpensesStatistics incomeStatistics)
+        public void UpdateStatistics(EvdeRen.Logic.ColumnStats.ExpensesStatistics expensesStatistics, EvdeRen.Logic.ColumnStats.ExpensesStatistics incomeStatistics)
         {
             _incomeStatistics = incomeStatistics;
             _expensesStatistics = expensesStatistics;

@@ -10,13 +10,13 @@ namespace EvdeRen.Droid
 		private GeneralFragment _generalFragment;
 		private ExpensesFragment _expensesFragment;
 		private IncomesFragment _incomesFragment;
-		private Logic.ColumnStats.ExpensesStatistics _incomeStatistics;
-		private Logic.ColumnStats.ExpensesStatistics _expensesStatistics;
+		private EvdeRen.Logic.ColumnStats.ExpensesStatistics _incomeStatistics;
+		private EvdeRen.Logic.ColumnStats.ExpensesStatistics _expensesStatistics;
 
 		public HistoryPagerAdapter(FragmentManager fm) : base(fm)
 		{
-			_expensesStatistics = Logic.IoCContainer.Container.Resolve<Logic.IOldStatisticsService>().GetAllExpensesStatistics();
-			_incomeStatistics = Logic.IoCContainer.Container.Resolve<Logic.IOldStatisticsService>().GetAllIncomesStatistics();
+			_expensesStatistics = EvdeRen.Logic.IoCContainer.Container.Resolve<EvdeRen.Logic.IOldStatisticsService>().GetAllExpensesStatistics();
+			_incomeStatistics = EvdeRen.Logic.IoCContainer.Container.Resolve<EvdeRen.Logic.IOldStatisticsService>().GetAllIncomesStatistics();
 		}
 
 		public override ICharSequence GetPageTitleFormatted(int position)

@@ -187,7 +187,7 @@ namespace EvdeRen.Droid
 
 		public override bool OnTouchEvent (MotionEvent e)
 		{
-			Logic.IoCContainer.Container.Resolve<ISettingsService> ().LogExpenseTutorialShown = true;
+			EvdeRen.Logic.IoCContainer.Container.Resolve<ISettingsService> ().LogExpenseTutorialShown = true;
 			if (_fogView.IsTouchInsideHole (e)) {
 				Visibility = ViewStates.Gone;
 				HoleClick ();

@@ -1,4 +1,3 @@
-using Logic.Drawing;
 using Logic;
 using EvdeRen.Logic;
 

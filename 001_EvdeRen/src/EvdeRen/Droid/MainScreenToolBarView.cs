@@ -12,6 +12,7 @@ using static Android.Views.View;
 using System.Threading;
 using Math = System.Math;
 using Logic.HalloweenSale;
+using Text = EvdeRen.Data.Text;
 
 namespace EvdeRen.Droid
 {

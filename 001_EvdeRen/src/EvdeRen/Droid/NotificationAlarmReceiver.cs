@@ -7,6 +7,7 @@ using Android.Net;
 using AndroidX.Core.App;
 using EvdeRen.Data;
 using EvdeRen.Data.Common;
+using EvdeRen.Data.Notifications;
 using EvdeRen.Droid.Premium;
 using EvdeRen.Logic;
 using EvdeRen.Premium;

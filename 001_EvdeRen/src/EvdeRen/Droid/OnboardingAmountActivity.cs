@@ -50,12 +50,12 @@ namespace EvdeRen.Droid
 
         private void ResolveDependencies()
         {
-            _categoryUiController = Logic.IoCContainer.Container.Resolve<ICategoryUiController>();
-            _anaylticsService = Logic.IoCContainer.Container.Resolve<IAnalyticsService>();
-            _categoryFactory = Logic.IoCContainer.Container.Resolve<ICategoryFactory>();
-            _currencyService = Logic.IoCContainer.Container.Resolve<ICurrencyService>();
-            _settingsService = Logic.IoCContainer.Container.Resolve<ISettingsService>();
-            _budgetController = Logic.IoCContainer.Container.Resolve<IBudgetController>();
+            _categoryUiController = EvdeRen.Logic.IoCContainer.Container.Resolve<ICategoryUiController>();
+            _anaylticsService = EvdeRen.Logic.IoCContainer.Container.Resolve<IAnalyticsService>();
+            _categoryFactory = EvdeRen.Logic.IoCContainer.Container.Resolve<ICategoryFactory>();
+            _currencyService = EvdeRen.Logic.IoCContainer.Container.Resolve<ICurrencyService>();
+            _settingsService = EvdeRen.Logic.IoCContainer.Container.Resolve<ISettingsService>();
+            _budgetController = EvdeRen.Logic.IoCContainer.Container.Resolve<IBudgetController>();
         }
 
         private void InitUi()
@@ -106,7 +106,7 @@ namespace EvdeRen.Droid
             _pocketCoin.SetCategory(_pocket, ExpenseColor.Yellow, false);
             _bankCoin.SetCategory(_bank, ExpenseColor.Yellow, false);
 
-            _currencies = Logic.IoCContainer.Container.Resolve<IMobileCurrencyRateService>().Names;
+            _currencies = EvdeRen.Logic.IoCContainer.Container.Resolve<IMobileCurrencyRateService>().Names;
             _pocketCurrency.Text = _bankCurrency.Text = _currencyTextView.Text = _currencyService.DefaultCurrencyCode;
             _currencyHeader.Text = Text.Current.ChooseCurrency; 
         }
@@ -122,7 +122,7 @@ namespace EvdeRen.Droid
 
         void BalanceChanged(object sender, Android.Text.TextChangedEventArgs e)
         {
-            _anaylticsService.LogEvent(Logic.AnalyticEventEnum.OnboardingSetup_BalanceChanged);
+            _anaylticsService.LogEvent(EvdeRen.Logic.AnalyticEventEnum.OnboardingSetup_BalanceChanged);
         }
 
         private void OnDoneBtn()
@@ -139,7 +139,7 @@ namespace EvdeRen.Droid
 
             if (_categoryUiController.CreateBaseCategories(_walletEditAmount.Text, _bankEditAmount.Text, OnCategoryControllerError))
             {
-                _anaylticsService.LogEvent(Logic.AnalyticEventEnum.OnboardingSetup_Next_WithBalance);
+                _anaylticsService.LogEvent(EvdeRen.Logic.AnalyticEventEnum.OnboardingSetup_Next_WithBalance);
                 _settingsService.AccountsTutorialFinished = true;
                 Finish();
             }
@@ -152,7 +152,7 @@ namespace EvdeRen.Droid
                 return;
             }
 
-            _anaylticsService.LogEvent(Logic.AnalyticEventEnum.Help_PressedAndroidAccountsCurrency);
+            _anaylticsService.LogEvent(EvdeRen.Logic.AnalyticEventEnum.Help_PressedAndroidAccountsCurrency);
 
             var index = DialogHelper.GetCheckedIndex(_currencies, _currencyTextView.Text);
             DialogHelper.ShowDialog(this, Text.Current.ChooseCurrency, new string[_currencies.Count], 

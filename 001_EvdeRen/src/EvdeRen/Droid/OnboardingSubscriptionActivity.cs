@@ -22,12 +22,12 @@ namespace EvdeRen.Droid
 		protected override void OnCreate (Bundle bundle)
 		{
 			base.OnCreate(bundle);
-			_emailsCollectionService = Logic.IoCContainer.Container.Resolve<IEmailsCollectionService> ();
+			_emailsCollectionService = EvdeRen.Logic.IoCContainer.Container.Resolve<IEmailsCollectionService> ();
 
 			SetContentView(Resource.Layout.OnboardingSubscriptionLayout);
 
 
-			Logic.IoCContainer.Container.Resolve<IAnalyticsService>().LogEvent(AnalyticEventEnum.OnboardingEmail_Appear);
+			EvdeRen.Logic.IoCContainer.Container.Resolve<IAnalyticsService>().LogEvent(AnalyticEventEnum.OnboardingEmail_Appear);
 
 			var advantages = FindViewById<TextView> (Resource.Id.advantages);
 			var header = FindViewById<TextView> (Resource.Id.header);
@@ -70,7 +70,7 @@ namespace EvdeRen.Droid
 
 		void OnNextBtnClick()
 		{
-			Logic.IoCContainer.Container.Resolve<IAnalyticsService>().LogEvent(AnalyticEventEnum.OnboardingEmail_DoneSubscribe);
+			EvdeRen.Logic.IoCContainer.Container.Resolve<IAnalyticsService>().LogEvent(AnalyticEventEnum.OnboardingEmail_DoneSubscribe);
 			_progress = DialogHelper.ShowProgress(this, Text.Current.Waiting, false);
 			_emailsCollectionService.Subscribe(_email.Text, OnSubscribtionCompleted);
 
@@ -95,7 +95,7 @@ namespace EvdeRen.Droid
 		void OnSubscribtionCompleted(bool success)
 		{
 			RunOnUiThread(() => {
-				Logic.IoCContainer.Container.Resolve<IAnalyticsService>().LogEvent(AnalyticEventEnum.OnboardingEmail_OnSubscribeCompleted);
+				EvdeRen.Logic.IoCContainer.Container.Resolve<IAnalyticsService>().LogEvent(AnalyticEventEnum.OnboardingEmail_OnSubscribeCompleted);
 				DialogHelper.DismissProgress(_progress);
 				if(success)
 				{

@@ -158,7 +158,7 @@ namespace EvdeRen.Droid
 			{
 				return _scrollRightEdge;
 			}
-			return container.FindCoinEventListenerAt(x, y, containerParent: this);
+			return container.FindCoinEventListenerAt(x, y, panel: this);
 		}
 
 		public ICategoryDragEventListener FindCategoryDragListenerAt(int x, int y)

@@ -7,6 +7,7 @@ using Text = EvdeRen.Data.Text;
 using AndroidX.AppCompat.App;
 using Android.App;
 using Android.Content.PM;
+using EvdeRen.Logic;
 
 namespace EvdeRen.Droid
 {

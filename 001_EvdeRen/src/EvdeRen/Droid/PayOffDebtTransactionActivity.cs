@@ -7,7 +7,6 @@ using Android.Views;
 using Android.Widget;
 
 using EvdeRen.Data;
-using EvdeRen.Data.Dao;
 using EvdeRen.Logic;
 using EvdeRen.Logic.Categories;
 using EvdeRen.Logic.Services;

@@ -7,6 +7,7 @@ using Android.Views;
 using Android.Widget;
 using EvdeRen.Data;
 using EvdeRen.Droid.Classes._Activities.PremiumScreens;
+using Animators = EvdeRen.Droid.Classes._Activities.PremiumScreens.Animators;
 using EvdeRen.Droid.Promo;
 using EvdeRen.Logic;
 using Com.Lilarcor.Cheeseknife;

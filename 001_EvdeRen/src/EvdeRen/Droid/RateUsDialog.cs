@@ -1,5 +1,6 @@
 using Android.Content;
 using Android.Net;
+using Uri = Android.Net.Uri;
 using Android.OS;
 using Android.Widget;
 using Android.Views;

@@ -13,12 +13,10 @@ using AndroidX.AppCompat.App;
 using AlertDialog = Android.App.AlertDialog;
 using Toolbar = AndroidX.AppCompat.Widget.Toolbar;
 using EvdeRen.Logic;
-using EvdeRen.Comparator;
 using EvdeRen.Data;
 using EvdeRen.Droid.Premium;
 using EvdeRen.Logic.Authorization;
 using EvdeRen.Premium;
-using Debug = EvdeRen.Data.Debug;
 
 namespace EvdeRen.Droid
 {
@@ -117,7 +115,7 @@ namespace EvdeRen.Droid
 
             IoCContainer.Container.Resolve<IAnalyticsService>().LogEvent(AnalyticEventEnum.RegistrationStep1);
 
-            if (IoCContainer.Container.Resolve<Logic.License.ILicenseManager>().HasLicense || _fromInvite)
+            if (IoCContainer.Container.Resolve<EvdeRen.Logic.License.ILicenseManager>().HasLicense || _fromInvite)
             {
 	            TrySignUp();
             }

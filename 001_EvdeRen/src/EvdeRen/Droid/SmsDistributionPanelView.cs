@@ -1,4 +1,5 @@
 using System;
+using Ids = EvdeRen.Data.Ids;
 
 using Android.App;
 using Android.Content;

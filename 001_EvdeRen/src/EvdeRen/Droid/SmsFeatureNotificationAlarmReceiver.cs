@@ -5,6 +5,7 @@ using EvdeRen.Logic;
 
 namespace EvdeRen.Droid
 {
+    [BroadcastReceiver(Name = "com.torrovan.evderen.material.SmsFeatureNotificationAlarmReceiver", Exported = false)]
     public class SmsFeatureNotificationAlarmReceiver : BroadcastReceiver
     {
         public override void OnReceive(Context context, Intent intent)

@@ -8,6 +8,7 @@ using EvdeRen.Logic;
 
 namespace EvdeRen.Droid
 {
+    [Service(Name = "com.torrovan.evderen.material.SmsFeatureNotificationAlarmService", Exported = false)]
     public class SmsFeatureNotificationAlarmService : Service
     {
         private Random _random = new Random();

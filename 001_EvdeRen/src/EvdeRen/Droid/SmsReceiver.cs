@@ -10,6 +10,7 @@ using AndroidX.Core.App;
 
 using EvdeRen.Data;
 using EvdeRen.Data.Sms;
+using EvdeRen.Data.Common;
 using EvdeRen.Logic;
 using EvdeRen.Logic.Categories;
 using EvdeRen.Logic.Sms;

@@ -55,7 +55,7 @@ namespace EvdeRen.Droid
 				buttonsLayoutParams.Weight = 0.3f;
 				buttons.LayoutParameters = buttonsLayoutParams;
 
-				IoCContainer.Container.Resolve<IAnalyticsService>().LogEvent(AnalyticEventEnum.PremiumPriceTooltip, null);
+				IoCContainer.Container.Resolve<IAnalyticsService>().LogEvent(AnalyticEventEnum.PremiumPriceTooltip);
 
 				int marginTop = (int)Resources.GetDimension(Resource.Dimension.premium_btn_margins);
 
@@ -106,7 +106,7 @@ namespace EvdeRen.Droid
 
 		private void OnLoginBtnClicked()
 		{
-			IoCContainer.Container.Resolve<IAnalyticsService>().LogEvent(AnalyticEventEnum.LoginFromWelcomeScreen, null);
+			IoCContainer.Container.Resolve<IAnalyticsService>().LogEvent(AnalyticEventEnum.LoginFromWelcomeScreen);
 			var intent = new Intent(Activity, typeof(LoginActivity));
 			intent.PutExtra("fromWelcomeScreen", true);
 			var welcomeActivity = Activity as CustomActivity;
@@ -130,7 +130,7 @@ namespace EvdeRen.Droid
 			if (ClickHelper.PreventSecondClick(sender))
 				return;
 
-			IoCContainer.Container.Resolve<IAnalyticsService>().LogEvent(AnalyticEventEnum.FirstTimeFromWelcomeScreen, null);
+			IoCContainer.Container.Resolve<IAnalyticsService>().LogEvent(AnalyticEventEnum.FirstTimeFromWelcomeScreen);
 
 			StartApplicationFirstTime();
 		}

@@ -911,6 +911,279 @@ namespace EvdeRen.Logic
         
         [AnalyticEventDescription("Push notification received")]
         PushNotificationReceived = 315,
+
+        [AnalyticEventDescription("Add Goal Save")]
+        AddGoal_Save = 316,
+
+        [AnalyticEventDescription("Add Transaction Back Pressed")]
+        AddTransactionBackPressed = 317,
+
+        [AnalyticEventDescription("Add Transaction Btn Click")]
+        AddTransactionBtnClick = 318,
+
+        [AnalyticEventDescription("Add Transaction First Gain Transaction")]
+        AddTransactionFirstGainTransaction = 319,
+
+        [AnalyticEventDescription("Add Transaction Note Click")]
+        AddTransactionNoteClick = 320,
+
+        [AnalyticEventDescription("Add Transaction Repeat Click")]
+        AddTransactionRepeatClick = 321,
+
+        [AnalyticEventDescription("App Launch Time")]
+        App_Launch_Time = 322,
+
+        [AnalyticEventDescription("Bank Setup Edit Income")]
+        BankSetup_EditIncome = 323,
+
+        [AnalyticEventDescription("Clicking Premium Btn")]
+        ClickingPremiumBtn = 324,
+
+        [AnalyticEventDescription("Close App Store")]
+        CloseAppStore = 325,
+
+        [AnalyticEventDescription("Create Transaction SMS")]
+        CreateTransaction_SMS = 326,
+
+        [AnalyticEventDescription("Edit Category Clicked")]
+        EditCategoryClicked = 327,
+
+        [AnalyticEventDescription("Edit Category In Balance Checked")]
+        EditCategory_InBalance_Checked = 328,
+
+        [AnalyticEventDescription("Edit Category In Balance Unchecked")]
+        EditCategory_InBalance_Unchecked = 329,
+
+        [AnalyticEventDescription("Exported")]
+        Exported = 330,
+
+        [AnalyticEventDescription("FIRST TIME APP LAUNCH")]
+        FIRST_TIME_APP_LAUNCH = 331,
+
+        [AnalyticEventDescription("First Page Load After Install")]
+        FirstPageLoadAfterInstall = 332,
+
+        [AnalyticEventDescription("First Time From Welcome Screen")]
+        FirstTimeFromWelcomeScreen = 333,
+
+        [AnalyticEventDescription("Go To Profile Premium Screen")]
+        GoToProfilePremiumScreen = 334,
+
+        [AnalyticEventDescription("Help Pressed Android Accounts Currency")]
+        Help_PressedAndroidAccountsCurrency = 335,
+
+        [AnalyticEventDescription("Log Last Transaction Close")]
+        LogLastTransaction_Close = 336,
+
+        [AnalyticEventDescription("Login From Welcome Screen")]
+        LoginFromWelcomeScreen = 337,
+
+        [AnalyticEventDescription("Login Welcome Finish")]
+        LoginWelcome_Finish = 338,
+
+        [AnalyticEventDescription("Login Welcome Start")]
+        LoginWelcome_Start = 339,
+
+        [AnalyticEventDescription("Login Start")]
+        Login_Start = 340,
+
+        [AnalyticEventDescription("Login Success")]
+        Login_Success = 341,
+
+        [AnalyticEventDescription("Main Screen Drawer Click Daily Bill")]
+        MainScreen_DrawerClick_DailyBill = 342,
+
+        [AnalyticEventDescription("Main Screen Drawer Click Help")]
+        MainScreen_DrawerClick_Help = 343,
+
+        [AnalyticEventDescription("Main Screen Drawer Click History")]
+        MainScreen_DrawerClick_History = 344,
+
+        [AnalyticEventDescription("Main Screen Drawer Click Pie Stat")]
+        MainScreen_DrawerClick_PieStat = 345,
+
+        [AnalyticEventDescription("Main Screen Drawer Click Profile")]
+        MainScreen_DrawerClick_Profile = 346,
+
+        [AnalyticEventDescription("Main Screen Drawer Click Settings")]
+        MainScreen_DrawerClick_Settings = 347,
+
+        [AnalyticEventDescription("Main Screen Drawer Click Sms")]
+        MainScreen_DrawerClick_Sms = 348,
+
+        [AnalyticEventDescription("Main Screen Launch")]
+        Main_Screen_Launch = 349,
+
+        [AnalyticEventDescription("Market Open From Rate Up Popup")]
+        MarketOpenFromRateUpPopup = 350,
+
+        [AnalyticEventDescription("Mobile Public Home Screen Push Pitch Payment")]
+        MobilePublicHomeScreenPushPitchPayment = 351,
+
+        [AnalyticEventDescription("NAV LATEST PREMIUM TOUCHED")]
+        NAV_LATEST_PREMIUM_TOUCHED = 352,
+
+        [AnalyticEventDescription("News Button Click")]
+        NewsButtonClick = 353,
+
+        [AnalyticEventDescription("News Card Swiped")]
+        NewsCardSwiped = 354,
+
+        [AnalyticEventDescription("Onboarding Email Appear")]
+        OnboardingEmail_Appear = 355,
+
+        [AnalyticEventDescription("Onboarding Email Done Subscribe")]
+        OnboardingEmail_DoneSubscribe = 356,
+
+        [AnalyticEventDescription("Onboarding Email On Subscribe Completed")]
+        OnboardingEmail_OnSubscribeCompleted = 357,
+
+        [AnalyticEventDescription("Onboarding Setup Balance Changed")]
+        OnboardingSetup_BalanceChanged = 358,
+
+        [AnalyticEventDescription("Onboarding Setup Next With Balance")]
+        OnboardingSetup_Next_WithBalance = 359,
+
+        [AnalyticEventDescription("Open Account")]
+        OpenAccount = 360,
+
+        [AnalyticEventDescription("Open Bill")]
+        OpenBill = 361,
+
+        [AnalyticEventDescription("Open Budget")]
+        OpenBudget = 362,
+
+        [AnalyticEventDescription("PROFILE TAP BUY PREMIUM")]
+        PROFILE_TAP_BUY_PREMIUM = 363,
+
+        [AnalyticEventDescription("PROFILE TAP EXTEND PREMIUM")]
+        PROFILE_TAP_EXTEND_PREMIUM = 364,
+
+        [AnalyticEventDescription("Payment Billed")]
+        PaymentBilled = 365,
+
+        [AnalyticEventDescription("Premium Buttons Old Shown")]
+        PremiumButtonsOldShown = 366,
+
+        [AnalyticEventDescription("Premium One Month CTAClicked")]
+        PremiumOneMonthCTAClicked = 367,
+
+        [AnalyticEventDescription("Premium One Year CTAClicked")]
+        PremiumOneYearCTAClicked = 368,
+
+        [AnalyticEventDescription("Premium Price Tooltip")]
+        PremiumPriceTooltip = 369,
+
+        [AnalyticEventDescription("Premium Screen Shown")]
+        PremiumScreenShown = 370,
+
+        [AnalyticEventDescription("Premium Screen Unlimited Licence")]
+        PremiumScreenUnlimitedLicence = 371,
+
+        [AnalyticEventDescription("Premium Unlimited CTAClicked")]
+        PremiumUnlimitedCTAClicked = 372,
+
+        [AnalyticEventDescription("Press Delete Category")]
+        PressDeleteCategory = 373,
+
+        [AnalyticEventDescription("Purchase Screen Close")]
+        PurchaseScreenClose = 374,
+
+        [AnalyticEventDescription("Push Received")]
+        PushReceived = 375,
+
+        [AnalyticEventDescription("Rate Up Inner Popup")]
+        RateUpInnerPopup = 376,
+
+        [AnalyticEventDescription("Rate Up Popup")]
+        RateUpPopup = 377,
+
+        [AnalyticEventDescription("Registration")]
+        Registration = 378,
+
+        [AnalyticEventDescription("Registration Step1")]
+        RegistrationStep1 = 379,
+
+        [AnalyticEventDescription("SETTINGS TAP PREMIUM")]
+        SETTINGS_TAP_PREMIUM = 380,
+
+        [AnalyticEventDescription("SMS Notification Shown")]
+        SMS_Notification_Shown = 381,
+
+        [AnalyticEventDescription("Select Finance Choice Goal")]
+        SelectFinanceChoice_Goal = 382,
+
+        [AnalyticEventDescription("Showing Premium Buttons")]
+        ShowingPremiumButtons = 383,
+
+        [AnalyticEventDescription("Sms Settings Tuning Add")]
+        SmsSettingsTuningAdd = 384,
+
+        [AnalyticEventDescription("Sms Settings Wizard2nd Page Opened")]
+        SmsSettingsWizard2ndPageOpened = 385,
+
+        [AnalyticEventDescription("Sms Settings Wizard3rd Page Opened")]
+        SmsSettingsWizard3rdPageOpened = 386,
+
+        [AnalyticEventDescription("Sms Settings Wizard4th Page Opened")]
+        SmsSettingsWizard4thPageOpened = 387,
+
+        [AnalyticEventDescription("Sms Distribution Open Main")]
+        Sms_Distribution_Open_Main = 388,
+
+        [AnalyticEventDescription("Subscription Tutorial Open")]
+        Subscription_Tutorial_Open = 389,
+
+        [AnalyticEventDescription("Tap Close Goal Button")]
+        TapCloseGoalButton = 390,
+
+        [AnalyticEventDescription("Tap Return Goal Button")]
+        TapReturnGoalButton = 391,
+
+        [AnalyticEventDescription("Thanks For Puchase")]
+        ThanksForPuchase = 392,
+
+        [AnalyticEventDescription("Transaction Closed")]
+        TransactionClosed = 393,
+
+        [AnalyticEventDescription("Tx Percentage Tapped")]
+        TxPercentageTapped = 394,
+
+        [AnalyticEventDescription("Upgrade Button Pressed")]
+        UpgradeButtonPressed = 395,
+
+        [AnalyticEventDescription("Use Income Panel Tap Toolbar Expand")]
+        UseIncomePanel_TapToolbarExpand = 396,
+
+        [AnalyticEventDescription("View Sure Want To Cancel Goal")]
+        ViewSureWantToCancelGoal = 397,
+
+        [AnalyticEventDescription("WALLET PROMO LAYER PITCH TAP BUY MONTH")]
+        WALLET_PROMO_LAYER_PITCH_TAP_BUY_MONTH = 398,
+
+        [AnalyticEventDescription("WALLET PROMO LAYER PITCH TAP BUY UNLIM")]
+        WALLET_PROMO_LAYER_PITCH_TAP_BUY_UNLIM = 399,
+
+        [AnalyticEventDescription("WALLET PROMO LAYER PITCH TAP BUY YEAR")]
+        WALLET_PROMO_LAYER_PITCH_TAP_BUY_YEAR = 400,
+
+        [AnalyticEventDescription("WALLET PROMO NAV LATEST PREMIUM TOUCHED")]
+        WALLET_PROMO_NAV_LATEST_PREMIUM_TOUCHED = 401,
+
+        [AnalyticEventDescription("WALLET PROMO PROFILE TAP BUY PREMIUM")]
+        WALLET_PROMO_PROFILE_TAP_BUY_PREMIUM = 402,
+
+        [AnalyticEventDescription("WALLET PROMO PROFILE TAP EXTEND PREMIUM")]
+        WALLET_PROMO_PROFILE_TAP_EXTEND_PREMIUM = 403,
+
+        [AnalyticEventDescription("WALLET PROMO SETTINGS TAP PREMIUM")]
+        WALLET_PROMO_SETTINGS_TAP_PREMIUM = 404,
+
+        [AnalyticEventDescription("Web Gift Applied")]
+        WebGiftApplied = 405,
+
+        [AnalyticEventDescription("Web Gift Start Popup Open")]
+        Web_Gift_StartPopup_Open = 406,
     }
 
 }

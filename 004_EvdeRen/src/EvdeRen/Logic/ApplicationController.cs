@@ -7,6 +7,7 @@ using Logic.RemoteConfig;
 using Services.CommonLogic.Common;
 using EvdeRen.Logic.Transactions.Repeating;
 using System.Timers;
+using Timer = System.Timers.Timer;
 
 namespace EvdeRen.Logic
 {

@@ -5,7 +5,7 @@ using Evderen.Services.CommonLogic.Budgeting;
 using EvdeRen.Data;
 using EvdeRen.Logic.Categories;
 using EvdeRen.Logic.Services;
-using EvdeRen.Logic.Transactions.Interfaces;
+using Evderen.Logic.Transactions.Interfaces;
 using Logic.EventBus;
 using Logic.MVVM.Interfaces;
 
@@ -63,7 +63,7 @@ namespace EvdeRen.Logic
         public void RecalculatePeriodizedLimits()
         {
             var currentPeriod = this.budgetPeriodService.GetCurrentPeriod(this.settingsService.DurationOfPeriod, this.settingsService.PeriodStartsAt);
-            var transactions = this.transactionService.GetForPeriod(currentPeriod.StartDateInclude, currentPeriod.EndDateInclude, excludeTypeCredit:false);
+            var transactions = this.transactionService.GetForPeriod(currentPeriod.StartDateInclude, currentPeriod.EndDateInclude, withVirtual: true);
             
             this.categoryService.RecalculateAmountsInPeriod(this.settingsService.DurationOfPeriod, transactions);
             this.eventBus.UpdateMainScreen();

@@ -4,6 +4,7 @@ namespace EvdeRen.Logic
     {
         NotChosen = 0,
         Manual = 1,
-        Automatic = 2
+        Automatic = 2,
+        Monthly = 3
     }
 }

@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 using Evderen.Logic.Transactions.Interfaces;
 using EvdeRen.Data;
 using EvdeRen.Data.Repositories;
-using EvdeRen.Logic.IoCContainer;
+using static EvdeRen.Logic.IoCContainer;
 using EvdeRen.Logic.Tags;
 using Logic.Export.Interfaces;
 using EvdeRen.Data.Tags;

@@ -10,5 +10,7 @@ namespace EvdeRen.Logic
         Month18 = 15,
         Month24 = 16,
         Month36 = 17,
+        Unlim = 18,
+        Undefined = -1,
     }
 }

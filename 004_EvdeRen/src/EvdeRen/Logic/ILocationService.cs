@@ -11,7 +11,7 @@ namespace EvdeRen.Logic
         ///     Retrieves the current location on schedule in the background.
         /// </summary>
         /// <param name="onCompleted">Is called when the retrieval is completed.</param>
-        void GetCurrentLocationAsync(Action<Location> onCompleted);
+        void GetCurrentLocationAsync(Action<Location> onCompleted = null);
 
         Location GetCurrentLocation();
     }

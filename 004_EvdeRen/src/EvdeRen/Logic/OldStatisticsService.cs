@@ -8,7 +8,7 @@ using Evderen.Services.CommonLogic.Common;
 using Evderen.Services.CommonLogic.Enums;
 using EvdeRen.Data;
 using EvdeRen.Data.Common;
-using EvdeRen.Data.DbHelper;
+using static EvdeRen.Data.DbHelper;
 using EvdeRen.Data.Tags;
 using EvdeRen.Logic.Categories;
 using EvdeRen.Logic.ColumnStats;

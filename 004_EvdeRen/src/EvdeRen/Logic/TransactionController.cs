@@ -16,7 +16,6 @@ using Evderen.Services.CommonLogic.Entity;
 using Evderen.Services.CommonLogic.Enums;
 using Logic.EventBus;
 using Logic.Extensions;
-using Logic.Services;
 
 namespace EvdeRen.Logic
 {

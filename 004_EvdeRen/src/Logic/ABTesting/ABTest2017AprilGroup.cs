@@ -7,5 +7,9 @@ namespace Logic.ABTesting
         Standard = 1,
 
         ThreeMonth = 2,
+
+        B = 3,
+
+        Promopage = 4,
     }
 }

@@ -14,5 +14,9 @@ namespace Logic.Extensions
                 list.SafeAdd(item);
             }
         }
+
+        public static void SafeAdd<T>(this List<T> list, params T[] items){
+            list.SafeAdd((IEnumerable<T>)items);
+        }
     }
 }

@@ -21,6 +21,26 @@ namespace Logic.Extensions{
             }
         }
 
+        public static IEnumerable<AdditionalStatisticType> AvailableAdditionalStatistic(this StatisticType type){
+            switch (type){
+                case StatisticType.Expense:
+                case StatisticType.ExpenseTags:
+                case StatisticType.CategoryExpense:
+                case StatisticType.TagExpense:
+                    return new[] { AdditionalStatisticType.None, AdditionalStatisticType.Total, AdditionalStatisticType.Average, AdditionalStatisticType.Max, AdditionalStatisticType.Min, AdditionalStatisticType.Percents, AdditionalStatisticType.Budget };
+                case StatisticType.Income:
+                case StatisticType.IncomeTags:
+                case StatisticType.CategoryIncome:
+                case StatisticType.TagIncome:
+                case StatisticType.TagNeutral:
+                    return new[] { AdditionalStatisticType.None, AdditionalStatisticType.Total, AdditionalStatisticType.Average, AdditionalStatisticType.Max, AdditionalStatisticType.Min, AdditionalStatisticType.Percents };
+                case StatisticType.NetWorth:
+                    return new[] { AdditionalStatisticType.None, AdditionalStatisticType.Max, AdditionalStatisticType.Min };
+                default:
+                    return new[] { AdditionalStatisticType.None, AdditionalStatisticType.Total, AdditionalStatisticType.Average, AdditionalStatisticType.Max, AdditionalStatisticType.Min };
+            }
+        }
+
         public static string ToTitle(this AdditionalStatisticType type){
             switch (type){
                 case AdditionalStatisticType.Average:

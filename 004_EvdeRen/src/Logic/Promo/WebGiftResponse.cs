@@ -6,6 +6,8 @@ namespace Logic.Promo
         AlreadyOwned = 1,
         Error = 2,
         NoInternet = 3,
-        EmailExists = 4
+        EmailExists = 4,
+        Success = Ok,
+        EmailAlreadyExists = EmailExists
     }
 }

@@ -145,7 +145,7 @@ namespace EvdeRen.Droid.Gsm
 
             try
             {
-                IoCContainer.Container.Resolve<IAnalyticsService>().LogEvent(Logic.AnalyticEventEnum.PushReceived);
+                IoCContainer.Container.Resolve<IAnalyticsService>().LogEvent(EvdeRen.Logic.AnalyticEventEnum.PushReceived);
             }
             catch (System.Exception e)
             {

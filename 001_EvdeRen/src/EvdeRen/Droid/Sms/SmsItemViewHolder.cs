@@ -1,6 +1,7 @@
 using Android.Views;
 using Android.Widget;
 using Java.Lang;
+using Object = Java.Lang.Object;
 
 namespace EvdeRen.Droid.Sms
 {

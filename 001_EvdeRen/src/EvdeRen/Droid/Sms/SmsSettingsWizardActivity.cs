@@ -7,6 +7,7 @@ using EvdeRen.Data;
 using Android.Content.PM;
 using EvdeRen.Logic;
 using EvdeRen.Logic.Sms;
+using EvdeRen.Logic.Categories;
 
 namespace EvdeRen.Droid.Sms
 {

@@ -3,6 +3,7 @@ using Android.OS;
 using Android.Views;
 using AndroidX.Fragment.App;
 using Java.Lang;
+using Object = Java.Lang.Object;
 
 namespace EvdeRen.Droid.Sms
 {

@@ -8,7 +8,6 @@ using EvdeRen.Data;
 using EvdeRen.Logic;
 using EvdeRen.Logic.Services;
 using Evderen.Services.CommonLogic.Budgeting;
-using Evderen.Services.CommonLogic.Budgeting.Presentation;
 
 namespace EvdeRen.Droid.Widget
 {

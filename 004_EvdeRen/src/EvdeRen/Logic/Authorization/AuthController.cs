@@ -1,7 +1,6 @@
 namespace EvdeRen.Logic.Authorization
 {
     using System;
-    using Services.CommonLogic.Interfaces;
 
     using EvdeRen.Data.Common;
     using EvdeRen.Logic.Categories;
@@ -11,7 +10,6 @@ namespace EvdeRen.Logic.Authorization
 
     using Proto;
 
-    using Services.CommonLogic.License;
 
     public class AuthController : IAuthController
     {

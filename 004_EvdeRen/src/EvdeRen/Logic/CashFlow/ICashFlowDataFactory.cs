@@ -1,4 +1,4 @@
-using Evderen.Data.CashFlow;
+using Data.CashFlow;
 
 namespace Evderen.Logic.CashFlow
 {

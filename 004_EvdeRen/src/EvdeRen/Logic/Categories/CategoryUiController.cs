@@ -15,7 +15,7 @@ using Logic.Categories;
 using Logic.CashFlow;
 using Logic.EventBus;
 using Services.CommonLogic.Common;
-using ICategoryService = EvdeRen.Data.Categories.ICategoryService;
+using ICategoryService = EvdeRen.Logic.Categories.ICategoryService;
 using ITransactionService = Evderen.Logic.Transactions.Interfaces.ITransactionService;
 
 namespace EvdeRen.Logic.Categories
@@ -395,7 +395,7 @@ namespace EvdeRen.Logic.Categories
             if (destination.IsAccountType)
             {
                 destinationCategories = categoryService
-                    .GetAll()
+                    .GetAll(false)
                     .Where(c => c.IsAccountType && !c.IsParentExists);
             }
             else

@@ -1,4 +1,4 @@
-namespace EvdeRen.Logic.IoCContainer
+namespace EvdeRen.Logic
 {
     public interface IContainerAdapter
     {

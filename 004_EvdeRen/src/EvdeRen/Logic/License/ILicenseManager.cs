@@ -29,7 +29,7 @@ namespace EvdeRen.Logic.License
 
         void KillRestoredLicense();
 
-        void VerifyAsync(Action<Proto.VerifyCompletedEventArgs> onCompleted);
+        void VerifyAsync(Action<Proto.VerifyCompletedEventArgs> onCompleted = null);
 
         void CreateLicense(string productId);
 
@@ -49,5 +49,9 @@ namespace EvdeRen.Logic.License
         Unlimited,
 
         SixMonthly,
+
+        OrganizationAdmin,
+
+        YesPc,
     }
 }

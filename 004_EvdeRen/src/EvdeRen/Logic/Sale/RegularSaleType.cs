@@ -4,5 +4,6 @@ namespace EvdeRen.Logic.Sale
     {
         Default = 0,
         Promo = 1,
+        MayProCamera = 2,
     }
 }

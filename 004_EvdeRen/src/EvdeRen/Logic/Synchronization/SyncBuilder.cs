@@ -5,7 +5,6 @@ using EvdeRen.Data;
 using EvdeRen.Data.Common;
 using EvdeRen.Data.Tags;
 
-using Proto = Evderen.ServerClient.Protocol.Sync.Requests;
 using EvdeRen.Data.Transactions.RepeatingTransactions;
 
 namespace EvdeRen.Logic.Synchronization

@@ -1,6 +1,5 @@
 using Android.Util;
 using EvdeRen.Data.Feed;
-using Org.Apache.Http.Conn;
 using System;
 using System.Collections.Generic;
 

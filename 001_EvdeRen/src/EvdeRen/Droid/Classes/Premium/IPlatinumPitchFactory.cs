@@ -1,4 +1,4 @@
-using EvdeRen.Droid.Classes.Premium.TextFormatters;
+using EvdeRen.Droid.TextFormatters;
 using EvdeRen.Droid.Premium.InAppProviders;
 
 namespace EvdeRen.Droid.Classes.Premium

@@ -1,5 +1,6 @@
 using Android.App;
 using Android.Graphics;
+using Color = Android.Graphics.Color;
 using Android.Net;
 using Android.OS;
 using Android.Views;

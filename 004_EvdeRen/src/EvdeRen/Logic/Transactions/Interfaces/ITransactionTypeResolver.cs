@@ -4,6 +4,6 @@ namespace Evderen.Logic.Transactions.Interfaces
 {
     public interface ITransactionTypeResolver
     {
-        TransactionType Resolve(Category source, Category destination, bool isVirtual);
+        TransactionType Resolve(Category source, Category destination, bool isVirtual = false);
     }
 }

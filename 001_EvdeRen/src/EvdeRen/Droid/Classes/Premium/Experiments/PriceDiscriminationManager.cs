@@ -1,6 +1,5 @@
 namespace EvdeRen.Droid.Classes.Premium.Experiments
 {
-    using EvdeRen.Data.Premium;
     using EvdeRen.Logic;
     using EvdeRen.Purchases;
     using Debug = System.Diagnostics.Debug;

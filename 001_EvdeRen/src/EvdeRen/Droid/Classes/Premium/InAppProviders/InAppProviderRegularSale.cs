@@ -3,7 +3,6 @@ using Android.Content.PM;
 using Android.OS;
 using AndroidX.AppCompat.Widget;
 using EvdeRen.Data;
-using EvdeRen.Data.Premium;
 using EvdeRen.Logic;
 using EvdeRen.Logic.ABTesting;
 using EvdeRen.Purchases;

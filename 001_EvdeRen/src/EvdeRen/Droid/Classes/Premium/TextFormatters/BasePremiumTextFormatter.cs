@@ -6,6 +6,7 @@ using Android.App;
 using Android.BillingClient.Api;
 using Android.Content;
 using Android.Graphics;
+using Color = Android.Graphics.Color;
 using Android.Text;
 using Android.Text.Style;
 using Android.Widget;

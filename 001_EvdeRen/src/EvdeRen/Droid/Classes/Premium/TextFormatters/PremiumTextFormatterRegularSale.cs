@@ -98,5 +98,12 @@ namespace EvdeRen.Droid.Classes.Premium.TextFormatters
             FormatPremiumStrikeTextWithColor(context, spannable, text, startStrikeIndex, endStrikeIndex,
                 context.Resources.GetColor(Resource.Color.header_dark), context.Resources.GetColor(Resource.Color.header_dark));
         }
+
+        public string[] GetDiscountLabels(ICollection<ProductDetails> products, ProductId monthProductId, ProductId yearProductId)
+        {
+            var monthProduct = products.FirstOrDefault(p => p.ProductId == monthProductId.GetName());
+            var yearProduct = products.FirstOrDefault(p => p.ProductId == yearProductId.GetName());
+            return new[] { string.Empty, string.Format(Text.Current.Discount, GetDiscountPercent(monthProduct, yearProduct)), string.Empty };
+        }
     }
 }

@@ -4,7 +4,6 @@ using Android.Runtime;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
-using BalloonTypeface;
 using EvdeRen.Data;
 using EvdeRen.Logic;
 using EvdeRen.Premium;

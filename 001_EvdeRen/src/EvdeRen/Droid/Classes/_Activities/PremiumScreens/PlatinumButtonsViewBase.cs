@@ -8,7 +8,6 @@ using Android.Util;
 using Android.Views;
 using Android.Webkit;
 using Android.Widget;
-using BalloonTypeface;
 using EvdeRen.Data;
 using EvdeRen.Droid.Classes.Premium;
 using EvdeRen.Droid.Utils;
@@ -19,7 +18,6 @@ using Com.Lilarcor.Cheeseknife;
 using Java.Lang;
 using LogLevel = Android.Util.LogLevel;
 using Action = System.Action;
-using Logger = EvdeRen.Logic.Report.Logger;
 
 namespace EvdeRen.Droid.Classes._Activities.PremiumScreens
 {

@@ -3,7 +3,6 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using EvdeRen.Data;
-using EvdeRen.Data.Premium;
 using Com.Lilarcor.Cheeseknife;
 using Feed.Renderer;
 using Logic.Feed.Cards;

@@ -1,4 +1,4 @@
-namespace EvdeRen.Droid.Classes.Premium.TextFormatters
+namespace EvdeRen.Droid.TextFormatters
 {
     public interface IPlatinumTextFormatter
     {

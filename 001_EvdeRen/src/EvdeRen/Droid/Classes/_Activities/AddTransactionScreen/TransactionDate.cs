@@ -1,0 +1,9 @@
+namespace EvdeRen.Droid.Classes._Activities.AddTransactionScreen
+{
+    public enum TransactionDate
+    {
+        Now,
+        Yesterday,
+        UserSelected
+    }
+}

@@ -1,0 +1,10 @@
+namespace EvdeRen.Droid
+{
+    public class CoinAnimationView : ImageView
+    {
+        public CoinAnimationView(Context context) : base(context)
+        {
+            SetImageResource(Resource.Drawable.dollar_coin);
+        }
+    }
+}

@@ -1,0 +1,17 @@
+namespace EvdeRen.Droid
+{
+    public class CustomAutocompleteTextView : AutoCompleteTextView
+    {
+        public CustomAutocompleteTextView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
+        {
+        }
+
+        public CustomAutocompleteTextView(Context context) : base(context)
+        {
+        }
+
+        public CustomAutocompleteTextView(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+        }
+    }
+}

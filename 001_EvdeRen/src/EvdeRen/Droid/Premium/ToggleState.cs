@@ -1,0 +1,9 @@
+namespace EvdeRen.Droid.Premium
+{
+    public enum ToggleState
+    {
+        Left,
+        Middle,
+        Right
+    }
+}

@@ -1,0 +1,23 @@
+namespace EvdeRen.Droid
+{
+    public class ScrimInsetsFrameLayout : FrameLayout
+    {
+        public IOnInsetsCallback OnInsetsCallback { get; set; }
+
+        public ScrimInsetsFrameLayout(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
+        {
+        }
+
+        public ScrimInsetsFrameLayout(Context context) : base(context)
+        {
+        }
+
+        public ScrimInsetsFrameLayout(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+        }
+
+        public ScrimInsetsFrameLayout(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs, defStyle)
+        {
+        }
+    }
+}

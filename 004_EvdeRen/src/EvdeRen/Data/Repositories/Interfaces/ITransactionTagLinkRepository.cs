@@ -1,0 +1,8 @@
+namespace EvdeRen.Data.Repositories.Interfaces
+{
+    public interface ITransactionTagLinkRepository
+    {
+        void DeleteForTag(string tagUid);
+        void Clear();
+    }
+}

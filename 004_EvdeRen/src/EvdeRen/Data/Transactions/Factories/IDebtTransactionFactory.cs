@@ -1,0 +1,19 @@
+namespace EvdeRen.Data.Transactions.Factories
+{
+    public interface IDebtTransactionFactory
+    {
+        DebtPayment Create(string debtPaymentTransactionUid, string debtTransactionUid);
+    }
+
+    public class DebtTransactionFactory : IDebtTransactionFactory
+    {
+        public DebtPayment Create(string debtPaymentTransactionUid, string debtTransactionUid)
+        {
+            return new DebtPayment
+            {
+                DebtPaymentTransactionUid = debtPaymentTransactionUid,
+                DebtTransactionUid = debtTransactionUid
+            };
+        }
+    }
+}

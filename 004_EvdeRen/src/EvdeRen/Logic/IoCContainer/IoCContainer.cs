@@ -1,0 +1,7 @@
+namespace EvdeRen.Logic
+{
+    public static class IoCContainer
+    {
+        public static IContainerAdapter Container { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using Logic.RemoteConfig.Protocol;
+
+namespace Logic.RemoteConfig.States
+{
+    public class GetRemoteConfigState
+    {
+        public GetRemoteConfigUpdatesCompletedDelegate Callback { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Logic.Socials
+{
+    public class SocialAccount
+    {
+        public string Token { get; set; }
+
+        public SocialServiceType Type { get; set; }
+
+        public long ExpiredDate { get; set; }
+    }
+}

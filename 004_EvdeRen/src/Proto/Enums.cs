@@ -1,0 +1,35 @@
+// Proto: result enums of the responses that do not answer with Proto.Result.
+namespace Proto
+{
+    public enum ResultCode
+    {
+        SUCCESS = 0,
+        ERROR = 1
+    }
+
+    public enum RequestResult
+    {
+        Ok = 0,
+        Error = 1,
+        NotFound = 2
+    }
+
+    public enum CommandResultProto
+    {
+        SUCCESS = 0,
+        ERROR = 1
+    }
+}
+
+namespace Proto.API
+{
+    public enum Status
+    {
+        OK = 0,
+        ERROR = 1
+    }
+}
+
+namespace Proto.Startup
+{
+}

@@ -1,0 +1,27 @@
+// Stand-in for AndroidX.Core (ContextCompat, GravityCompat, ViewCompat).
+using Android.Content;
+using Android.Content.PM;
+using Android.Views;
+
+namespace AndroidX.Core.Content
+{
+    public class ContextCompat : Java.Lang.Object
+    {
+        public static Permission CheckSelfPermission(Context context, string permission) => context.CheckSelfPermission(permission);
+        public static int GetColor(Context context, int id) => context.Resources.GetColor(id);
+    }
+}
+
+namespace AndroidX.Core.View
+{
+    public sealed class GravityCompat : Java.Lang.Object
+    {
+        public const int Start = 8388611;
+        public const int End = 8388613;
+    }
+
+    public class ViewCompat : Java.Lang.Object
+    {
+        public static void SetElevation(Android.Views.View view, float elevation) { }
+    }
+}

@@ -1,0 +1,346 @@
+// Stand-in of the Android host: the phone's side of the stand-in (data folder, UI loop, activity stack, and what the
+// system shows or keeps: toasts, dialogs, notifications, alarms, the SMS inbox, broadcast receivers).
+using System.Reflection;
+using Android.App;
+using Android.Content;
+using Android.OS;
+
+namespace Android.Host;
+
+public static class Device
+{
+    static string _dataDir;
+    static string _resourcesDir;
+    static Type _resourceClass;
+    static readonly Queue<Action> _loop = new();
+    static readonly List<Activity> _activities = new();
+    static readonly List<(BroadcastReceiver Receiver, string[] Actions)> _receivers = new();
+
+    public static string DataDir
+    {
+        get => _dataDir ??= Path.GetFullPath(System.Environment.GetEnvironmentVariable("EVDEREN_DATA") ?? "phone-data");
+        set { _dataDir = Path.GetFullPath(value); Preferences.Clear(); }
+    }
+
+    public static string FilesDir => Folder("files");
+    public static string CacheDir => Folder("cache");
+    public static string ExternalStorageDir => Folder("sdcard");
+
+    static string Folder(string name)
+    {
+        var path = Path.Combine(DataDir, name);
+        Directory.CreateDirectory(path);
+        return path;
+    }
+
+    public static string ResourcesDir
+    {
+        get => _resourcesDir ??= Path.Combine(AppContext.BaseDirectory, "Resources");
+        set => _resourcesDir = value;
+    }
+
+    public static Type ResourceClass
+    {
+        get => _resourceClass ??= AppTypes().FirstOrDefault(t => t.FullName == "EvdeRen.Droid.Resource");
+        set => _resourceClass = value;
+    }
+
+    public static string PackageName { get; set; } = "com.torrovan.evderen.material";
+
+    public static Application Application { get; internal set; }
+
+    internal static readonly Dictionary<string, SharedPreferences> Preferences = new();
+
+    // The types of the app's own assemblies (everything loaded that is neither the framework nor this stand-in).
+    internal static IEnumerable<Type> AppTypes()
+    {
+        foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
+        {
+            var name = assembly.GetName().Name;
+            if (assembly == typeof(Device).Assembly || assembly.IsDynamic || name.StartsWith("System") || name.StartsWith("Microsoft")
+                || name.StartsWith("xunit") || name == "mscorlib" || name == "netstandard") continue;
+            Type[] types;
+            try { types = assembly.GetTypes(); }
+            catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
+            foreach (var t in types) yield return t;
+        }
+    }
+
+    // ---- the UI loop: RunOnUiThread, Handler.Post, View.Post and awaits on the UI thread queue here; the phone
+    // drains it after each command.
+
+    static int _uiThread;
+
+    public static void Post(Action action)
+    {
+        lock (_loop)
+        {
+            _loop.Enqueue(action);
+            Monitor.PulseAll(_loop);
+        }
+    }
+
+    // The calling thread becomes the phone's UI thread: awaits on it come back through the loop (unless the thread
+    // already has a context of its own, as a test runner's thread does).
+    public static void ClaimUiThread()
+    {
+        _uiThread = System.Environment.CurrentManagedThreadId;
+        if (SynchronizationContext.Current == null) SynchronizationContext.SetSynchronizationContext(new LoopContext());
+    }
+
+    internal static void ClaimUiThreadIfUnclaimed()
+    {
+        if (_uiThread == 0) ClaimUiThread();
+    }
+
+    public static bool OnUiThread => System.Environment.CurrentManagedThreadId == _uiThread;
+
+    internal static void RunOnUiThread(Action action)
+    {
+        if (OnUiThread) action();
+        else Post(action);
+    }
+
+    // Runs what is queued until the loop is empty and, when `quietMillis` is given, nothing more arrives for that long
+    // (work finishing on other threads posts back). Returns the number of actions run.
+    public static int Drain(int quietMillis = 0)
+    {
+        ClaimUiThread();
+        int ran = 0;
+        while (true)
+        {
+            Action next;
+            lock (_loop)
+            {
+                if (_loop.Count == 0 && (quietMillis <= 0 || !Monitor.Wait(_loop, quietMillis))) break;
+                if (_loop.Count == 0) continue;
+                next = _loop.Dequeue();
+            }
+            next();
+            ran++;
+        }
+        return ran;
+    }
+
+    sealed class LoopContext : SynchronizationContext
+    {
+        public override void Post(SendOrPostCallback d, object state) => Device.Post(() => d(state));
+
+        public override void Send(SendOrPostCallback d, object state)
+        {
+            if (OnUiThread) { d(state); return; }
+            using var done = new ManualResetEventSlim();
+            Device.Post(() => { try { d(state); } finally { done.Set(); } });
+            done.Wait();
+        }
+
+        public override SynchronizationContext CreateCopy() => this;
+    }
+
+    // ---- activities
+
+    public static IReadOnlyList<Activity> Activities => _activities;
+    public static Activity CurrentActivity => _activities.LastOrDefault(a => !a.IsDestroyed);
+
+    // Intents no activity of the app answers (a browser, a mail app, the store, the settings screen ...).
+    public static List<Intent> ExternalIntents { get; } = new();
+
+    internal static void StartActivity(Context from, Intent intent, int requestCode)
+    {
+        var caller = from as Activity;
+        Post(() => Launch(caller, new Intent(intent), requestCode));
+    }
+
+    static void Launch(Activity caller, Intent intent, int requestCode)
+    {
+        var type = intent.ComponentType;
+        if (type == null || !typeof(Activity).IsAssignableFrom(type))
+        {
+            ExternalIntents.Add(intent);
+            return;
+        }
+        var top = CurrentActivity;
+        var launchMode = type.GetCustomAttribute<ActivityAttribute>()?.LaunchMode ?? Content.PM.LaunchMode.Multiple;
+        var existing = _activities.LastOrDefault(a => a.GetType() == type && !a.IsFinishing);
+        bool clearTop = intent.Flags.HasFlag(ActivityFlags.ClearTop) || launchMode == Content.PM.LaunchMode.SingleTask || launchMode == Content.PM.LaunchMode.SingleInstance;
+        bool singleTop = intent.Flags.HasFlag(ActivityFlags.SingleTop) || launchMode != Content.PM.LaunchMode.Multiple;
+        if (existing != null && clearTop)
+        {
+            foreach (var above in _activities.Skip(_activities.IndexOf(existing) + 1).Reverse().ToList())
+                Destroy(above, deliverResult: false, resumeNext: false);
+            if (!singleTop) Destroy(existing, deliverResult: false, resumeNext: false);
+        }
+        if (existing != null && !existing.IsDestroyed && existing == CurrentActivity && singleTop)
+        {
+            if (existing.IsResumed) existing.PerformPause();
+            existing.Intent = intent;
+            if (!existing.IsStarted) existing.PerformStart();
+            existing.PerformResume();
+            return;
+        }
+
+        top = CurrentActivity;
+        if (top is { IsResumed: true }) top.PerformPause();
+        var activity = (Activity)Activator.CreateInstance(type, true);
+        activity.Attach(caller, intent, requestCode);
+        _activities.Add(activity);
+        activity.PerformCreate();
+        if (activity.IsFinishing)
+        {
+            Destroy(activity, deliverResult: true);
+            return;
+        }
+        activity.PerformStart();
+        activity.PerformResume();
+        if (top != null && !top.IsDestroyed) top.PerformStop();
+    }
+
+    internal static void Finish(Activity activity) => Post(() => { if (!activity.IsDestroyed) Destroy(activity, deliverResult: true); });
+
+    static void Destroy(Activity activity, bool deliverResult, bool resumeNext = true)
+    {
+        bool wasTop = activity == CurrentActivity;
+        if (activity.IsResumed) activity.PerformPause();
+        _activities.Remove(activity);
+        var caller = activity.Caller;
+        if (deliverResult && activity.RequestCode >= 0 && caller != null && !caller.IsDestroyed)
+            caller.PerformActivityResult(activity.RequestCode, activity.ResultCode, activity.ResultData);
+        var next = CurrentActivity;
+        if (wasTop && resumeNext && next != null)
+        {
+            if (!next.IsStarted) next.PerformStart();
+            if (!next.IsResumed) next.PerformResume();
+        }
+        if (activity.IsStarted) activity.PerformStop();
+        activity.PerformDestroy();
+    }
+
+    // `back`: cancels the open dialog, else the activity's own OnBackPressed (which finishes it unless overridden).
+    public static void Back()
+    {
+        if (OpenDialog is { } dialog) dialog.Cancel();
+        else CurrentActivity?.OnBackPressed();
+    }
+
+    // ---- services
+
+    static readonly Dictionary<Type, Service> _services = new();
+    static int _startId;
+
+    internal static ComponentName StartService(Context from, Intent intent)
+    {
+        var type = intent.ComponentType;
+        if (type == null || !typeof(Service).IsAssignableFrom(type)) return null;
+        Post(() =>
+        {
+            if (!_services.TryGetValue(type, out var service) || service.Stopped)
+            {
+                service = (Service)Activator.CreateInstance(type, true);
+                _services[type] = service;
+                service.PerformCreate();
+            }
+            service.PerformStartCommand(new Intent(intent), ++_startId);
+        });
+        return new ComponentName(from, type.FullName);
+    }
+
+    // ---- broadcasts: receivers declared with [BroadcastReceiver]+[IntentFilter], or registered at run time.
+
+    public static void RegisterReceiver(BroadcastReceiver receiver, params string[] actions) => _receivers.Add((receiver, actions));
+
+    public static void UnregisterReceiver(BroadcastReceiver receiver) => _receivers.RemoveAll(r => r.Receiver == receiver);
+
+    public static int SendBroadcast(Intent intent)
+    {
+        var context = (Context)Application ?? Android.App.Application.Context;
+        var targets = new List<BroadcastReceiver>();
+        var explicitType = intent.ComponentType;
+        if (explicitType != null)
+        {
+            if (typeof(BroadcastReceiver).IsAssignableFrom(explicitType)) targets.Add((BroadcastReceiver)Activator.CreateInstance(explicitType, true));
+        }
+        else if (intent.Action != null)
+        {
+            foreach (var type in AppTypes().Where(t => typeof(BroadcastReceiver).IsAssignableFrom(t) && !t.IsAbstract
+                         && t.GetCustomAttribute<BroadcastReceiverAttribute>() != null))
+                if (type.GetCustomAttributes<IntentFilterAttribute>().Any(f => f.Actions.Contains(intent.Action)))
+                    targets.Add((BroadcastReceiver)Activator.CreateInstance(type, true));
+            targets.AddRange(_receivers.Where(r => r.Actions.Contains(intent.Action)).Select(r => r.Receiver));
+        }
+        foreach (var receiver in targets) receiver.OnReceive(context, new Intent(intent));
+        return targets.Count;
+    }
+
+    // ---- what the system shows
+
+    public static List<string> Toasts { get; } = new();
+    public static List<Dialog> Dialogs { get; } = new();
+    public static Dialog OpenDialog => Dialogs.LastOrDefault(d => d.IsShowing);
+
+    // `dialog <button-text>`: clicks the open dialog's view that shows that text.
+    public static bool PressDialogButton(string text) => OpenDialog?.PressButton(text) ?? false;
+
+    public static Dictionary<int, Notification> Notifications { get; } = new();
+
+    public static List<Alarm> Alarms { get; } = new();
+
+    public static long Now => DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+
+    // `alarm`: fires the alarms due at `nowMillis` (default: now), delivering their PendingIntents.
+    public static int FireAlarms(long? nowMillis = null)
+    {
+        var now = nowMillis ?? Now;
+        List<Alarm> due;
+        lock (Alarms)
+        {
+            due = Alarms.Where(a => a.TriggerAtMillis <= now).ToList();
+            Alarms.RemoveAll(due.Contains);
+        }
+        foreach (var alarm in due) alarm.Operation.Send();
+        Drain();
+        return due.Count;
+    }
+
+    // ---- SMS
+
+    public const string SmsReceivedAction = "android.provider.Telephony.SMS_RECEIVED";
+
+    public static List<InboxSms> SmsInbox { get; } = new();
+
+    // A received SMS: it joins the inbox and reaches the receivers of SMS_RECEIVED with its PDUs in the "pdus" extra.
+    public static int DeliverSms(string sender, string text)
+    {
+        var date = Now;
+        SmsInbox.Add(new InboxSms(SmsInbox.Count + 1, sender, text, date));
+        var pdus = Telephony.SmsMessage.ToPdus(sender, text);
+        var extras = new Bundle();
+        extras.PutObject("pdus", new Runtime.JavaArray(pdus));
+        extras.PutString("format", "3gpp");
+        var intent = new Intent(SmsReceivedAction);
+        intent.PutExtras(extras);
+        var count = SendBroadcast(intent);
+        Drain();
+        return count;
+    }
+
+    // Forgets everything the device holds in memory (a new stand-in instance); the data folder stays as it is.
+    public static void Reset()
+    {
+        lock (_loop) _loop.Clear();
+        _activities.Clear();
+        _receivers.Clear();
+        _services.Clear();
+        Preferences.Clear();
+        Toasts.Clear();
+        Dialogs.Clear();
+        Notifications.Clear();
+        Alarms.Clear();
+        SmsInbox.Clear();
+        ExternalIntents.Clear();
+        Application = null;
+    }
+}
+
+public sealed record Alarm(AlarmType Type, long TriggerAtMillis, PendingIntent Operation);
+
+public sealed record InboxSms(long Id, string Address, string Body, long Date);

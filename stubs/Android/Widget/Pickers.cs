@@ -1,0 +1,72 @@
+// Stand-in for Android.Widget.NumberPicker and DatePicker (Mono.Android): values kept; changes raise the picker's event or listener.
+using Android.Content;
+using Android.Util;
+
+namespace Android.Widget;
+
+public class NumberPicker : LinearLayout
+{
+    int _value;
+
+    public NumberPicker(Context context) : base(context) { }
+    public NumberPicker(Context context, IAttributeSet attrs) : base(context, attrs) { }
+
+    public event EventHandler<ValueChangeEventArgs> ValueChanged;
+
+    public int MinValue { get; set; }
+    public int MaxValue { get; set; }
+    public string[] DisplayedValues { get; private set; }
+    public void SetDisplayedValues(string[] displayedValues) => DisplayedValues = displayedValues;
+
+    public int Value
+    {
+        get => _value;
+        set => _value = Math.Clamp(value, MinValue, Math.Max(MinValue, MaxValue));
+    }
+
+    // the user turning the wheel to `value`
+    public void Pick(int value)
+    {
+        int old = _value;
+        Value = value;
+        if (old != _value) ValueChanged?.Invoke(this, new ValueChangeEventArgs(this, old, _value));
+    }
+
+    public class ValueChangeEventArgs : EventArgs
+    {
+        public ValueChangeEventArgs(NumberPicker picker, int oldVal, int newVal) { Picker = picker; OldVal = oldVal; NewVal = newVal; }
+        public NumberPicker Picker { get; }
+        public int OldVal { get; }
+        public int NewVal { get; }
+    }
+}
+
+public class DatePicker : FrameLayout
+{
+    IOnDateChangedListener _listener;
+
+    public DatePicker(Context context) : base(context) { }
+    public DatePicker(Context context, IAttributeSet attrs) : base(context, attrs) { }
+
+    public int Year { get; private set; }
+    public int Month { get; private set; }
+    public int DayOfMonth { get; private set; }
+
+    public void Init(int year, int monthOfYear, int dayOfMonth, IOnDateChangedListener onDateChangedListener)
+    {
+        Year = year; Month = monthOfYear; DayOfMonth = dayOfMonth;
+        _listener = onDateChangedListener;
+    }
+
+    public void UpdateDate(int year, int month, int dayOfMonth)
+    {
+        if (year == Year && month == Month && dayOfMonth == DayOfMonth) return;
+        Year = year; Month = month; DayOfMonth = dayOfMonth;
+        _listener?.OnDateChanged(this, year, month, dayOfMonth);
+    }
+
+    public interface IOnDateChangedListener
+    {
+        void OnDateChanged(DatePicker view, int year, int monthOfYear, int dayOfMonth);
+    }
+}

@@ -1,0 +1,310 @@
+// Plays the phone's part: launches the app on the Android stand-in, turns each command line into what a user (or the
+// system: an SMS, a push, an alarm, another app's intent) does on the phone, and prints the screen after it.
+using System.Reflection;
+using System.Text;
+using System.Text.Json;
+using Android.App;
+using Android.Content;
+using Android.Host;
+using Android.Views;
+using Android.Widget;
+using AndroidX.AppCompat.App;
+using AndroidX.RecyclerView.Widget;
+using AndroidX.ViewPager.Widget;
+using EvdeRen.Droid;
+
+namespace Phone;
+
+public sealed class Handset
+{
+    const string Help = "commands: screen | tap <id-name|text> | longtap <id-name|text> | type <id-name> <text> | item <list-id-name> <n> | back"
+        + " | dialog <button-text> | start <ActivityClass> [key=value ...] | sms <sender> <text> | push <json> | alarm | notifications | quit";
+
+    readonly TextWriter _out;
+    readonly Dictionary<int, string> _idNames = new();
+    readonly Dictionary<string, int> _ids = new(StringComparer.OrdinalIgnoreCase);
+    readonly Dictionary<int, Notification> _shownNotifications = new();
+    int _shownToasts;
+
+    public Handset(TextWriter output)
+    {
+        _out = output;
+        foreach (var f in typeof(EvdeRen.Droid.Resource.Id).GetFields(BindingFlags.Public | BindingFlags.Static).Where(f => f.FieldType == typeof(int)))
+        {
+            var id = (int)f.GetValue(null);
+            _idNames.TryAdd(id, f.Name);
+            _ids[f.Name] = id;
+        }
+    }
+
+    // How long the phone waits for the app to go quiet after a command (work on other threads posts back to the UI loop).
+    public int QuietMillis { get; set; } = 1200;
+
+    public Activity CurrentActivity => Device.CurrentActivity;
+
+    // A new start of the phone: the stand-in forgets what it held in memory, the data folder stays.
+    public void Start(string dataDir)
+    {
+        Device.Reset();
+        Device.DataDir = dataDir;
+        var app = new CKApp();
+        app.OnCreate();
+        var launch = new Intent(app, typeof(LauncherActivity));
+        launch.SetAction("android.intent.action.MAIN");
+        app.StartActivity(launch);
+        // the launcher runs the app's own start on a thread of its own: wait until it hands over to a screen
+        var until = DateTime.UtcNow.AddSeconds(60);
+        do Guard(Settle); while (CurrentActivity is LauncherActivity && DateTime.UtcNow < until);
+        PrintScreen();
+    }
+
+    public void Run(TextReader input)
+    {
+        string line;
+        while ((line = input.ReadLine()) != null)
+            if (!Execute(line)) break;
+    }
+
+    // Runs one command and prints the screen; false once the phone is told to quit.
+    public bool Execute(string line)
+    {
+        line = line.Trim();
+        if (line.Length == 0 || line.StartsWith('#')) return true;
+        var (command, rest) = Split(line);
+        if (command == "quit" || command == "exit") return false;
+        _out.WriteLine("> " + line);
+        Guard(() =>
+        {
+            Device.Drain();
+            if (!Perform(command.ToLowerInvariant(), rest)) _out.WriteLine(Help);
+            Settle();
+        });
+        PrintScreen();
+        return true;
+    }
+
+    // What the app throws on the UI thread is shown, with its stack on stderr; the phone goes on.
+    void Guard(Action action)
+    {
+        try
+        {
+            action();
+        }
+        catch (Exception e)
+        {
+            _out.WriteLine($"! {e.GetType().Name}: {e.Message}");
+            Console.Error.WriteLine(e);
+        }
+    }
+
+    bool Perform(string command, string rest)
+    {
+        switch (command)
+        {
+            case "screen":
+                return true;
+            case "tap":
+            case "longtap":
+            {
+                var view = Find(rest);
+                if (view == null) return Say($"no view '{rest}' on the screen");
+                if (command == "longtap") return Say(view.PerformLongClick() ? null : "(the long tap did nothing)");
+                view.DispatchTouchEvent(MotionEvent.Obtain(0, 0, MotionEventActions.Down, 0, 0, 0));
+                view.DispatchTouchEvent(MotionEvent.Obtain(0, 0, MotionEventActions.Up, 0, 0, 0));
+                return true;
+            }
+            case "type":
+            {
+                var (name, text) = Split(rest);
+                if (Find(name) is not TextView field) return Say($"no text field '{name}' on the screen");
+                field.RequestFocus();
+                field.Text = Unquote(text);
+                return true;
+            }
+            case "item":
+            {
+                var (name, n) = Split(rest);
+                if (!int.TryParse(n, out var position)) return false;
+                return Say(Find(name) switch
+                {
+                    AdapterView list when list.GetChildAt(position) is View row => list.PerformItemClick(row, position, ItemId(list, position)) ? null : "(nothing answers the item click)",
+                    RecyclerView recycler when recycler.FindViewHolderForAdapterPosition(position) is { } holder => holder.ItemView.PerformClick() ? null : "(the row does nothing)",
+                    ViewPager pager => Swipe(pager, position),
+                    null => $"no list '{name}' on the screen",
+                    _ => $"'{name}' has no row {position}",
+                });
+            }
+            case "back":
+                if (Device.OpenDialog is { } open) open.Cancel();
+                else Device.Back();
+                return true;
+            case "dialog":
+                return Say(Device.PressDialogButton(Unquote(rest)) ? null : $"no button '{rest}' in an open dialog");
+            case "start":
+                return StartIntent(rest);
+            case "sms":
+            {
+                var (sender, text) = Split(rest);
+                return Say($"SMS delivered to {Device.DeliverSms(sender, Unquote(text))} receiver(s)");
+            }
+            case "push":
+                return Say($"push delivered to {Device.SendBroadcast(PushIntent(rest))} receiver(s)");
+            case "alarm":
+                return Say($"{Device.FireAlarms()} alarm(s) fired");
+            case "notifications":
+                lock (Device.Notifications)
+                    foreach (var n in Device.Notifications) _out.WriteLine($"notification {n.Key}: {n.Value}");
+                return true;
+            default:
+                return false;
+        }
+    }
+
+    bool Say(string message)
+    {
+        if (message != null) _out.WriteLine(message);
+        return true;
+    }
+
+    static long ItemId(AdapterView list, int position) =>
+        list is ListView { Adapter: { } adapter } && position < adapter.Count ? adapter.GetItemId(position) : position;
+
+    static string Swipe(ViewPager pager, int position)
+    {
+        pager.Swipe(position);
+        return null;
+    }
+
+    // `start`: an intent naming an activity of the app, as another app or a notification would send it
+    bool StartIntent(string rest)
+    {
+        var parts = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        if (parts.Length == 0) return false;
+        var type = typeof(CKApp).Assembly.GetTypes().FirstOrDefault(t => t.Name == parts[0] && typeof(Activity).IsAssignableFrom(t) && !t.IsAbstract);
+        if (type == null) return Say($"no activity '{parts[0]}' in the app");
+        var intent = new Intent(Android.App.Application.Context, type);
+        intent.AddFlags(ActivityFlags.NewTask);
+        foreach (var extra in parts.Skip(1))
+        {
+            var eq = extra.IndexOf('=');
+            if (eq <= 0) return Say($"extra '{extra}' is not key=value");
+            var (key, value) = (extra[..eq], extra[(eq + 1)..]);
+            if (int.TryParse(value, out var i)) intent.PutExtra(key, i);
+            else if (bool.TryParse(value, out var b)) intent.PutExtra(key, b);
+            else intent.PutExtra(key, value);
+        }
+        Android.App.Application.Context.StartActivity(intent);
+        return true;
+    }
+
+    // `push`: what Google Play services hands the app's receiver: the message's fields as string extras
+    static Intent PushIntent(string json)
+    {
+        var intent = new Intent("com.google.android.c2dm.intent.RECEIVE");
+        using var doc = JsonDocument.Parse(json);
+        foreach (var p in doc.RootElement.EnumerateObject())
+            intent.PutExtra(p.Name, p.Value.ValueKind == JsonValueKind.String ? p.Value.GetString() : p.Value.GetRawText());
+        intent.PutExtra("from", "gcm");
+        return intent;
+    }
+
+    void Settle() => Device.Drain(QuietMillis);
+
+    // ---- finding views: the open dialog first (it is on top), then the activity's action bar and content
+
+    IEnumerable<View> Roots()
+    {
+        if (Device.OpenDialog is { } dialog) yield return dialog.Window.DecorView;
+        if (CurrentActivity is AppCompatActivity { SupportActionBar.CustomView: { } bar }) yield return bar;
+        if (CurrentActivity is { } activity) yield return activity.Window.DecorView;
+    }
+
+    // By id name, else by the text a shown view displays.
+    public View Find(string nameOrText)
+    {
+        nameOrText = Unquote(nameOrText);
+        _ids.TryGetValue(nameOrText.TrimStart('#'), out var id);
+        foreach (var root in Roots())
+        {
+            var found = Walk(root).FirstOrDefault(v => id != 0 && v.Id == id)
+                ?? Walk(root).FirstOrDefault(v => v is TextView t && string.Equals(t.Text, nameOrText, StringComparison.OrdinalIgnoreCase));
+            if (found != null) return found;
+        }
+        return null;
+    }
+
+    static IEnumerable<View> Walk(View view)
+    {
+        if (view.Visibility != ViewStates.Visible) yield break;
+        yield return view;
+        if (view is ViewGroup group)
+            for (int i = 0; i < group.ChildCount; i++)
+                foreach (var v in Walk(group.GetChildAt(i)))
+                    yield return v;
+    }
+
+    // ---- the screen
+
+    public void PrintScreen()
+    {
+        var s = new StringBuilder();
+        var activity = CurrentActivity;
+        if (activity == null) s.AppendLine("== (no activity: the home screen)");
+        else
+        {
+            var title = (activity as AppCompatActivity)?.SupportActionBar.Title;
+            s.AppendLine("== " + activity.GetType().Name + (string.IsNullOrEmpty(title) ? "" : $" \"{title}\""));
+            if (activity is AppCompatActivity { SupportActionBar.CustomView: { } bar }) Tree(s, bar, 1);
+            Children(s, activity.Window.DecorView, 1);
+        }
+        if (Device.OpenDialog is { } dialog)
+        {
+            s.AppendLine("-- dialog " + dialog.GetType().Name);
+            Children(s, dialog.Window.DecorView, 1);
+        }
+        lock (Device.Toasts)
+        {
+            foreach (var toast in Device.Toasts.Skip(_shownToasts)) s.AppendLine($"-- toast: {toast}");
+            _shownToasts = Device.Toasts.Count;
+        }
+        lock (Device.Notifications)
+            foreach (var n in Device.Notifications.Where(n => !_shownNotifications.TryGetValue(n.Key, out var seen) || seen != n.Value).ToList())
+            {
+                s.AppendLine($"-- notification {n.Key}: {n.Value}");
+                _shownNotifications[n.Key] = n.Value;
+            }
+        _out.Write(s.ToString());
+        _out.Flush();
+    }
+
+    void Children(StringBuilder s, View view, int depth)
+    {
+        if (view is ViewGroup group)
+            for (int i = 0; i < group.ChildCount; i++) Tree(s, group.GetChildAt(i), depth);
+    }
+
+    void Tree(StringBuilder s, View view, int depth)
+    {
+        s.Append(' ', depth * 2).Append(view.GetType().Name);
+        if (_idNames.TryGetValue(view.Id, out var name)) s.Append(" #").Append(name);
+        if (view is TextView text) s.Append(" \"").Append(text.Text?.Replace("\n", "\\n")).Append('"');
+        if (view is ICheckable checkable) s.Append(checkable.Checked ? " [x]" : " [ ]");
+        if (view is ViewPager { Adapter: { } pages } pager) s.Append($" page {pager.CurrentItem + 1}/{pages.Count}");
+        if (!view.Enabled) s.Append(" (disabled)");
+        if (view.Visibility != ViewStates.Visible)
+        {
+            s.AppendLine(" (hidden)");
+            return;
+        }
+        s.AppendLine();
+        Children(s, view, depth + 1);
+    }
+
+    static (string, string) Split(string text)
+    {
+        var i = text.IndexOf(' ');
+        return i < 0 ? (text, "") : (text[..i], text[(i + 1)..].Trim());
+    }
+
+    static string Unquote(string text) => text.Length >= 2 && text[0] == '"' && text[^1] == '"' ? text[1..^1] : text;
+}
