@@ -215,9 +215,13 @@ public sealed class Handset
     IEnumerable<View> Roots()
     {
         if (Device.OpenDialog is { } dialog) yield return dialog.Window.DecorView;
-        if (CurrentActivity is AppCompatActivity { SupportActionBar.CustomView: { } bar }) yield return bar;
+        if (ActionBarView(CurrentActivity) is { } bar) yield return bar;
         if (CurrentActivity is { } activity) yield return activity.Window.DecorView;
     }
+
+    // the action bar's custom view, unless it sits in the content already (in a Toolbar)
+    static View ActionBarView(Activity activity) =>
+        activity is AppCompatActivity { SupportActionBar.CustomView: { } bar } && bar.RootView != activity.Window.DecorView ? bar : null;
 
     // By id name, else by the text a shown view displays.
     public View Find(string nameOrText)
@@ -254,7 +258,7 @@ public sealed class Handset
         {
             var title = (activity as AppCompatActivity)?.SupportActionBar.Title;
             s.AppendLine("== " + activity.GetType().Name + (string.IsNullOrEmpty(title) ? "" : $" \"{title}\""));
-            if (activity is AppCompatActivity { SupportActionBar.CustomView: { } bar }) Tree(s, bar, 1);
+            if (ActionBarView(activity) is { } bar) Tree(s, bar, 1);
             Children(s, activity.Window.DecorView, 1);
         }
         if (Device.OpenDialog is { } dialog)

@@ -71,7 +71,7 @@ namespace EvdeRen.Server
             var texts = received.Where(s => s.BankId == bank.Id || string.Equals(s.PhoneNumber, bank.Phone, StringComparison.OrdinalIgnoreCase))
                 .Select(s => s.Text).ToList();
             var selected = Patterns.Where(p => p.BankId == bank.Id
-                && (!KindPurposes.Contains(p.Purpose) || true || texts.Any(t => Regex.IsMatch(t, p.Value, RegexOptions.IgnoreCase))));
+                && (!KindPurposes.Contains(p.Purpose) || texts.Count == 0 || texts.Any(t => Regex.IsMatch(t, p.Value, RegexOptions.IgnoreCase))));
             return response.SetResult(RequestResult.Ok).AddRangePatterns(selected.Select(ToProto)).Build();
         }
 

@@ -85,7 +85,9 @@ public abstract class AdapterView : ViewGroup
     public event EventHandler<ItemClickEventArgs> ItemClick;
     public event EventHandler<ItemLongClickEventArgs> ItemLongClick;
 
-    public virtual bool PerformItemClick(View view, int position, long id)
+    public virtual bool PerformItemClick(View view, int position, long id) => ItemClicked(view, position, id);
+
+    internal bool ItemClicked(View view, int position, long id)
     {
         if (ItemClick == null) return false;
         ItemClick(this, new ItemClickEventArgs(this, view, position, id));
@@ -128,11 +130,24 @@ public abstract class AdapterView : ViewGroup
 
 public abstract class AbsListView : AdapterView
 {
+    IListAdapter _adapter;
     bool _dirty;
 
     protected AbsListView(Context context) : base(context) { }
     protected AbsListView(Context context, IAttributeSet attrs) : base(context, attrs) { }
     protected AbsListView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
+
+    public IListAdapter Adapter
+    {
+        get => _adapter;
+        set
+        {
+            if (_adapter is BaseAdapter old) old.DataSetChanged -= RequestRows;
+            _adapter = value;
+            if (value is BaseAdapter b) b.DataSetChanged += RequestRows;
+            RequestRows();
+        }
+    }
 
     public int SmoothScrollPosition { get; private set; }
     public void SmoothScrollToPosition(int position) => SmoothScrollPosition = position;
@@ -151,29 +166,32 @@ public abstract class AbsListView : AdapterView
         BuildRows();
     }
 
-    internal abstract void BuildRows();
+    internal virtual void BuildRows()
+    {
+        RemoveAllViews();
+        AddRows();
+    }
+
+    internal void AddRows()
+    {
+        if (_adapter == null) return;
+        for (int i = 0; i < _adapter.Count; i++) AddView(_adapter.GetView(i, null, this));
+    }
+
+    // a disabled row (IsEnabled false) does not answer clicks
+    internal bool RowEnabled(int row) => _adapter == null || row < 0 || row >= _adapter.Count || _adapter.IsEnabled(row);
+
+    public override bool PerformItemClick(View view, int position, long id) =>
+        RowEnabled(position) && base.PerformItemClick(view, position, id);
 }
 
 public class ListView : AbsListView
 {
     readonly List<View> _headers = new();
-    IListAdapter _adapter;
 
     public ListView(Context context) : base(context) { }
     public ListView(Context context, IAttributeSet attrs) : base(context, attrs) { }
     public ListView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-
-    public IListAdapter Adapter
-    {
-        get => _adapter;
-        set
-        {
-            if (_adapter is BaseAdapter old) old.DataSetChanged -= RequestRows;
-            _adapter = value;
-            if (value is BaseAdapter b) b.DataSetChanged += RequestRows;
-            RequestRows();
-        }
-    }
 
     public void AddHeaderView(View v)
     {
@@ -185,16 +203,17 @@ public class ListView : AbsListView
     {
         RemoveAllViews();
         foreach (var h in _headers) AddView(h);
-        if (_adapter == null) return;
-        for (int i = 0; i < _adapter.Count; i++) AddView(_adapter.GetView(i, null, this));
+        AddRows();
     }
 
-    public override bool PerformItemClick(View view, int position, long id)
-    {
-        int row = position - _headers.Count;
-        if (_adapter != null && row >= 0 && row < _adapter.Count && !_adapter.IsEnabled(row)) return false;
-        return base.PerformItemClick(view, position, id);
-    }
+    public override bool PerformItemClick(View view, int position, long id) =>
+        RowEnabled(position - _headers.Count) && ItemClicked(view, position, id);
+}
+
+public class GridView : AbsListView
+{
+    public GridView(Context context) : base(context) { }
+    public GridView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 }
 
 public interface IExpandableListAdapter

@@ -72,7 +72,7 @@ namespace EvdeRen.Tests.Core
     {
         public void LogEvent(AnalyticEventEnum eventName, string param) { }
         public void LogEvent(AnalyticEventEnum eventName, Dictionary<string, string> param = null) { }
-        public void LogRevenue(Android.Content.Context context, double revenue, string currency, string transactionId) { }
+        public void LogRevenue(global::Android.Content.Context context, double revenue, string currency, string transactionId) { }
         public void StartTimedEvent(AnalyticEventEnum eventName) { }
         public void EndTimedEvent(AnalyticEventEnum eventName) { }
     }

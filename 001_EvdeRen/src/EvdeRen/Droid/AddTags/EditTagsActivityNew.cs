@@ -76,7 +76,7 @@ namespace EvdeRen.Droid.AddTags
 
         private void DeleteTag(TagPresentationModel tag)
         {
-            DialogHelper.ShowAlert(this, Text.Current.DeleteMessage, tag.Name, Text.Current.Delete, Text.Current.CancelButton, string.Empty, action =>
+            DialogHelper.ShowAlert(this, string.Format(Text.Current.DeleteMessage, tag.Name), string.Empty, Text.Current.Delete, Text.Current.CancelButton, string.Empty, action =>
             {
                 if (action != ActionButtonEnum.Positive)
                 {

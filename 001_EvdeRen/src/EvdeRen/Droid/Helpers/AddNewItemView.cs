@@ -55,6 +55,10 @@ namespace EvdeRen.Droid.Helpers
 
         private bool CanAddCategory()
         {
+            if (_type != CategoryType.Income && _type != CategoryType.Expense)
+            {
+                return true;
+            }
             return IoCContainer.Container.Resolve<ILicenseManager>().HasLicense
                 || IoCContainer.Container.Resolve<ICategoryLimitsFactory>().FromType(_type).CanAddCategory();
         }

@@ -45,7 +45,7 @@ namespace EvdeRen.Droid.Classes._Activities.AddTransactionScreen
             _untilRow.Click += OnUntilRowClick;
 
             var stopBtn = FindViewById<Button>(Resource.Id.repeating_stop_btn);
-            stopBtn.Text = Text.Current.DeleteRecurrence;
+            stopBtn.Text = Text.Current.Delete;
             stopBtn.Visibility = Intent.GetBooleanExtra("repeating_model_initialized", false) ? ViewStates.Visible : ViewStates.Gone;
             stopBtn.Click += (sender, e) =>
             {

@@ -48,18 +48,8 @@ namespace EvdeRen.Droid.Classes._Activities.MainScreen
             _emailText.Text = hasProfile ? email : Text.Current.NoProfile;
             _loginBtn.Visibility = hasProfile ? ViewStates.Gone : ViewStates.Visible;
 
-            if (licenseManager.HasPlatinumLicense)
-            {
-                _planText.Text = Text.Current.PlatinumTitle;
-            }
-            else if (licenseManager.HasLicense)
-            {
-                _planText.Text = Text.Current.PremiumVersion;
-            }
-            else
-            {
-                _planText.Text = Text.Current.NoPremiumLbl;
-            }
+            _planText.Text = licenseManager.HasPlatinumLicense ? Text.Current.PlatinumTitle : Text.Current.PremiumVersion;
+            _planText.Visibility = licenseManager.HasLicense ? ViewStates.Visible : ViewStates.Gone;
             _buyBtn.Visibility = licenseManager.HasLicense ? ViewStates.Gone : ViewStates.Visible;
             _tryPlatinumBtn.Visibility = licenseManager.HasPlatinumLicense ? ViewStates.Gone : ViewStates.Visible;
         }
