@@ -71,19 +71,21 @@ internal sealed class SharedPreferences : Java.Lang.Object, ISharedPreferences
 
     bool Save()
     {
-        XElement root;
+        // one writer at a time, with the latest values (commits come from several threads)
         lock (_values)
-            root = new XElement("map", _values.OrderBy(p => p.Key, StringComparer.Ordinal).Select(p => p.Value switch
+        {
+            var root = new XElement("map", _values.OrderBy(p => p.Key, StringComparer.Ordinal).Select(p => p.Value switch
             {
                 bool b => new XElement("boolean", new XAttribute("name", p.Key), new XAttribute("value", b ? "true" : "false")),
                 int i => new XElement("int", new XAttribute("name", p.Key), new XAttribute("value", i.ToString(CultureInfo.InvariantCulture))),
                 long l => new XElement("long", new XAttribute("name", p.Key), new XAttribute("value", l.ToString(CultureInfo.InvariantCulture))),
                 _ => new XElement("string", new XAttribute("name", p.Key), (string)p.Value),
             }));
-        Directory.CreateDirectory(Path.GetDirectoryName(_file));
-        var temp = _file + ".tmp";
-        new XDocument(root).Save(temp);
-        File.Move(temp, _file, true);
+            Directory.CreateDirectory(Path.GetDirectoryName(_file));
+            var temp = _file + ".tmp";
+            new XDocument(root).Save(temp);
+            File.Move(temp, _file, true);
+        }
         return true;
     }
 

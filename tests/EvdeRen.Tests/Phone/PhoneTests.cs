@@ -13,35 +13,30 @@ namespace EvdeRen.Tests.Phone
         [Fact]
         public void FirstStartReachesTheMainScreenThroughWelcomeAndOnboarding()
         {
-            var data = Path.Combine(Path.GetTempPath(), "evderen-phone-" + Guid.NewGuid().ToString("N"));
+            // under the test's output, emptied before the run (the app's timers may still write after the test ends)
+            var data = Path.Combine(AppContext.BaseDirectory, "phone-test-data");
+            if (Directory.Exists(data)) Directory.Delete(data, true);
             var screen = new StringWriter();
             var phone = new Handset(screen) { QuietMillis = 600 };
-            try
-            {
-                phone.Start(data);
-                Assert.IsType<SnippetActivity>(phone.CurrentActivity);
 
-                phone.Run(new StringReader(string.Join("\n",
-                    "item view_pager 5",
-                    "tap " + Text.Current.ContinueFoFree,
-                    "type pocket_amount_edit 120",
-                    "type bank_amount_edit 3000",
-                    "tap next_btn",
-                    "tap popup_pitch_year_close_btn")));
-                Assert.Contains("== OnboardingAmountActivity", screen.ToString());
-                Assert.Contains("== PremiumPitchActivityYearPopup", screen.ToString());
-                Assert.IsType<MainScreenActivity>(phone.CurrentActivity);
+            phone.Start(data);
+            Assert.IsType<SnippetActivity>(phone.CurrentActivity);
+            phone.Run(new StringReader(string.Join("\n",
+                "item view_pager 5",
+                "tap " + Text.Current.ContinueFoFree,
+                "type pocket_amount_edit 120",
+                "type bank_amount_edit 3000",
+                "tap next_btn",
+                "tap popup_pitch_year_close_btn")));
+            Assert.Contains("== OnboardingAmountActivity", screen.ToString());
+            Assert.Contains("== PremiumPitchActivityYearPopup", screen.ToString());
+            Assert.IsType<MainScreenActivity>(phone.CurrentActivity);
 
-                screen.GetStringBuilder().Clear();
-                phone.Start(data);
-                Assert.IsType<MainScreenActivity>(phone.CurrentActivity);
-                Assert.Contains(Text.Current.Wallet, screen.ToString());
-                Assert.Contains(Text.Current.BankAccount, screen.ToString());
-            }
-            finally
-            {
-                try { Directory.Delete(data, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
-            }
+            screen.GetStringBuilder().Clear();
+            phone.Start(data);
+            Assert.IsType<MainScreenActivity>(phone.CurrentActivity);
+            Assert.Contains(Text.Current.Wallet, screen.ToString());
+            Assert.Contains(Text.Current.BankAccount, screen.ToString());
         }
     }
 }

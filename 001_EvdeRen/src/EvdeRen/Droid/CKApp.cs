@@ -1,8 +1,6 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using Android.App;
-using Android.Runtime;
 using EvdeRen.Logic;
 using EvdeRen.Logic.Sms;
 using Microsoft.Extensions.DependencyInjection;
@@ -16,7 +14,7 @@ namespace EvdeRen.Droid
         private const int RememberedSmsCount = 20;
         private static readonly List<SmsMessageHolder> ReceivedSms = new List<SmsMessageHolder>();
 
-        public static string NotificationChannelId = "evderen_notifications";
+        public const string NotificationChannelId = "evderen_notifications";
 
         public static CKApp App { get; private set; }
 

@@ -51,7 +51,8 @@ namespace EvdeRen.Droid
             IoCContainer.Container.Resolve<IBudgetController>().BudgetUpdated += OnBudgetUpdated;
             IoCContainer.Container.Resolve<IAppBackgroundDetector>().OnResume();
 
-            if (!resumeFromGooglePlay && CKApp.App.ApplicationResume.IsThisOnResumeApplicationOnResume(this))
+            var isApplicationResume = CKApp.App.ApplicationResume.IsThisOnResumeApplicationOnResume(this);
+            if (isApplicationResume && !resumeFromGooglePlay)
             {
                 applicationController.AppRestore();
             }
