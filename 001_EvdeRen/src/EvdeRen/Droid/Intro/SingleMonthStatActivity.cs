@@ -17,7 +17,7 @@ namespace EvdeRen.Droid.Intro
 
             var name = Intent.GetStringExtra("statistic_month_substat_name");
             var totalAmount = (decimal)Intent.GetDoubleExtra("statistic_month_substat_total_amount", 0);
-            var items = CategoryPeriodStatisticsParcelable.ToCategoryList(Intent.GetParcelableArrayExtra("statistic_month_substat_array_of_parcelables"));
+            var items = CategoryPeriodStatisticsParcelable.ToCategoryList(Intent.GetParcelableArrayExtra("statistic_month_substat_array_of_parcelables") ?? new Android.OS.IParcelable[0]);
 
             SetSupportActionBar(FindViewById<Toolbar>(Resource.Id.toolbar));
             SupportActionBar.SetDisplayHomeAsUpEnabled(true);
