@@ -71,7 +71,7 @@ public sealed class Handset
         line = line.Trim();
         if (line.Length == 0 || line.StartsWith('#')) return true;
         var (command, rest) = Split(line);
-        if (command == "quit" || command == "exit") return false;
+        if (command == "quit") return false;
         _out.WriteLine("> " + line);
         Guard(() =>
         {
@@ -108,9 +108,16 @@ public sealed class Handset
             {
                 var view = Find(rest);
                 if (view == null) return Say($"no view '{rest}' on the screen");
-                if (command == "longtap") return Say(view.PerformLongClick() ? null : "(the long tap did nothing)");
-                view.DispatchTouchEvent(MotionEvent.Obtain(0, 0, MotionEventActions.Down, 0, 0, 0));
-                view.DispatchTouchEvent(MotionEvent.Obtain(0, 0, MotionEventActions.Up, 0, 0, 0));
+                view = Press(view) ?? view;
+                if (command == "tap")
+                {
+                    view.DispatchTouchEvent(MotionEvent.Obtain(0, 0, MotionEventActions.Up, 0, 0, 0));
+                    return true;
+                }
+                // a long press: the finger stays down past the long-press time, the long click fires, the press ends without a click
+                Device.Drain(700);
+                view.PerformLongClick();
+                view.DispatchTouchEvent(MotionEvent.Obtain(0, 0, MotionEventActions.Cancel, 0, 0, 0));
                 return true;
             }
             case "type":
@@ -158,6 +165,14 @@ public sealed class Handset
             default:
                 return false;
         }
+    }
+
+    // the finger goes down on the view; a press the view doesn't take goes on to its parents, as on the phone
+    static View Press(View view)
+    {
+        for (var v = view; v != null; v = v.Parent as View)
+            if (v.DispatchTouchEvent(MotionEvent.Obtain(0, 0, MotionEventActions.Down, 0, 0, 0)) || v.HasOnClickListeners) return v;
+        return null;
     }
 
     bool Say(string message)
@@ -293,7 +308,7 @@ public sealed class Handset
         if (_idNames.TryGetValue(view.Id, out var name)) s.Append(" #").Append(name);
         if (view is TextView text) s.Append(" \"").Append(text.Text?.Replace("\n", "\\n")).Append('"');
         if (view is ICheckable checkable) s.Append(checkable.Checked ? " [x]" : " [ ]");
-        if (view is ViewPager { Adapter: { } pages } pager) s.Append($" page {pager.CurrentItem + 1}/{pages.Count}");
+        if (view is ViewPager { Adapter: { Count: > 0 } pages } pager) s.Append($" page {pager.CurrentItem + 1}/{pages.Count}");
         if (!view.Enabled) s.Append(" (disabled)");
         if (view.Visibility != ViewStates.Visible)
         {

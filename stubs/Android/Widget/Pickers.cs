@@ -13,15 +13,28 @@ public class NumberPicker : LinearLayout
 
     public event EventHandler<ValueChangeEventArgs> ValueChanged;
 
-    public int MinValue { get; set; }
-    public int MaxValue { get; set; }
+    int _min, _max;
+
+    // as on the platform, moving a bound brings the value inside it
+    public int MinValue
+    {
+        get => _min;
+        set { _min = value; if (_max < value) _max = value; _value = Math.Max(_value, value); }
+    }
+
+    public int MaxValue
+    {
+        get => _max;
+        set { _max = value; if (_min > value) _min = value; _value = Math.Min(_value, value); }
+    }
+
     public string[] DisplayedValues { get; private set; }
     public void SetDisplayedValues(string[] displayedValues) => DisplayedValues = displayedValues;
 
     public int Value
     {
         get => _value;
-        set => _value = Math.Clamp(value, MinValue, Math.Max(MinValue, MaxValue));
+        set => _value = Math.Clamp(value, _min, _max);
     }
 
     // the user turning the wheel to `value`

@@ -3,6 +3,7 @@ using System.Linq;
 using EvdeRen.Data;
 using Evderen.Services.CommonLogic.Categories;
 using Evderen.Services.CommonLogic.Enums;
+using Logic.Categories;
 using Services.CommonLogic.Common;
 
 namespace EvdeRen.Logic.Categories
@@ -11,11 +12,13 @@ namespace EvdeRen.Logic.Categories
     {
         private readonly ICategoryRepository categoryRepository;
         private readonly IDateTimeService dateTimeService;
+        private readonly IUpdatedCategoryPool updatedCategoryPool;
 
-        public CategoryService(ICategoryRepository categoryRepository, IDateTimeService dateTimeService)
+        public CategoryService(ICategoryRepository categoryRepository, IDateTimeService dateTimeService, IUpdatedCategoryPool updatedCategoryPool)
         {
             this.categoryRepository = categoryRepository;
             this.dateTimeService = dateTimeService;
+            this.updatedCategoryPool = updatedCategoryPool;
         }
 
         public bool IsCategoryExists(string categoryId)
@@ -58,6 +61,7 @@ namespace EvdeRen.Logic.Categories
             }
 
             categoryRepository.Insert(category);
+            updatedCategoryPool.Add(category.Uid);
             return category;
         }
 
@@ -72,6 +76,7 @@ namespace EvdeRen.Logic.Categories
                 item.DeletedWithTransactions = withTransactions;
                 item.Timestamp = dateTimeService.UtcTicks;
                 categoryRepository.Update(item);
+                updatedCategoryPool.Add(item.Uid);
             }
         }
 
@@ -79,6 +84,7 @@ namespace EvdeRen.Logic.Categories
         {
             category.Timestamp = dateTimeService.UtcTicks;
             categoryRepository.Update(category);
+            updatedCategoryPool.Add(category.Uid);
         }
 
         public void Update(IEnumerable<Category> categories)
@@ -122,6 +128,7 @@ namespace EvdeRen.Logic.Categories
             {
                 category.Free = free;
                 categoryRepository.Update(category);
+                updatedCategoryPool.Add(category.Uid);
             }
         }
 
