@@ -89,6 +89,8 @@ namespace AndroidX.ViewPager.Widget
             if (_listener != null) all.Add(_listener);
             foreach (var l in all) l.OnPageSelected(item);
             PageSelected?.Invoke(this, new PageSelectedEventArgs(item));
+            // the pages come to rest on the new item
+            foreach (var l in all) l.OnPageScrolled(item, 0, 0);
         }
 
         // the user dragging the pages to `item`: the scroll states go dragging, then idle, around the page change
