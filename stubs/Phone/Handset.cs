@@ -17,7 +17,7 @@ namespace Phone;
 
 public sealed class Handset
 {
-    const string Help = "commands: screen | tap <id-name|text> | longtap <id-name|text> | type <id-name> <text> | item <list-id-name> <n> | back"
+    const string Help = "commands: screen | tap <id-name|text|menu item> | longtap <id-name|text> | type <id-name> <text> | item <list-id-name> <n> | swipe <list-id-name> <n> start|end | back"
         + " | dialog <button-text> | start <ActivityClass> [key=value ...] | sms <sender> <text> | push <json> | alarm | notifications | quit";
 
     readonly TextWriter _out;
@@ -107,6 +107,8 @@ public sealed class Handset
             case "longtap":
             {
                 var view = Find(rest);
+                if (view == null && command == "tap" && MenuItem(rest) is { } menuItem)
+                    return Say(CurrentActivity.OnOptionsItemSelected(menuItem) ? null : "(the menu item does nothing)");
                 if (view == null) return Say($"no view '{rest}' on the screen");
                 view = Press(view) ?? view;
                 if (command == "tap")
@@ -140,6 +142,15 @@ public sealed class Handset
                     null => $"no list '{name}' on the screen",
                     _ => $"'{name}' has no row {position}",
                 });
+            }
+            case "swipe":
+            {
+                var (name, more) = Split(rest);
+                var (n, side) = Split(more);
+                if (!int.TryParse(n, out var position) || side is not ("start" or "end")) return false;
+                if (Find(name) is not RecyclerView { TouchHelper: { } helper } recycler) return Say($"no swipeable list '{name}' on the screen");
+                if (recycler.FindViewHolderForAdapterPosition(position) is not { } holder) return Say($"'{name}' has no row {position}");
+                return Say(helper.Swipe(holder, side == "start" ? ItemTouchHelper.Start : ItemTouchHelper.End) ? null : "(the row does not swipe that way)");
             }
             case "back":
                 if (Device.OpenDialog is { } open) open.Cancel();
@@ -252,6 +263,14 @@ public sealed class Handset
         return null;
     }
 
+    // an item of the screen's options menu, by id name or title
+    IMenuItem MenuItem(string nameOrTitle)
+    {
+        nameOrTitle = Unquote(nameOrTitle);
+        _ids.TryGetValue(nameOrTitle, out var id);
+        return Device.MenuItems.FirstOrDefault(i => (id != 0 && i.ItemId == id) || string.Equals(i.Title, nameOrTitle, StringComparison.OrdinalIgnoreCase));
+    }
+
     static IEnumerable<View> Walk(View view)
     {
         if (view.Visibility != ViewStates.Visible) yield break;
@@ -276,6 +295,8 @@ public sealed class Handset
             if (ActionBarView(activity) is { } bar) Tree(s, bar, 1);
             Children(s, activity.Window.DecorView, 1);
         }
+        foreach (var item in Device.MenuItems)
+            s.AppendLine($"-- menu \"{item.Title}\"" + (_idNames.TryGetValue(item.ItemId, out var itemName) ? " #" + itemName : ""));
         if (Device.OpenDialog is { } dialog)
         {
             s.AppendLine("-- dialog " + dialog.GetType().Name);

@@ -28,7 +28,7 @@ namespace EvdeRen.Server
             ("p-900-transfer-out", Banks[0].Id, TransferOut, @"Перевод \d+([.,]\d+)?р? на"),
             ("p-900-amount", Banks[0].Id, Amount, @"\d+([.,]\d{1,2})?(?=\s?(р|руб|RUB))"),
             ("p-900-currency", Banks[0].Id, Currency, @"(р|руб|RUB)\b"),
-            ("p-900-merchant", Banks[0].Id, Merchant, @"(?<=\d(р|руб) ).+?(?= Баланс|$)"),
+            ("p-900-merchant", Banks[0].Id, Merchant, @"(?<=\d(?:р|руб) ).+?(?= Баланс|$)"),
             ("p-tinkoff-expense", Banks[1].Id, Expense, @"(Pokupka|Покупка|Oplata|Оплата)"),
             ("p-tinkoff-income", Banks[1].Id, Income, @"(Popolnenie|Пополнение)"),
             ("p-tinkoff-amount", Banks[1].Id, Amount, @"\d+([.,]\d{1,2})?(?=\s?(RUB|USD|EUR))"),

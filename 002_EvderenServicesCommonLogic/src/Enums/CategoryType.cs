@@ -19,11 +19,9 @@ namespace Evderen.Services.CommonLogic.Enums
         ExpenseType,
         CreditLine,
         GoalSaving,
-        LimitExpense,
         DebtIncome,
         BankCredit,
         Balance,
-        Destination,
         GoalSelfTransfer,
         DebtorCategory,
         Savings,
@@ -40,13 +38,11 @@ namespace Evderen.Services.CommonLogic.Enums
         InternalShared,
         Envelop,
         Custom,
-        Finance,
         Expenses,
         AccumulateFree,
         WishListItem,
         NotSpending,
         Updating,
-        Outcome,
         Bill,
         RegularDebt,
         Exchange,
@@ -62,6 +58,11 @@ namespace Evderen.Services.CommonLogic.Enums
         Payment,
         None,
         InvoiceSender,
-        Deposite
+        Deposite,
+        // other names the code gives to the same kinds
+        LimitExpense = Goal,
+        Finance = Goal,
+        Destination = Account,
+        Outcome = Expense
     }
 }

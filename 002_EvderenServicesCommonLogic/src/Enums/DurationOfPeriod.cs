@@ -9,8 +9,8 @@ namespace Evderen.Services.CommonLogic.Enums
         Quarter = 4,
         Year = 5,
         Day = 6,
-        Months1 = 7,
-        Months3 = 8,
-        Months12 = 9
+        Months1 = Month,
+        Months3 = Quarter,
+        Months12 = Year
     }
 }

@@ -275,10 +275,17 @@ public static class Device
 
     public static List<string> Toasts { get; } = new();
     public static List<Dialog> Dialogs { get; } = new();
-    public static Dialog OpenDialog => Dialogs.LastOrDefault(d => d.IsShowing);
+    // the shown dialog on top: one of the current screen (a dialog of an activity underneath is hidden behind it)
+    public static Dialog OpenDialog => Dialogs.LastOrDefault(d => d.IsShowing && (d.Context is not Activity owner || owner == CurrentActivity));
 
     // `dialog <button-text>`: clicks the open dialog's view that shows that text.
     public static bool PressDialogButton(string text) => OpenDialog?.PressButton(text) ?? false;
+
+    // the items of the current screen's options menus (those of its fragments that have one), as the overflow menu lists them
+    public static IEnumerable<Android.Views.IMenuItem> MenuItems =>
+        CurrentActivity is AndroidX.Fragment.App.FragmentActivity activity
+            ? activity.SupportFragmentManager.Fragments.Where(f => f.Menu != null).SelectMany(f => Enumerable.Range(0, f.Menu.Size()).Select(f.Menu.GetItem)).ToList()
+            : Enumerable.Empty<Android.Views.IMenuItem>();
 
     public static Dictionary<int, Notification> Notifications { get; } = new();
 

@@ -112,7 +112,7 @@ namespace EvdeRen.Tests.Data
             Assert.Equal(new[] { 2m, 3m }, transactions.GetForPeriod(day, day.AddDays(2)).Select(t => t.SourceAmount));
             Assert.Equal(new[] { inside.Uid }, transactions.GetForCategories(new List<string> { "cafe" }, day, day.AddDays(3)).Select(t => t.Uid));
             Assert.Equal(4, transactions.GetTransactionsCountForCategory("acc"));
-            Assert.Equal(day.AddDays(-1).AddHours(23), transactions.GetEarliestTransactionDate());
+            Assert.Equal(day.AddDays(-1), transactions.GetEarliestTransactionDate());
 
             transactions.DeleteForCategory("acc");
             Assert.Empty(transactions.GetForPeriod(DateTime.MinValue, DateTime.MaxValue));

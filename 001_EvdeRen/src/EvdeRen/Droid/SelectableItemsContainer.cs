@@ -29,7 +29,7 @@ namespace EvdeRen.Droid
         {
             var categoryUiController = IoCContainer.Container.Resolve<ICategoryUiController>();
             _categories = ItemsType
-                .SelectMany(type => categoryUiController.GetForUIPanel(type))
+                .SelectMany(type => categoryUiController.GetForUIPanel(PanelOf(type)))
                 .Where(category => !category.Deleted && !(fromDebtPayoff && category.GoalClosed))
                 .GroupBy(category => category.Uid)
                 .Select(group => group.First())
@@ -64,6 +64,10 @@ namespace EvdeRen.Droid
             }
         }
 
+        // Daily, Expenses and Goal coins live on the accounts panel (drawn as the Debt coin is, see BaseCoinView)
+        private static CategoryType PanelOf(CategoryType type) =>
+            type == CategoryType.Daily || type == CategoryType.Expenses || type == CategoryType.Goal ? CategoryType.Account : type;
+
         public void SelectCategory(string uid)
         {
             _selectedUid = uid;
@@ -87,7 +91,8 @@ namespace EvdeRen.Droid
             {
                 return null;
             }
-            SelectCategory(first.Uid);
+            // as if tapped: the screen fills in what the selection implies (the debt pay-off its amount)
+            OnItemSelected(first.Uid);
             return first.Uid;
         }
 

@@ -82,7 +82,6 @@ namespace EvdeRen.Data
             {
                 case CategoryType.Expense:
                 case CategoryType.ExpenseType:
-                case CategoryType.LimitExpense:
                 case CategoryType.SubExpense:
                 case CategoryType.Expenses:
                 case CategoryType.Goal:

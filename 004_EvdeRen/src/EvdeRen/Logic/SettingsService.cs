@@ -148,7 +148,7 @@ namespace EvdeRen.Logic
 
         public string SystemLanguage
         {
-            get { return CultureInfo.CurrentUICulture.TwoLetterISOLanguageName; }
+            get { return Java.Util.Locale.Default.Language; }
         }
 
         public string CurrencyId

@@ -18,6 +18,9 @@ public class RecyclerView : ViewGroup
     LayoutManager _layout;
     bool _dirty;
 
+    // the helper attached to this list: the phone's `swipe` goes through it
+    public ItemTouchHelper TouchHelper { get; internal set; }
+
     public RecyclerView(Context context) : base(context) { }
     public RecyclerView(Context context, IAttributeSet attrs) : base(context, attrs) { }
     public RecyclerView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
@@ -158,7 +161,19 @@ public class ItemTouchHelper : Java.Lang.Object
 
     public ItemTouchHelper(Callback callback) { _callback = callback; }
 
-    public void AttachToRecyclerView(RecyclerView recyclerView) => _recyclerView = recyclerView;
+    public void AttachToRecyclerView(RecyclerView recyclerView)
+    {
+        _recyclerView = recyclerView;
+        recyclerView.TouchHelper = this;
+    }
+
+    // A finished swipe of a row (Start or End): false when the callback does not allow that direction for the row.
+    public bool Swipe(RecyclerView.ViewHolder holder, int direction)
+    {
+        if (_callback is SimpleCallback simple && (simple.GetSwipeDirs(_recyclerView, holder) & direction) == 0) return false;
+        _callback.OnSwiped(holder, direction);
+        return true;
+    }
 
     public abstract class Callback : Java.Lang.Object
     {

@@ -159,10 +159,10 @@ public class Resources : Java.Lang.Object
         public NotFoundException(string message) : base(message) { }
     }
 
-    // A drawable of the app's resources, known by its id (nothing is drawn).
-    internal sealed class ResourceDrawable : Drawable
+    // A drawable of the app's resources, known by its id (nothing is drawn); an image, as the app's drawables are on the phone.
+    internal sealed class ResourceDrawable : BitmapDrawable
     {
-        public ResourceDrawable(int id) { ResourceId = id; }
+        public ResourceDrawable(int id) : base(null, Bitmap.Sized(0, 0)) { ResourceId = id; }
 
         public int ResourceId { get; }
 

@@ -36,14 +36,19 @@ namespace EvdeRen.Data.Repositories
         {
         }
 
-        public Bank Get(string uid) => Find(uid);
+        public Bank Get(string uid) => Table.Where(b => b.Uid == uid).FirstOrDefault();
 
         public Bank GetByPhoneNumber(string phoneNumber)
         {
             return Table.Where(b => b.PhoneNumber == phoneNumber).FirstOrDefault();
         }
 
-        public bool Exists(string bankUid) => Find(bankUid) != null;
+        public bool Exists(string bankUid) => Get(bankUid) != null;
+
+        public override void Insert(Bank item)
+        {
+            Db.Insert(item);
+        }
 
         public IEnumerable<Bank> GetAll() => Table.ToList();
     }

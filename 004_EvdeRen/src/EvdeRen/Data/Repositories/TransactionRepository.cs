@@ -83,7 +83,7 @@ namespace EvdeRen.Data.Repositories
         public DateTime GetEarliestTransactionDate()
         {
             var first = Table.Where(t => !t.Deleted).OrderBy(t => t.Date).FirstOrDefault();
-            return first?.Date ?? DateTime.Now.Date;
+            return first?.Date.Date ?? DateTime.Now.Date;
         }
 
         public DateTime GetLatestTransactionDate()

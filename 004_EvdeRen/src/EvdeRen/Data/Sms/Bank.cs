@@ -4,7 +4,10 @@ namespace EvdeRen.Data.Sms
 {
     public class Bank
     {
-        [PrimaryKey]
+        // the row's own key: BankService.UpdateBank gives a bank the server's uid and updates it
+        [PrimaryKey, AutoIncrement]
+        public int Id { get; set; }
+        [Indexed]
         public string Uid { get; set; }
         public string Name { get; set; }
         public string PhoneNumber { get; set; }

@@ -8,6 +8,7 @@ using Android.Views;
 using Android.Widget;
 using EvdeRen.Data.Transactions.RepeatingTransactions;
 using EvdeRen.Logic;
+using EvdeRen.Logic.Transactions.Repeating;
 using Text = EvdeRen.Data.Text;
 using Toolbar = AndroidX.AppCompat.Widget.Toolbar;
 
@@ -49,6 +50,11 @@ namespace EvdeRen.Droid.Classes._Activities.AddTransactionScreen
             stopBtn.Visibility = Intent.GetBooleanExtra("repeating_model_initialized", false) ? ViewStates.Visible : ViewStates.Gone;
             stopBtn.Click += (sender, e) =>
             {
+                // a stored repetition (the transaction opened from the feed belongs to it) stops here; a new one is just not made
+                if (Intent.GetBooleanExtra("repeating_transaction_exists", false))
+                {
+                    IoCContainer.Container.Resolve<IRepeatingTransactionService>().Stop(Intent.GetStringExtra("repeating_transaction_id"));
+                }
                 var data = new Intent();
                 data.PutExtra("repeating_transaction_stop", true);
                 SetResult(Result.Canceled, data);
@@ -65,10 +71,13 @@ namespace EvdeRen.Droid.Classes._Activities.AddTransactionScreen
             UpdateRows();
         }
 
+        // no end: the repetition runs until DateTime.MaxValue (a zero date would end it at once)
+        private bool Never => _dueDateTicks == 0 || _dueDateTicks == DateTime.MaxValue.Ticks;
+
         private void UpdateRows()
         {
             _settingsRow.Text = $"{Text.Current.RepeatLbl}: {_frequency} {_period.ToTitle()}";
-            _untilRow.Text = $"{Text.Current.End}: " + (_dueDateTicks == 0 ? Text.Current.Never : new DateTime(_dueDateTicks).ToShortDateStringCultured());
+            _untilRow.Text = $"{Text.Current.End}: " + (Never ? Text.Current.Never : new DateTime(_dueDateTicks).ToShortDateStringCultured());
         }
 
         private void OnSettingsRowClick(object sender, EventArgs e)
@@ -90,7 +99,7 @@ namespace EvdeRen.Droid.Classes._Activities.AddTransactionScreen
 
         private void OnUntilRowClick(object sender, EventArgs e)
         {
-            var date = _dueDateTicks == 0 ? DateTime.Now : new DateTime(_dueDateTicks);
+            var date = Never ? DateTime.Now : new DateTime(_dueDateTicks);
             new DatePickerDialog(this, Resource.Style.DialogTheme, this, date.Year, date.Month - 1, date.Day).Show();
         }
 
@@ -106,7 +115,7 @@ namespace EvdeRen.Droid.Classes._Activities.AddTransactionScreen
             data.PutExtra("repeating_frequency", _frequency);
             data.PutExtra("repeating_period", (int)_period);
             data.PutExtra("repeating_days", _repeatingDays);
-            data.PutExtra("repeating_due_date", _dueDateTicks);
+            data.PutExtra("repeating_due_date", Never ? DateTime.MaxValue.Ticks : _dueDateTicks);
             SetResult(Result.Ok, data);
             Finish();
         }

@@ -1,0 +1,153 @@
+using EvdeRen.Data;
+using EvdeRen.Droid;
+using EvdeRen.Logic;
+using EvdeRen.Logic.Categories;
+using Evderen.Logic.Transactions.Interfaces;
+using EvdeRen.Logic.Transactions.Repeating;
+using Evderen.Services.CommonLogic.Enums;
+using Device = global::Android.Host.Device;
+using Xunit;
+using static EvdeRen.Tests.Screens.ScreenFixture;
+
+namespace EvdeRen.Tests.Screens
+{
+    // Transactions from the main screen. A coin dropped on another coin starts AddTransactionActivity with both uids,
+    // as CategoryItemView.ShowAddTransactionActivity does; the phone sends that intent with `start`.
+    [Collection("Android device")]
+    public class TransactionsTests
+    {
+        readonly StringWriter screen = new();
+
+        static string Drag(string source, string destination) =>
+            $"start AddTransactionActivity AddTransactionExtra_SourceCategoryUid={Category(source).Uid} AddTransactionExtra_DestinationCategoryUid={Category(destination).Uid}";
+
+        static ITransactionService Transactions => IoCContainer.Container.Resolve<ITransactionService>();
+
+        [Fact]
+        public void ExpenseWithNoteForYesterdayMovesTheAmounts()
+        {
+            var phone = StartAtMainScreen("expense", screen);
+            var shown = phone.Do(screen, Drag(Text.Current.Wallet, Text.Current.Groceries),
+                "tap btnNumpadTwo", "tap btnNumpadFive",
+                "tap btnCalcNote", "type EditTextDialogContent Milk", "tap btnPositive",
+                "tap add_transaction_screen_tv_btn_yestarday");
+
+            Assert.IsType<MainScreenActivity>(phone.CurrentActivity);
+            Assert.Equal(95m, Category(Text.Current.Wallet).Amount);
+            Assert.Equal(25m, Category(Text.Current.Groceries).Amount);
+            var expense = Transactions.GetAll(false).Single(t => !t.Virtual);
+            Assert.Equal(("Milk", DateTime.Today.AddDays(-1)), (expense.Note, expense.Date.Date));
+            Assert.Contains("\"$\u200e 95\"", shown);
+        }
+
+        [Fact]
+        public void IncomeIntoAnAccount()
+        {
+            var phone = StartAtMainScreen("income", screen);
+            phone.Do(screen, Drag(Text.Current.Income2, Text.Current.BankAccount), "tap btnNumpadOne", "tap btnNumpadZero", "tap actionbar_button_ok");
+
+            Assert.Equal(3010m, Category(Text.Current.BankAccount).Amount);
+            Assert.Equal(10m, Category(Text.Current.Income2).Amount);
+        }
+
+        // Between currencies the screen shows two amounts: the source typed, the destination suggested from the rates.
+        [Fact]
+        public void TransferToAnAccountInAnotherCurrency()
+        {
+            var phone = StartAtMainScreen("transfer", screen);
+            IoCContainer.Container.Resolve<ICategoryUiController>().Create(CategoryType.Account, "Euro", "Cash", "EUR", "0");
+            phone.Do(screen, Drag(Text.Current.BankAccount, "Euro"), "tap btnNumpadOne", "tap btnNumpadZero", "tap btnNumpadZero",
+                "tap add_transaction_screen_tv_btn_today");
+
+            Assert.Equal(2900m, Category(Text.Current.BankAccount).Amount);
+            var transfer = Transactions.GetAll(false).Single(t => !t.Virtual);
+            Assert.Equal(transfer.DestinationAmount, Category("Euro").Amount);
+            Assert.InRange(transfer.DestinationAmount, 1m, 99.99m);
+        }
+    
+        // The feed lists what the user entered; the accounts' opening balances (virtual, without a source) are no rows of it:
+        // they used to show as blank rows whose tap crashed EditTransactionActivity (NullReferenceException in CreateDebtSectionIfNeeded).
+        [Fact]
+        public void FeedListsTheTransactionsButNoOpeningBalances()
+        {
+            var phone = StartAtMainScreen("feed", screen);
+            phone.Do(screen, Drag(Text.Current.Income2, Text.Current.Wallet), "tap btnNumpadSeven", "tap add_transaction_screen_tv_btn_today");
+            var shown = phone.Do(screen, "tap drawer_view_btn", "item drawer_list 1");
+
+            Assert.Contains("#HistoryCardTransactionAmountTextView \"$\u200e 7\"", shown);
+            Assert.Contains("#HistoryCardTransactionUserTitleTextView \"" + Text.Current.Income2 + "\"", shown);
+            Assert.DoesNotContain("#HistoryCardTransactionAmountTextView \"\"", shown);
+        }
+
+        [Fact]
+        public void EditThenDeleteATransactionFromTheFeed()
+        {
+            var phone = StartAtMainScreen("edit", screen);
+            phone.Do(screen, Drag(Text.Current.Wallet, Text.Current.Groceries), "tap btnNumpadTwo", "tap btnNumpadFive", "tap add_transaction_screen_tv_btn_today");
+            var shown = phone.Do(screen, "tap drawer_view_btn", "item drawer_list 1", "item feed_list 1",
+                "tap btnNumpadBackspace", "tap btnNumpadBackspace", "tap btnNumpadThree", "tap btnNumpadZero", "tap btn_done");
+
+            Assert.Contains("#btn_source \"" + Text.Current.Wallet + "\"", shown);
+            Assert.IsType<FeedActivity>(phone.CurrentActivity);
+            Assert.Equal((90m, 30m), (Category(Text.Current.Wallet).Amount, Category(Text.Current.Groceries).Amount));
+
+            phone.Do(screen, "swipe feed_list 1 start");
+            Assert.DoesNotContain(Transactions.GetAll(false), t => !t.Virtual);
+            Assert.Equal((120m, 0m), (Category(Text.Current.Wallet).Amount, Category(Text.Current.Groceries).Amount));
+        }
+
+        // A repeating expense: EditRepeatingActivity gives the period ("never" ending), the next occurrence waits as a planned
+        // transaction for tomorrow and its alarm brings the notification.
+        [Fact]
+        public void RepeatingExpenseCreatesTheNextOccurrenceAndItsNotification()
+        {
+            var phone = StartAtMainScreen("repeat", screen);
+            var shown = phone.Do(screen, Drag(Text.Current.Wallet, Text.Current.House), "tap btnNumpadFive",
+                "tap btnCalcRecurring", "tap repeating_settings_row", "tap btnPositive", "tap btn_done", "tap add_transaction_screen_tv_btn_today");
+
+            Assert.Contains("== EditRepeatingActivity", shown);
+            var next = Transactions.GetFutureTransactions().Single();
+            Assert.Equal((DateTime.Today.AddDays(1), false, 5m), (next.Date, next.IsComplete.Value, next.SourceAmount));
+            Assert.Equal(115m, Category(Text.Current.Wallet).Amount);
+            Device.FireAlarms(new DateTimeOffset(DateTime.Today.AddDays(1).AddHours(13)).ToUnixTimeMilliseconds());
+            Assert.Contains(Device.Notifications.Values, n => n.ToString().Contains(string.Format(Text.Current.FutureTransactionNotification, "$\u200e 5", Text.Current.House)));
+        }
+
+        // Opened from the feed (its row shows the repeating mark), the repetition is stopped with EditRepeatingActivity's Delete.
+        [Fact]
+        public void RepetitionStopsFromTheFeed()
+        {
+            var phone = StartAtMainScreen("repeat-stop", screen);
+            phone.Do(screen, Drag(Text.Current.Wallet, Text.Current.House), "tap btnNumpadFive", "tap btnCalcRecurring", "tap btn_done",
+                "tap add_transaction_screen_tv_btn_today", "tap drawer_view_btn", "item drawer_list 1");
+            var shown = phone.Do(screen, "item feed_list 1", "tap btnCalcRecurring", "tap repeating_stop_btn", "tap btn_done");
+
+            Assert.Contains("#repeating_stop_btn \"" + Text.Current.Delete + "\"", shown);
+            Assert.IsType<FeedActivity>(phone.CurrentActivity);
+            Assert.Empty(IoCContainer.Container.Resolve<IRepeatingTransactionService>().GetAll());
+        }
+
+        // Lending: the debt screen asks whom and until when; the reminder comes on the pay date; a swipe to the end pays it off.
+        [Fact]
+        public void LendMoneyThenPayItOff()
+        {
+            var phone = StartAtMainScreen("debt", screen);
+            IoCContainer.Container.Resolve<ICategoryUiController>().Create(CategoryType.Debt, "Debts", "Cash", "", "0");
+            phone.Do(screen, Drag(Text.Current.Wallet, "Debts"), "tap btnNumpadFour", "tap btnNumpadZero",
+                "tap debt_creditor", "type EditTextDialogContent Bob", "tap btnPositive", "tap debt_date");
+            ((global::Android.App.DatePickerDialog)Device.OpenDialog).DatePicker.UpdateDate(2030, 0, 15);
+            phone.Do(screen, "dialog OK", "tap add_transaction_screen_tv_btn_today");
+
+            var debt = Transactions.GetAll(false).Single(t => !t.Virtual);
+            Assert.Equal(("Bob", new DateTime(2030, 1, 15), 80m), (debt.DebtorCreditor, debt.DebtDeadLine.Date, Category(Text.Current.Wallet).Amount));
+            Device.FireAlarms(new DateTimeOffset(2030, 1, 16, 0, 0, 0, TimeSpan.Zero).ToUnixTimeMilliseconds());
+            Assert.Contains(Device.Notifications.Values, n => n.ToString().Contains(string.Format(Text.Current.ReturnDebtNotification, "$\u200e 40")));
+
+            var shown = phone.Do(screen, "tap drawer_view_btn", "item drawer_list 1", "swipe feed_list 1 end");
+            Assert.Contains("== PayOffDebtTransactionActivity", shown);
+            phone.Do(screen, "tap btn_action_bar_done");
+            Assert.True(IoCContainer.Container.Resolve<IDebtService>().IsDebtClosed(debt.Uid));
+            Assert.Equal(120m, Category(Text.Current.Wallet).Amount);
+        }
+    }
+}
