@@ -74,7 +74,7 @@ namespace EvdeRen.Tests.Common
             Assert.Equal(2, periods.GetPeriodNumber(start, new DateTime(2024, 1, 29), DurationOfPeriod.Week));
             Assert.Equal(29, periods.GetNumberOfDaysInPeriod(new DateTime(2024, 2, 20), DurationOfPeriod.Month, start));
             Assert.Equal(6, periods.GetNumberOfDaysFromPeriodStart(new DateTime(2024, 2, 20), DurationOfPeriod.Month, start));
-            Assert.Throws<ArgumentException>(() => periods.GetPeriodNumber(start, start, DurationOfPeriod.Months3));
+            Assert.Throws<ArgumentException>(() => periods.GetPeriodNumber(start, start, (DurationOfPeriod)99));
         }
 
         [Fact]
