@@ -13,21 +13,11 @@ namespace Proto
         [ProtoMember(4)] private string _deviceUId;
         [ProtoMember(5)] private string _lang;
 
-        public string Email => _email ?? "";
-        public string Password => _password ?? "";
-        public int Version => _version ?? default(int);
-        public string DeviceUId => _deviceUId ?? "";
-        public string Lang => _lang ?? "";
 
         public static Builder CreateBuilder() => new Builder();
 
         public class Builder : MessageBuilder<RegisterRequest>
         {
-            public Builder SetEmail(string value) { Message._email = value; return this; }
-            public Builder SetPassword(string value) { Message._password = value; return this; }
-            public Builder SetVersion(int value) { Message._version = value; return this; }
-            public Builder SetDeviceUId(string value) { Message._deviceUId = value; return this; }
-            public Builder SetLang(string value) { Message._lang = value; return this; }
         }
     }
 
@@ -39,19 +29,11 @@ namespace Proto
         [ProtoMember(3)] private int? _version;
         [ProtoMember(4)] private string _deviceUId;
 
-        public string Email => _email ?? "";
-        public string Password => _password ?? "";
-        public int Version => _version ?? default(int);
-        public string DeviceUId => _deviceUId ?? "";
 
         public static Builder CreateBuilder() => new Builder();
 
         public class Builder : MessageBuilder<LoginRequest>
         {
-            public Builder SetEmail(string value) { Message._email = value; return this; }
-            public Builder SetPassword(string value) { Message._password = value; return this; }
-            public Builder SetVersion(int value) { Message._version = value; return this; }
-            public Builder SetDeviceUId(string value) { Message._deviceUId = value; return this; }
         }
     }
 
@@ -62,17 +44,11 @@ namespace Proto
         [ProtoMember(2)] private int? _version;
         [ProtoMember(3)] private string _lang;
 
-        public string Email => _email ?? "";
-        public int Version => _version ?? default(int);
-        public string Lang => _lang ?? "";
 
         public static Builder CreateBuilder() => new Builder();
 
         public class Builder : MessageBuilder<RestoreRequest>
         {
-            public Builder SetEmail(string value) { Message._email = value; return this; }
-            public Builder SetVersion(int value) { Message._version = value; return this; }
-            public Builder SetLang(string value) { Message._lang = value; return this; }
         }
     }
 
@@ -85,21 +61,11 @@ namespace Proto
         [ProtoMember(4)] private string _password;
         [ProtoMember(5)] private string _lang;
 
-        public string DeviceUId => _deviceUId ?? "";
-        public string SessionKey => _sessionKey ?? "";
-        public string Email => _email ?? "";
-        public string Password => _password ?? "";
-        public string Lang => _lang ?? "";
 
         public static Builder CreateBuilder() => new Builder();
 
         public class Builder : MessageBuilder<ChangeAccountInfoRequest>
         {
-            public Builder SetDeviceUId(string value) { Message._deviceUId = value; return this; }
-            public Builder SetSessionKey(string value) { Message._sessionKey = value; return this; }
-            public Builder SetEmail(string value) { Message._email = value; return this; }
-            public Builder SetPassword(string value) { Message._password = value; return this; }
-            public Builder SetLang(string value) { Message._lang = value; return this; }
         }
     }
 
@@ -110,17 +76,11 @@ namespace Proto
         [ProtoMember(2)] private string _deviceToken;
         [ProtoMember(3)] private string _deviceLanguage;
 
-        public string DeviceId => _deviceId ?? "";
-        public string DeviceToken => _deviceToken ?? "";
-        public string DeviceLanguage => _deviceLanguage ?? "";
 
         public static Builder CreateBuilder() => new Builder();
 
         public class Builder : MessageBuilder<PushRequest>
         {
-            public Builder SetDeviceId(string value) { Message._deviceId = value; return this; }
-            public Builder SetDeviceToken(string value) { Message._deviceToken = value; return this; }
-            public Builder SetDeviceLanguage(string value) { Message._deviceLanguage = value; return this; }
         }
     }
 
@@ -131,14 +91,11 @@ namespace Proto
         [ProtoMember(2)] private string _sessionKey;
 
         public Result Result => _result ?? default(Result);
-        public string SessionKey => _sessionKey ?? "";
 
         public static Builder CreateBuilder() => new Builder();
 
         public class Builder : MessageBuilder<SessionResponse>
         {
-            public Builder SetResult(Result value) { Message._result = value; return this; }
-            public Builder SetSessionKey(string value) { Message._sessionKey = value; return this; }
         }
     }
 
@@ -153,7 +110,6 @@ namespace Proto
 
         public class Builder : MessageBuilder<ResultResponse>
         {
-            public Builder SetResult(Result value) { Message._result = value; return this; }
         }
     }
 
@@ -165,19 +121,11 @@ namespace Proto
         [ProtoMember(3)] private string _email;
         [ProtoMember(4)] private int? _version;
 
-        public string SessionKey => _sessionKey ?? "";
-        public string DeviceUId => _deviceUId ?? "";
-        public string Email => _email ?? "";
-        public int Version => _version ?? default(int);
 
         public static Builder CreateBuilder() => new Builder();
 
         public class Builder : MessageBuilder<VerifyRequest>
         {
-            public Builder SetSessionKey(string value) { Message._sessionKey = value; return this; }
-            public Builder SetDeviceUId(string value) { Message._deviceUId = value; return this; }
-            public Builder SetEmail(string value) { Message._email = value; return this; }
-            public Builder SetVersion(int value) { Message._version = value; return this; }
         }
     }
 
@@ -189,16 +137,11 @@ namespace Proto
         [ProtoMember(3)] private long? _expirationDate;
 
         public Result Result => _result ?? default(Result);
-        public int LicenseType => _licenseType ?? default(int);
-        public long ExpirationDate => _expirationDate ?? default(long);
 
         public static Builder CreateBuilder() => new Builder();
 
         public class Builder : MessageBuilder<VerifyResponse>
         {
-            public Builder SetResult(Result value) { Message._result = value; return this; }
-            public Builder SetLicenseType(int value) { Message._licenseType = value; return this; }
-            public Builder SetExpirationDate(long value) { Message._expirationDate = value; return this; }
         }
     }
 }

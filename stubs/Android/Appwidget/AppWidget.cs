@@ -1,5 +1,4 @@
-// Stand-in of the Android host (Mono.Android): the home-screen widget host; the stand-in's home screen has no widgets
-// placed, and an update is kept as the widget's last views.
+// Stand-in of the Android host (Mono.Android): the home-screen widget host; the stand-in's home screen has no widgets placed.
 using Android.Content;
 using Android.Widget;
 
@@ -11,13 +10,11 @@ public class AppWidgetManager : Java.Lang.Object
 
     static readonly AppWidgetManager _instance = new();
 
-    internal Dictionary<string, RemoteViews> Views { get; } = new();
-
     public static AppWidgetManager GetInstance(Context context) => _instance;
 
     public int[] GetAppWidgetIds(ComponentName provider) => Array.Empty<int>();
 
-    public void UpdateAppWidget(ComponentName provider, RemoteViews views) => Views[provider.ClassName] = views;
+    public void UpdateAppWidget(ComponentName provider, RemoteViews views) { }
 }
 
 public class AppWidgetProvider : BroadcastReceiver

@@ -1,12 +1,8 @@
 // Stand-in for Google Play Billing (Android.BillingClient.Api): the store answers unpaid. Product details come from a small
-// price table; a purchase flow ends with the user not paying; purchase queries find nothing, except purchases a test itself
-// records through BillingClient.RecordTestPurchase (internal, seen only by the tests).
-using System.Runtime.CompilerServices;
+// price table; a purchase flow ends with the user not paying.
 using Android.App;
 using Android.Content;
 using Android.Host;
-
-[assembly: InternalsVisibleTo("EvdeRen.Tests")]
 
 namespace Android.BillingClient.Api;
 
@@ -18,10 +14,9 @@ public enum BillingResponseCode
 
 public sealed class BillingResult : Java.Lang.Object
 {
-    internal BillingResult(BillingResponseCode code, string message = "") { ResponseCode = code; DebugMessage = message; }
+    internal BillingResult(BillingResponseCode code) { ResponseCode = code; }
 
     public BillingResponseCode ResponseCode { get; }
-    public string DebugMessage { get; }
 }
 
 public interface IBillingClientStateListener
@@ -40,15 +35,8 @@ public interface IProductDetailsResponseListener
     void OnProductDetailsResponse(BillingResult billingResult, IList<ProductDetails> productDetails);
 }
 
-public interface IPurchasesResponseListener
-{
-    void OnQueryPurchasesResponse(BillingResult billingResult, IList<Purchase> purchases);
-}
-
 public abstract class BillingClient : Java.Lang.Object
 {
-    static readonly List<Purchase> _testPurchases = new();
-
     public static class ProductType
     {
         public const string Inapp = "inapp";
@@ -57,23 +45,11 @@ public abstract class BillingClient : Java.Lang.Object
 
     public static Builder NewBuilder(Context context) => new Builder();
 
-    // a purchase the store knows of; only tests call this
-    internal static void RecordTestPurchase(string productId, string productType)
-    {
-        lock (_testPurchases) _testPurchases.Add(new Purchase(productId, productType, "test-" + Guid.NewGuid().ToString("N")));
-    }
-
-    internal static void ClearTestPurchases()
-    {
-        lock (_testPurchases) _testPurchases.Clear();
-    }
-
     public abstract bool IsReady { get; }
     public abstract void StartConnection(IBillingClientStateListener listener);
     public abstract void EndConnection();
     public abstract void QueryProductDetailsAsync(QueryProductDetailsParams @params, IProductDetailsResponseListener listener);
     public abstract BillingResult LaunchBillingFlow(Activity activity, BillingFlowParams @params);
-    public abstract void QueryPurchasesAsync(QueryPurchasesParams @params, IPurchasesResponseListener listener);
 
     public sealed class Builder : Java.Lang.Object
     {
@@ -116,16 +92,8 @@ public abstract class BillingClient : Java.Lang.Object
         public override BillingResult LaunchBillingFlow(Activity activity, BillingFlowParams @params)
         {
             if (!_ready) return new BillingResult(BillingResponseCode.ServiceDisconnected);
-            Device.Post(() => _listener.OnPurchasesUpdated(new BillingResult(BillingResponseCode.UserCancelled, "not paid"), null));
+            Device.Post(() => _listener.OnPurchasesUpdated(new BillingResult(BillingResponseCode.UserCancelled), null));
             return new BillingResult(BillingResponseCode.Ok);
-        }
-
-        public override void QueryPurchasesAsync(QueryPurchasesParams @params, IPurchasesResponseListener listener)
-        {
-            List<Purchase> found;
-            lock (_testPurchases) found = _testPurchases.Where(p => p.ProductType == @params.ProductType).ToList();
-            var code = _ready ? BillingResponseCode.Ok : BillingResponseCode.ServiceDisconnected;
-            Device.Post(() => listener.OnQueryPurchasesResponse(new BillingResult(code), _ready ? found : new List<Purchase>()));
         }
     }
 }
@@ -148,41 +116,32 @@ public class ProductDetails : Java.Lang.Object
         ProductType = productType;
         var id = productId.ToLowerInvariant();
         var price = PriceTable.First(p => p.Words.Length == 0 || p.Words.Any(id.Contains)).Price;
-        Offer = new PricingPhase(price, id.Contains("year") ? "P1Y" : id.Contains("month") ? "P1M" : "");
+        Offer = new PricingPhase(price);
     }
 
     internal PricingPhase Offer { get; }
 
     public string ProductId { get; }
     public string ProductType { get; }
-    public string Title => ProductId + " (EvdeRen)";
-    public string Name => ProductId;
-    public string Description => ProductId;
 
     public OneTimePurchaseOfferDetails GetOneTimePurchaseOfferDetails() =>
         ProductType == BillingClient.ProductType.Inapp ? new OneTimePurchaseOfferDetails(Offer) : null;
 
     public IList<SubscriptionOfferDetails> GetSubscriptionOfferDetails() =>
-        ProductType == BillingClient.ProductType.Subs ? new List<SubscriptionOfferDetails> { new(ProductId, Offer) } : null;
+        ProductType == BillingClient.ProductType.Subs ? new List<SubscriptionOfferDetails> { new(Offer) } : null;
 
     public sealed class OneTimePurchaseOfferDetails : Java.Lang.Object
     {
         readonly PricingPhase _phase;
         internal OneTimePurchaseOfferDetails(PricingPhase phase) { _phase = phase; }
         public string FormattedPrice => _phase.FormattedPrice;
-        public long PriceAmountMicros => _phase.PriceAmountMicros;
         public string PriceCurrencyCode => _phase.PriceCurrencyCode;
     }
 
     public sealed class SubscriptionOfferDetails : Java.Lang.Object
     {
-        internal SubscriptionOfferDetails(string productId, PricingPhase phase)
-        {
-            OfferToken = "offer-" + productId;
-            PricingPhases = new PricingPhases(new List<PricingPhase> { phase });
-        }
+        internal SubscriptionOfferDetails(PricingPhase phase) { PricingPhases = new PricingPhases(new List<PricingPhase> { phase }); }
 
-        public string OfferToken { get; }
         public PricingPhases PricingPhases { get; }
     }
 
@@ -194,38 +153,23 @@ public class ProductDetails : Java.Lang.Object
 
     public sealed class PricingPhase : Java.Lang.Object
     {
-        internal PricingPhase(decimal price, string period)
-        {
-            PriceAmountMicros = (long)(price * 1_000_000);
-            FormattedPrice = "$" + price.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
-            BillingPeriod = period;
-        }
+        internal PricingPhase(decimal price) { FormattedPrice = "$" + price.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture); }
 
         public string FormattedPrice { get; }
-        public long PriceAmountMicros { get; }
         public string PriceCurrencyCode => "USD";
-        public string BillingPeriod { get; }
     }
 }
 
 public class Purchase : Java.Lang.Object
 {
-    internal Purchase(string productId, string productType, string token)
-    {
-        Products = new List<string> { productId };
-        ProductType = productType;
-        PurchaseToken = token;
-        OrderId = "GPA.test-" + token.Substring(token.Length - 8);
-        PurchaseTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
-    }
+    // the store stand-in completes no purchase, so none is ever made
+    Purchase() { }
 
-    internal string ProductType { get; }
     public IList<string> Products { get; }
     public string PurchaseToken { get; }
     public string OrderId { get; }
     public long PurchaseTime { get; }
-    public PurchaseState PurchaseState => PurchaseState.Purchased;
-    public bool IsAcknowledged => true;
+    public PurchaseState PurchaseState { get; }
 }
 
 public enum PurchaseState { UnspecifiedState = 0, Purchased = 1, Pending = 2 }
@@ -264,53 +208,29 @@ public sealed class QueryProductDetailsParams : Java.Lang.Object
     }
 }
 
-public sealed class QueryPurchasesParams : Java.Lang.Object
-{
-    QueryPurchasesParams(string type) { ProductType = type; }
-
-    internal string ProductType { get; }
-
-    public static Builder NewBuilder() => new Builder();
-
-    public sealed class Builder : Java.Lang.Object
-    {
-        string _type;
-        public Builder SetProductType(string productType) { _type = productType; return this; }
-        public QueryPurchasesParams Build() => new QueryPurchasesParams(_type ?? throw new ArgumentException("Product type must be set"));
-    }
-}
-
 public sealed class BillingFlowParams : Java.Lang.Object
 {
-    BillingFlowParams(IList<ProductDetailsParams> list) { Products = list; }
-
-    internal IList<ProductDetailsParams> Products { get; }
+    BillingFlowParams() { }
 
     public static Builder NewBuilder() => new Builder();
 
     public sealed class Builder : Java.Lang.Object
     {
-        IList<ProductDetailsParams> _list = new List<ProductDetailsParams>();
-        public Builder SetProductDetailsParamsList(IList<ProductDetailsParams> productDetailsParamsList) { _list = productDetailsParamsList; return this; }
-        public BillingFlowParams Build() => new BillingFlowParams(_list);
+        public Builder SetProductDetailsParamsList(IList<ProductDetailsParams> productDetailsParamsList) => this;
+        public BillingFlowParams Build() => new BillingFlowParams();
     }
 
     public sealed class ProductDetailsParams : Java.Lang.Object
     {
-        ProductDetailsParams(ProductDetails details, string offerToken) { ProductDetails = details; OfferToken = offerToken; }
-
-        internal ProductDetails ProductDetails { get; }
-        internal string OfferToken { get; }
+        ProductDetailsParams() { }
 
         public static Builder NewBuilder() => new Builder();
 
         public sealed class Builder : Java.Lang.Object
         {
             ProductDetails _details;
-            string _offerToken;
             public Builder SetProductDetails(ProductDetails productDetails) { _details = productDetails; return this; }
-            public Builder SetOfferToken(string offerToken) { _offerToken = offerToken; return this; }
-            public ProductDetailsParams Build() => new ProductDetailsParams(_details ?? throw new ArgumentException("ProductDetails is required"), _offerToken);
+            public ProductDetailsParams Build() => _details == null ? throw new ArgumentException("ProductDetails is required") : new ProductDetailsParams();
         }
     }
 }

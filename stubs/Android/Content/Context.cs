@@ -115,13 +115,7 @@ public abstract class BroadcastReceiver : Java.Lang.Object
 
 public class ComponentName : Java.Lang.Object
 {
-    public ComponentName(Context pkg, string cls) { PackageName = pkg?.PackageName; ClassName = cls; }
-
-    public string PackageName { get; }
-    public string ClassName { get; }
-
-    public override bool Equals(object obj) => obj is ComponentName c && c.ClassName == ClassName && c.PackageName == PackageName;
-    public override int GetHashCode() => ClassName?.GetHashCode() ?? 0;
+    public ComponentName(Context pkg, string cls) { }
 }
 
 public class ClipData : Java.Lang.Object

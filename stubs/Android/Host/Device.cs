@@ -1,5 +1,5 @@
 // Stand-in of the Android host: the phone's side of the stand-in (data folder, UI loop, activity stack, and what the
-// system shows or keeps: toasts, dialogs, notifications, alarms, the SMS inbox, broadcast receivers).
+// system shows or keeps: toasts, dialogs, notifications, alarms, the SMS inbox).
 using System.Reflection;
 using Android.App;
 using Android.Content;
@@ -14,7 +14,6 @@ public static class Device
     static Type _resourceClass;
     static readonly Queue<Action> _loop = new();
     static readonly List<Activity> _activities = new();
-    static readonly List<(BroadcastReceiver Receiver, string[] Actions)> _receivers = new();
 
     public static string DataDir
     {
@@ -23,7 +22,6 @@ public static class Device
     }
 
     public static string FilesDir => Folder("files");
-    public static string CacheDir => Folder("cache");
     public static string ExternalStorageDir => Folder("sdcard");
 
     static string Folder(string name)
@@ -244,11 +242,7 @@ public static class Device
         return new ComponentName(from, type.FullName);
     }
 
-    // ---- broadcasts: receivers declared with [BroadcastReceiver]+[IntentFilter], or registered at run time.
-
-    public static void RegisterReceiver(BroadcastReceiver receiver, params string[] actions) => _receivers.Add((receiver, actions));
-
-    public static void UnregisterReceiver(BroadcastReceiver receiver) => _receivers.RemoveAll(r => r.Receiver == receiver);
+    // ---- broadcasts: receivers declared with [BroadcastReceiver]+[IntentFilter].
 
     public static int SendBroadcast(Intent intent)
     {
@@ -265,7 +259,6 @@ public static class Device
                          && t.GetCustomAttribute<BroadcastReceiverAttribute>() != null))
                 if (type.GetCustomAttributes<IntentFilterAttribute>().Any(f => f.Actions.Contains(intent.Action)))
                     targets.Add((BroadcastReceiver)Activator.CreateInstance(type, true));
-            targets.AddRange(_receivers.Where(r => r.Actions.Contains(intent.Action)).Select(r => r.Receiver));
         }
         foreach (var receiver in targets) receiver.OnReceive(context, new Intent(intent));
         return targets.Count;
@@ -335,7 +328,6 @@ public static class Device
     {
         lock (_loop) _loop.Clear();
         _activities.Clear();
-        _receivers.Clear();
         _services.Clear();
         Preferences.Clear();
         Toasts.Clear();

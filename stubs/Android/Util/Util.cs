@@ -1,4 +1,4 @@
-// Stand-in of the Android host (Mono.Android): Android.Util (log to the console, display metrics, typed values, LruCache).
+// Stand-in of the Android host (Mono.Android): Android.Util (a log that keeps nothing, display metrics, typed values, LruCache).
 namespace Android.Util;
 
 public interface IAttributeSet
@@ -30,17 +30,8 @@ public enum LogLevel
 
 public sealed class Log : Java.Lang.Object
 {
-    public static TextWriter Output { get; set; } = TextWriter.Null;
-
-    public static int Error(string tag, string msg) => Write(LogLevel.Error, tag, msg);
-    public static int Info(string tag, string msg) => Write(LogLevel.Info, tag, msg);
-
-    static int Write(LogLevel level, string tag, string msg)
-    {
-        var line = $"{level.ToString()[0]}/{tag}: {msg}";
-        lock (Output) Output.WriteLine(line);
-        return line.Length;
-    }
+    public static int Error(string tag, string msg) => 0;
+    public static int Info(string tag, string msg) => 0;
 }
 
 public class TypedValue : Java.Lang.Object

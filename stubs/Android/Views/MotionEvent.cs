@@ -22,8 +22,4 @@ public sealed class MotionEvent : Java.Lang.Object
 
 public class KeyEvent : Java.Lang.Object
 {
-    public KeyEvent(KeyEventActions action, Keycode code) { Action = action; KeyCode = code; }
-
-    public KeyEventActions Action { get; }
-    public Keycode KeyCode { get; }
 }

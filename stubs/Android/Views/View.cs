@@ -172,8 +172,7 @@ public class View : Java.Lang.Object
     protected virtual void OnScrollChanged(int l, int t, int oldl, int oldt) { }
     protected virtual void OnSizeChanged(int w, int h, int oldw, int oldh) { }
     protected virtual int[] OnCreateDrawableState(int extraSpace) => new int[extraSpace];
-    public void RefreshDrawableState() => DrawableState = OnCreateDrawableState(0);
-    public int[] DrawableState { get; private set; } = Array.Empty<int>();
+    public void RefreshDrawableState() => OnCreateDrawableState(0);
     protected static int[] MergeDrawableStates(int[] baseState, int[] additionalState)
     {
         var i = Array.IndexOf(baseState, 0);
@@ -226,11 +225,9 @@ public class View : Java.Lang.Object
         PaddingLeft = left; PaddingTop = top; PaddingRight = right; PaddingBottom = bottom;
     }
 
-    public void SetBackgroundColor(Color color) => BackgroundColor = color;
-    public Color BackgroundColor { get; private set; }
+    public void SetBackgroundColor(Color color) { }
     public void SetBackgroundDrawable(Drawable d) => _background = d;
-    public void SetBackgroundResource(int resid) => BackgroundResource = resid;
-    public int BackgroundResource { get; private set; }
+    public void SetBackgroundResource(int resid) { }
     public void SetFadingEdgeLength(int length) { }
     public void SetLayerType(LayerType layerType, Paint paint) => LayerType = layerType;
     public LayerType LayerType { get; private set; }

@@ -90,7 +90,6 @@ public abstract class ViewGroup : View, IViewParent
     public class LayoutParams : Java.Lang.Object
     {
         public const int MatchParent = -1;
-        public const int FillParent = -1;
         public const int WrapContent = -2;
 
         public LayoutParams(int width, int height) { Width = width; Height = height; }

@@ -13,9 +13,6 @@ public class Window : Java.Lang.Object
     public Window(Context context) { _context = context; }
 
     public View DecorView => _decor ??= new FrameLayout(_context);
-    public SoftInput SoftInputMode { get; private set; }
-    public Color StatusBarColor { get; private set; }
-    public int BackgroundDrawableResource { get; private set; }
 
     public void SetContentView(View view)
     {
@@ -33,9 +30,9 @@ public class Window : Java.Lang.Object
 
     public View FindViewById(int id) => DecorView.FindViewById(id);
 
-    public void SetBackgroundDrawableResource(int resId) => BackgroundDrawableResource = resId;
-    public void SetSoftInputMode(SoftInput mode) => SoftInputMode = mode;
-    public void SetStatusBarColor(Color color) => StatusBarColor = color;
+    public void SetBackgroundDrawableResource(int resId) { }
+    public void SetSoftInputMode(SoftInput mode) { }
+    public void SetStatusBarColor(Color color) { }
 }
 
 public class WindowManagerLayoutParams : ViewGroup.LayoutParams

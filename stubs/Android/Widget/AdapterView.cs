@@ -94,15 +94,6 @@ public abstract class AdapterView : ViewGroup
         return true;
     }
 
-    // a long press on the item view at <position>
-    public bool PerformItemLongClick(View view, int position, long id)
-    {
-        if (ItemLongClick == null) return false;
-        var e = new ItemLongClickEventArgs(true, this, view, position, id);
-        ItemLongClick(this, e);
-        return e.Handled;
-    }
-
     public interface IOnItemClickListener
     {
         void OnItemClick(AdapterView parent, View view, int position, long id);
@@ -123,8 +114,7 @@ public abstract class AdapterView : ViewGroup
 
     public class ItemLongClickEventArgs : ItemClickEventArgs
     {
-        public ItemLongClickEventArgs(bool handled, AdapterView parent, View view, int position, long id) : base(parent, view, position, id) { Handled = handled; }
-        public bool Handled { get; set; }
+        public ItemLongClickEventArgs(AdapterView parent, View view, int position, long id) : base(parent, view, position, id) { }
     }
 }
 
@@ -149,8 +139,7 @@ public abstract class AbsListView : AdapterView
         }
     }
 
-    public int SmoothScrollPosition { get; private set; }
-    public void SmoothScrollToPosition(int position) => SmoothScrollPosition = position;
+    public void SmoothScrollToPosition(int position) { }
 
     internal void RequestRows()
     {
@@ -259,8 +248,7 @@ public class ExpandableListView : ListView
     public event EventHandler<GroupClickEventArgs> GroupClick;
     public event EventHandler<ChildClickEventArgs> ChildClick;
 
-    public Drawable GroupIndicator { get; private set; }
-    public void SetGroupIndicator(Drawable groupIndicator) => GroupIndicator = groupIndicator;
+    public void SetGroupIndicator(Drawable groupIndicator) { }
 
     public void SetAdapter(IExpandableListAdapter adapter)
     {
@@ -269,8 +257,6 @@ public class ExpandableListView : ListView
         if (adapter is BaseExpandableListAdapter b) b.DataSetChanged += RequestRows;
         RequestRows();
     }
-
-    public bool IsGroupExpanded(int groupPosition) => _expanded.Contains(groupPosition);
 
     public bool ExpandGroup(int groupPos)
     {
@@ -370,12 +356,4 @@ public class AutoCompleteTextView : EditText
     public int Threshold { get; set; } = 2;
 
     public event EventHandler<AdapterView.ItemClickEventArgs> ItemClick;
-
-    // picking suggestion <position> from the drop-down: the text becomes the row's text, then ItemClick is raised
-    public void PerformCompletion(int position)
-    {
-        var row = Adapter.GetView(position, null, null);
-        if (row is TextView t) Text = t.Text;
-        ItemClick?.Invoke(this, new AdapterView.ItemClickEventArgs(null, row, position, Adapter.GetItemId(position)));
-    }
 }

@@ -19,7 +19,6 @@ public class ImageView : View
     public Drawable Drawable { get; private set; }
     public Bitmap ImageBitmap { get; private set; }
     public Matrix ImageMatrix { get; set; }
-    public ScaleType ImageScaleType { get; private set; }
 
     public virtual void SetImageResource(int resId)
     {
@@ -42,7 +41,7 @@ public class ImageView : View
         ImageResource = 0;
     }
 
-    public void SetScaleType(ScaleType scaleType) => ImageScaleType = scaleType;
+    public void SetScaleType(ScaleType scaleType) { }
 
     public sealed class ScaleType : Java.Lang.Object
     {

@@ -28,8 +28,7 @@ public class NumberPicker : LinearLayout
         set { _max = value; if (_min > value) _min = value; _value = Math.Min(_value, value); }
     }
 
-    public string[] DisplayedValues { get; private set; }
-    public void SetDisplayedValues(string[] displayedValues) => DisplayedValues = displayedValues;
+    public void SetDisplayedValues(string[] displayedValues) { }
 
     public int Value
     {
@@ -37,19 +36,9 @@ public class NumberPicker : LinearLayout
         set => _value = Math.Clamp(value, _min, _max);
     }
 
-    // the user turning the wheel to `value`
-    public void Pick(int value)
-    {
-        int old = _value;
-        Value = value;
-        if (old != _value) ValueChanged?.Invoke(this, new ValueChangeEventArgs(this, old, _value));
-    }
-
     public class ValueChangeEventArgs : EventArgs
     {
-        public ValueChangeEventArgs(NumberPicker picker, int oldVal, int newVal) { Picker = picker; OldVal = oldVal; NewVal = newVal; }
-        public NumberPicker Picker { get; }
-        public int OldVal { get; }
+        public ValueChangeEventArgs(int newVal) { NewVal = newVal; }
         public int NewVal { get; }
     }
 }

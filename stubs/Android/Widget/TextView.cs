@@ -6,7 +6,6 @@ using Android.Runtime;
 using Android.Text;
 using Android.Util;
 using Android.Views;
-using Android.Views.InputMethods;
 
 
 namespace Android.Widget;
@@ -65,20 +64,17 @@ public class TextView : View
     public bool ShowSoftInputOnFocus { get; set; } = true;
     public int CompoundDrawablePadding { get; set; }
     public ActionMode.ICallback CustomSelectionActionModeCallback { get; set; }
-    public Color TextColor { get; private set; }
     public float TextSize { get; private set; }
-    public bool AllCaps { get; private set; }
-    public int MaxLines { get; private set; } = int.MaxValue;
 
     public int Length() => _text.Length;
-    public void SetAllCaps(bool allCaps) => AllCaps = allCaps;
+    public void SetAllCaps(bool allCaps) { }
     public void SetCompoundDrawablesWithIntrinsicBounds(Drawable left, Drawable top, Drawable right, Drawable bottom) { }
     public void SetCompoundDrawablesWithIntrinsicBounds(int left, int top, int right, int bottom) { }
     public void SetCursorVisible(bool visible) { }
-    public void SetMaxLines(int maxLines) => MaxLines = maxLines;
+    public void SetMaxLines(int maxLines) { }
     public void SetRawInputType(InputTypes type) => InputType = type;
     public void SetTextAppearance(Context context, int resId) { }
-    public void SetTextColor(Color color) => TextColor = color;
+    public void SetTextColor(Color color) { }
     public void SetTextIsSelectable(bool selectable) { }
     public void SetTextSize(ComplexUnitType unit, float size) => TextSize = size;
 
@@ -88,24 +84,15 @@ public class TextView : View
         TypefaceStyle = style;
     }
 
-    // the keyboard's action key (Next, Done ...) pressed while this view has focus
-    public void OnEditorAction(ImeAction actionCode) =>
-        EditorAction?.Invoke(this, new EditorActionEventArgs(true, actionCode, null));
-
     public sealed class BufferType : Java.Lang.Object
     {
         BufferType() { }
         public static BufferType Normal { get; } = new();
         public static BufferType Spannable { get; } = new();
-        public static BufferType Editable { get; } = new();
     }
 
     public class EditorActionEventArgs : EventArgs
     {
-        public EditorActionEventArgs(bool handled, ImeAction actionId, KeyEvent e) { Handled = handled; ActionId = actionId; Event = e; }
-        public bool Handled { get; set; }
-        public ImeAction ActionId { get; }
-        public KeyEvent Event { get; }
     }
 }
 

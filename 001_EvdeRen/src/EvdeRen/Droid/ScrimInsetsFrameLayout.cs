@@ -2,8 +2,6 @@ namespace EvdeRen.Droid
 {
     public class ScrimInsetsFrameLayout : FrameLayout
     {
-        public IOnInsetsCallback OnInsetsCallback { get; set; }
-
         public ScrimInsetsFrameLayout(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
         {
         }

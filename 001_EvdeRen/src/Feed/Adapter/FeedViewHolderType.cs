@@ -2,16 +2,6 @@ namespace Feed.Adapter
 {
     public enum FeedViewHolderType
     {
-        Transaction,
-        Header,
-        TransactionSummary,
-        NewsBlock,
-        BlankBot,
-        GoalManagement,
-        PeriodFeed,
-        PeriodCategory,
-        GuideBot,
-        Statistic,
-        RepeatingHelp
+        Transaction
     }
 }

@@ -47,8 +47,7 @@ namespace EvdeRen.Data
 
         public static bool IsIncome(CategoryType type)
         {
-            return type == CategoryType.Income || type == CategoryType.IncomeType || type == CategoryType.DebtIncome
-                   || type == CategoryType.Earned;
+            return type == CategoryType.Income;
         }
 
         public static bool IsAccount(CategoryType type)
@@ -56,19 +55,10 @@ namespace EvdeRen.Data
             switch (type)
             {
                 case CategoryType.Account:
-                case CategoryType.AccountType:
-                case CategoryType.AccountTypeVer2:
                 case CategoryType.BankAccount:
                 case CategoryType.DebtAccount:
                 case CategoryType.B2CType:
                 case CategoryType.B2BType:
-                case CategoryType.Debt:
-                case CategoryType.CreditLine:
-                case CategoryType.BankCredit:
-                case CategoryType.PersonalDebt:
-                case CategoryType.PersonalLiability:
-                case CategoryType.Savings:
-                case CategoryType.Balance:
                 case CategoryType.Envelop:
                     return true;
                 default:
@@ -81,12 +71,8 @@ namespace EvdeRen.Data
             switch (type)
             {
                 case CategoryType.Expense:
-                case CategoryType.ExpenseType:
-                case CategoryType.SubExpense:
-                case CategoryType.Expenses:
                 case CategoryType.Goal:
                 case CategoryType.ClassicGoal:
-                case CategoryType.GoalSaving:
                     return true;
                 default:
                     return false;

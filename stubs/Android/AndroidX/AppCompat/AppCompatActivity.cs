@@ -26,10 +26,6 @@ public class ActionBar : Java.Lang.Object
 
     public string Title { get; set; }
     public View CustomView { get; private set; }
-    public bool DisplayHomeAsUpEnabled { get; private set; }
-    public bool DisplayShowCustomEnabled { get; private set; }
-    public bool HomeButtonEnabled { get; private set; }
-    public int HomeAsUpIndicator { get; private set; }
     internal Toolbar Toolbar { get; set; }
 
     // the custom view goes into the toolbar (or, without one, the top of the window), where the phone finds its buttons
@@ -42,10 +38,10 @@ public class ActionBar : Java.Lang.Object
         else ((ViewGroup)_activity.Window.DecorView).AddView(view, 0, layoutParams);
     }
 
-    public void SetDisplayHomeAsUpEnabled(bool showHomeAsUp) => DisplayHomeAsUpEnabled = showHomeAsUp;
-    public void SetDisplayShowCustomEnabled(bool showCustom) => DisplayShowCustomEnabled = showCustom;
-    public void SetHomeAsUpIndicator(int resId) => HomeAsUpIndicator = resId;
-    public void SetHomeButtonEnabled(bool enabled) => HomeButtonEnabled = enabled;
+    public void SetDisplayHomeAsUpEnabled(bool showHomeAsUp) { }
+    public void SetDisplayShowCustomEnabled(bool showCustom) { }
+    public void SetHomeAsUpIndicator(int resId) { }
+    public void SetHomeButtonEnabled(bool enabled) { }
 
     public class LayoutParams : ViewGroup.MarginLayoutParams
     {

@@ -11,14 +11,7 @@ public class Toolbar : ViewGroup
     public Toolbar(Context context) : base(context) { }
     public Toolbar(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
-    public int ContentInsetStart { get; private set; }
-    public int ContentInsetEnd { get; private set; }
-
-    public void SetContentInsetsRelative(int contentInsetStart, int contentInsetEnd)
-    {
-        ContentInsetStart = contentInsetStart;
-        ContentInsetEnd = contentInsetEnd;
-    }
+    public void SetContentInsetsRelative(int contentInsetStart, int contentInsetEnd) { }
 
     public new class LayoutParams : App.ActionBar.LayoutParams
     {

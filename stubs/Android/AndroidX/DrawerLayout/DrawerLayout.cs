@@ -13,13 +13,12 @@ public class DrawerLayout : ViewGroup
     public DrawerLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
     public bool IsOpen { get; private set; }
-    public int StatusBarBackgroundColor { get; private set; }
 
     View Drawer => GetChildAt(ChildCount - 1) ?? this;
 
     public void SetDrawerListener(IDrawerListener listener) => _listener = listener;
     public void SetDrawerShadow(int resId, int gravity) { }
-    public void SetStatusBarBackgroundColor(int color) => StatusBarBackgroundColor = color;
+    public void SetStatusBarBackgroundColor(int color) { }
 
     public void OpenDrawer(int gravity)
     {

@@ -101,8 +101,6 @@ public class FragmentManager : Java.Lang.Object
 
     public FragmentTransaction BeginTransaction() => new FragmentTransaction(this);
 
-    public Fragment FindFragmentByTag(string tag) => _fragments.LastOrDefault(f => f.Tag == tag);
-
     internal void Attach(Fragment f, int containerViewId, string tag)
     {
         ViewGroup container = null;

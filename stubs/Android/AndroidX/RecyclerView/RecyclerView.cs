@@ -46,8 +46,7 @@ public class RecyclerView : ViewGroup
     }
 
     public void SetItemAnimator(ItemAnimator animator) { }
-    public int ScrolledToPosition { get; private set; }
-    public void ScrollToPosition(int position) => ScrolledToPosition = position;
+    public void ScrollToPosition(int position) { }
     public void AddOnScrollListener(OnScrollListener listener) => _scrollListeners.Add(listener);
 
     public ViewHolder FindViewHolderForAdapterPosition(int position)

@@ -4,9 +4,8 @@ namespace Android.Graphics.Drawables;
 public abstract class Drawable : Java.Lang.Object
 {
     public virtual int IntrinsicWidth => -1;
-    internal Color? ColorFilter { get; private set; }
 
-    public void SetColorFilter(Color color, PorterDuff.Mode mode) => ColorFilter = color;
+    public void SetColorFilter(Color color, PorterDuff.Mode mode) { }
     public void SetHotspot(float x, float y) { }
 }
 

@@ -1,18 +1,16 @@
-// Stand-in for the Android.Text.Style spans of Mono.Android: plain records of the styling asked for.
+// Stand-in for the Android.Text.Style spans of Mono.Android: markers of the styling asked for (nothing is drawn).
 using Android.Graphics;
 
 namespace Android.Text.Style;
 
 public class ForegroundColorSpan : Java.Lang.Object
 {
-    public ForegroundColorSpan(Color color) { ForegroundColor = color; }
-    public Color ForegroundColor { get; }
+    public ForegroundColorSpan(Color color) { }
 }
 
 public class RelativeSizeSpan : Java.Lang.Object
 {
-    public RelativeSizeSpan(float proportion) { SizeChange = proportion; }
-    public float SizeChange { get; }
+    public RelativeSizeSpan(float proportion) { }
 }
 
 public class StrikethroughSpan : Java.Lang.Object
