@@ -25,7 +25,6 @@ namespace EvdeRen.Server
     {
         private readonly Dictionary<string, Account> byEmail = new Dictionary<string, Account>(StringComparer.OrdinalIgnoreCase);
         private readonly Dictionary<string, Account> bySession = new Dictionary<string, Account>();
-        private readonly Dictionary<string, string> pushTokens = new Dictionary<string, string>();
         private readonly Outbox outbox;
 
         public Accounts(Outbox outbox)
@@ -86,7 +85,6 @@ namespace EvdeRen.Server
         {
             if (string.IsNullOrEmpty(request.DeviceId))
                 return Reply(Result.InvalidDeviceUId);
-            pushTokens[request.DeviceId] = request.DeviceToken;
             return Reply(Result.OK);
         }
 

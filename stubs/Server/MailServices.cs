@@ -12,7 +12,6 @@ namespace EvdeRen.Server
     public class MailServices
     {
         private readonly List<(string From, string To)> invites = new List<(string From, string To)>();
-        private readonly Dictionary<string, string> subscribers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         private readonly Outbox outbox;
 
         public MailServices(Outbox outbox)
@@ -52,7 +51,6 @@ namespace EvdeRen.Server
             var email = request.Email.Trim();
             if (!Outbox.IsEmail(email))
                 return SubscribeResponse.CreateBuilder().SetResult(Result.Error).Build();
-            subscribers[email] = request.Language;
             return SubscribeResponse.CreateBuilder().SetResult(Result.OK).SetEmail(email).Build();
         }
 

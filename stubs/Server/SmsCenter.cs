@@ -68,7 +68,7 @@ namespace EvdeRen.Server
             if (bank.Id == null)
                 return response.SetResult(RequestResult.NotFound).Build();
 
-            var texts = received.Where(s => s.BankId == bank.Id || string.Equals(s.PhoneNumber, bank.Phone, StringComparison.OrdinalIgnoreCase))
+            var texts = received.Where(s => s.BankId == bank.Id)
                 .Select(s => s.Text).ToList();
             var selected = Patterns.Where(p => p.BankId == bank.Id
                 && (!KindPurposes.Contains(p.Purpose) || texts.Count == 0 || texts.Any(t => Regex.IsMatch(t, p.Value, RegexOptions.IgnoreCase))));

@@ -10,14 +10,12 @@ namespace Proto
     public enum RequestResult
     {
         Ok = 0,
-        Error = 1,
         NotFound = 2
     }
 
     public enum CommandResultProto
     {
-        SUCCESS = 0,
-        ERROR = 1
+        SUCCESS = 0
     }
 }
 
@@ -28,8 +26,4 @@ namespace Proto.API
         OK = 0,
         ERROR = 1
     }
-}
-
-namespace Proto.Startup
-{
 }

@@ -13,11 +13,18 @@ namespace Proto
         [ProtoMember(4)] private string _deviceUId;
         [ProtoMember(5)] private string _lang;
 
+        public string Email => _email ?? "";
+        public string Password => _password ?? "";
 
         public static Builder CreateBuilder() => new Builder();
 
         public class Builder : MessageBuilder<RegisterRequest>
         {
+            public Builder SetEmail(string value) { Message._email = value; return this; }
+            public Builder SetPassword(string value) { Message._password = value; return this; }
+            public Builder SetVersion(int value) { Message._version = value; return this; }
+            public Builder SetDeviceUId(string value) { Message._deviceUId = value; return this; }
+            public Builder SetLang(string value) { Message._lang = value; return this; }
         }
     }
 
@@ -29,11 +36,17 @@ namespace Proto
         [ProtoMember(3)] private int? _version;
         [ProtoMember(4)] private string _deviceUId;
 
+        public string Email => _email ?? "";
+        public string Password => _password ?? "";
 
         public static Builder CreateBuilder() => new Builder();
 
         public class Builder : MessageBuilder<LoginRequest>
         {
+            public Builder SetEmail(string value) { Message._email = value; return this; }
+            public Builder SetPassword(string value) { Message._password = value; return this; }
+            public Builder SetVersion(int value) { Message._version = value; return this; }
+            public Builder SetDeviceUId(string value) { Message._deviceUId = value; return this; }
         }
     }
 
@@ -44,11 +57,15 @@ namespace Proto
         [ProtoMember(2)] private int? _version;
         [ProtoMember(3)] private string _lang;
 
+        public string Email => _email ?? "";
 
         public static Builder CreateBuilder() => new Builder();
 
         public class Builder : MessageBuilder<RestoreRequest>
         {
+            public Builder SetEmail(string value) { Message._email = value; return this; }
+            public Builder SetVersion(int value) { Message._version = value; return this; }
+            public Builder SetLang(string value) { Message._lang = value; return this; }
         }
     }
 
@@ -61,11 +78,19 @@ namespace Proto
         [ProtoMember(4)] private string _password;
         [ProtoMember(5)] private string _lang;
 
+        public string SessionKey => _sessionKey ?? "";
+        public string Email => _email ?? "";
+        public string Password => _password ?? "";
 
         public static Builder CreateBuilder() => new Builder();
 
         public class Builder : MessageBuilder<ChangeAccountInfoRequest>
         {
+            public Builder SetDeviceUId(string value) { Message._deviceUId = value; return this; }
+            public Builder SetSessionKey(string value) { Message._sessionKey = value; return this; }
+            public Builder SetEmail(string value) { Message._email = value; return this; }
+            public Builder SetPassword(string value) { Message._password = value; return this; }
+            public Builder SetLang(string value) { Message._lang = value; return this; }
         }
     }
 
@@ -76,11 +101,15 @@ namespace Proto
         [ProtoMember(2)] private string _deviceToken;
         [ProtoMember(3)] private string _deviceLanguage;
 
+        public string DeviceId => _deviceId ?? "";
 
         public static Builder CreateBuilder() => new Builder();
 
         public class Builder : MessageBuilder<PushRequest>
         {
+            public Builder SetDeviceId(string value) { Message._deviceId = value; return this; }
+            public Builder SetDeviceToken(string value) { Message._deviceToken = value; return this; }
+            public Builder SetDeviceLanguage(string value) { Message._deviceLanguage = value; return this; }
         }
     }
 
@@ -91,11 +120,14 @@ namespace Proto
         [ProtoMember(2)] private string _sessionKey;
 
         public Result Result => _result ?? default(Result);
+        public string SessionKey => _sessionKey ?? "";
 
         public static Builder CreateBuilder() => new Builder();
 
         public class Builder : MessageBuilder<SessionResponse>
         {
+            public Builder SetResult(Result value) { Message._result = value; return this; }
+            public Builder SetSessionKey(string value) { Message._sessionKey = value; return this; }
         }
     }
 
@@ -110,6 +142,7 @@ namespace Proto
 
         public class Builder : MessageBuilder<ResultResponse>
         {
+            public Builder SetResult(Result value) { Message._result = value; return this; }
         }
     }
 
@@ -121,11 +154,14 @@ namespace Proto
         [ProtoMember(3)] private string _email;
         [ProtoMember(4)] private int? _version;
 
-
         public static Builder CreateBuilder() => new Builder();
 
         public class Builder : MessageBuilder<VerifyRequest>
         {
+            public Builder SetSessionKey(string value) { Message._sessionKey = value; return this; }
+            public Builder SetDeviceUId(string value) { Message._deviceUId = value; return this; }
+            public Builder SetEmail(string value) { Message._email = value; return this; }
+            public Builder SetVersion(int value) { Message._version = value; return this; }
         }
     }
 
@@ -137,11 +173,14 @@ namespace Proto
         [ProtoMember(3)] private long? _expirationDate;
 
         public Result Result => _result ?? default(Result);
+        public int LicenseType => _licenseType ?? default(int);
+        public long ExpirationDate => _expirationDate ?? default(long);
 
         public static Builder CreateBuilder() => new Builder();
 
         public class Builder : MessageBuilder<VerifyResponse>
         {
+            public Builder SetResult(Result value) { Message._result = value; return this; }
         }
     }
 }

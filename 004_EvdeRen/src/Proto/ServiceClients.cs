@@ -7,44 +7,32 @@ namespace Proto
 
         public event EventHandler<RegisterAndroidCompletedEventArgs> RegisterAndroidCompleted;
 
-        public void RegisterAndroidAsync(RegisterRequest request) => RegisterAndroidAsync(request, null);
-
-        public void RegisterAndroidAsync(RegisterRequest request, object userState) =>
+        public void RegisterAndroidAsync(RegisterRequest request, object userState = null) =>
             Invoke<RegisterRequest, SessionResponse, RegisterAndroidCompletedEventArgs>("RegisterAndroid", request, userState, e => RegisterAndroidCompleted?.Invoke(this, e));
 
         public event EventHandler<LoginAndroidCompletedEventArgs> LoginAndroidCompleted;
 
-        public void LoginAndroidAsync(LoginRequest request) => LoginAndroidAsync(request, null);
-
-        public void LoginAndroidAsync(LoginRequest request, object userState) =>
+        public void LoginAndroidAsync(LoginRequest request, object userState = null) =>
             Invoke<LoginRequest, SessionResponse, LoginAndroidCompletedEventArgs>("LoginAndroid", request, userState, e => LoginAndroidCompleted?.Invoke(this, e));
 
         public event EventHandler<RestorePasswordCompletedEventArgs> RestorePasswordCompleted;
 
-        public void RestorePasswordAsync(RestoreRequest request) => RestorePasswordAsync(request, null);
-
-        public void RestorePasswordAsync(RestoreRequest request, object userState) =>
+        public void RestorePasswordAsync(RestoreRequest request, object userState = null) =>
             Invoke<RestoreRequest, ResultResponse, RestorePasswordCompletedEventArgs>("RestorePassword", request, userState, e => RestorePasswordCompleted?.Invoke(this, e));
 
         public event EventHandler<ChangeAccountInfoCompletedEventArgs> ChangeAccountInfoCompleted;
 
-        public void ChangeAccountInfoAsync(ChangeAccountInfoRequest request) => ChangeAccountInfoAsync(request, null);
-
-        public void ChangeAccountInfoAsync(ChangeAccountInfoRequest request, object userState) =>
+        public void ChangeAccountInfoAsync(ChangeAccountInfoRequest request, object userState = null) =>
             Invoke<ChangeAccountInfoRequest, ResultResponse, ChangeAccountInfoCompletedEventArgs>("ChangeAccountInfo", request, userState, e => ChangeAccountInfoCompleted?.Invoke(this, e));
 
         public event EventHandler<RegisterPushTokenCompletedEventArgs> RegisterPushTokenCompleted;
 
-        public void RegisterPushTokenAsync(PushRequest request) => RegisterPushTokenAsync(request, null);
-
-        public void RegisterPushTokenAsync(PushRequest request, object userState) =>
+        public void RegisterPushTokenAsync(PushRequest request, object userState = null) =>
             Invoke<PushRequest, ResultResponse, RegisterPushTokenCompletedEventArgs>("RegisterPushToken", request, userState, e => RegisterPushTokenCompleted?.Invoke(this, e));
 
         public event EventHandler<SyncCompletedEventArgs> SyncCompleted;
 
-        public void SyncAsync(SyncRequest request) => SyncAsync(request, null);
-
-        public void SyncAsync(SyncRequest request, object userState) =>
+        public void SyncAsync(SyncRequest request, object userState = null) =>
             Invoke<SyncRequest, SyncResult, SyncCompletedEventArgs>("Sync", request, userState, e => SyncCompleted?.Invoke(this, e));
     }
 
@@ -54,9 +42,7 @@ namespace Proto
 
         public event EventHandler<VerifyCompletedEventArgs> VerifyCompleted;
 
-        public void VerifyAsync(VerifyRequest request) => VerifyAsync(request, null);
-
-        public void VerifyAsync(VerifyRequest request, object userState) =>
+        public void VerifyAsync(VerifyRequest request, object userState = null) =>
             Invoke<VerifyRequest, VerifyResponse, VerifyCompletedEventArgs>("Verify", request, userState, e => VerifyCompleted?.Invoke(this, e));
     }
 
@@ -66,9 +52,7 @@ namespace Proto
 
         public event EventHandler<GetCompletedEventArgs> GetCompleted;
 
-        public void GetAsync(CurrencyRequest request) => GetAsync(request, null);
-
-        public void GetAsync(CurrencyRequest request, object userState) =>
+        public void GetAsync(CurrencyRequest request, object userState = null) =>
             Invoke<CurrencyRequest, CurrencyResponse, GetCompletedEventArgs>("Get", request, userState, e => GetCompleted?.Invoke(this, e));
     }
 
@@ -78,9 +62,7 @@ namespace Proto
 
         public event EventHandler<GetPartnersAvailabilityCompletedEventArgs> GetPartnersAvailabilityCompleted;
 
-        public void GetPartnersAvailabilityAsync(PartnersAvailabilityRequest request) => GetPartnersAvailabilityAsync(request, null);
-
-        public void GetPartnersAvailabilityAsync(PartnersAvailabilityRequest request, object userState) =>
+        public void GetPartnersAvailabilityAsync(PartnersAvailabilityRequest request, object userState = null) =>
             Invoke<PartnersAvailabilityRequest, PartnersAvailabilityResponse, GetPartnersAvailabilityCompletedEventArgs>("GetPartnersAvailability", request, userState, e => GetPartnersAvailabilityCompleted?.Invoke(this, e));
     }
 
@@ -90,16 +72,12 @@ namespace Proto
 
         public event EventHandler<SelectPatternsCompletedEventArgs> SelectPatternsCompleted;
 
-        public void SelectPatternsAsync(SelectPatternsRequest request) => SelectPatternsAsync(request, null);
-
-        public void SelectPatternsAsync(SelectPatternsRequest request, object userState) =>
+        public void SelectPatternsAsync(SelectPatternsRequest request, object userState = null) =>
             Invoke<SelectPatternsRequest, SelectPatternsResponse, SelectPatternsCompletedEventArgs>("SelectPatterns", request, userState, e => SelectPatternsCompleted?.Invoke(this, e));
 
         public event EventHandler<GetUpdatesCompletedEventArgs> GetUpdatesCompleted;
 
-        public void GetUpdatesAsync(GetUpdatesRequest request) => GetUpdatesAsync(request, null);
-
-        public void GetUpdatesAsync(GetUpdatesRequest request, object userState) =>
+        public void GetUpdatesAsync(GetUpdatesRequest request, object userState = null) =>
             Invoke<GetUpdatesRequest, GetUpdatesResponse, GetUpdatesCompletedEventArgs>("GetUpdates", request, userState, e => GetUpdatesCompleted?.Invoke(this, e));
     }
 
@@ -109,9 +87,7 @@ namespace Proto
 
         public event EventHandler<GetBankCompletedEventArgs> GetBankCompleted;
 
-        public void GetBankAsync(GetBankRequest request) => GetBankAsync(request, null);
-
-        public void GetBankAsync(GetBankRequest request, object userState) =>
+        public void GetBankAsync(GetBankRequest request, object userState = null) =>
             Invoke<GetBankRequest, GetBankResponse, GetBankCompletedEventArgs>("GetBank", request, userState, e => GetBankCompleted?.Invoke(this, e));
     }
 
@@ -121,9 +97,7 @@ namespace Proto
 
         public event EventHandler<SendSmsToServerCompletedEventArgs> SendSmsToServerCompleted;
 
-        public void SendSmsToServerAsync(ServerSmsRequest request) => SendSmsToServerAsync(request, null);
-
-        public void SendSmsToServerAsync(ServerSmsRequest request, object userState) =>
+        public void SendSmsToServerAsync(ServerSmsRequest request, object userState = null) =>
             Invoke<ServerSmsRequest, ResultResponse, SendSmsToServerCompletedEventArgs>("SendSmsToServer", request, userState, e => SendSmsToServerCompleted?.Invoke(this, e));
     }
 
@@ -133,9 +107,7 @@ namespace Proto
 
         public event EventHandler<GetCardsCompletedEventArgs> GetCardsCompleted;
 
-        public void GetCardsAsync(CardsRequest request) => GetCardsAsync(request, null);
-
-        public void GetCardsAsync(CardsRequest request, object userState) =>
+        public void GetCardsAsync(CardsRequest request, object userState = null) =>
             Invoke<CardsRequest, CardsResponse, GetCardsCompletedEventArgs>("GetCards", request, userState, e => GetCardsCompleted?.Invoke(this, e));
     }
 
@@ -145,9 +117,7 @@ namespace Proto
 
         public event EventHandler<ApplyWebGiftCompletedEventArgs> ApplyWebGiftCompleted;
 
-        public void ApplyWebGiftAsync(ApplyWebGiftRequest request) => ApplyWebGiftAsync(request, null);
-
-        public void ApplyWebGiftAsync(ApplyWebGiftRequest request, object userState) =>
+        public void ApplyWebGiftAsync(ApplyWebGiftRequest request, object userState = null) =>
             Invoke<ApplyWebGiftRequest, ApplyWebGiftResponse, ApplyWebGiftCompletedEventArgs>("ApplyWebGift", request, userState, e => ApplyWebGiftCompleted?.Invoke(this, e));
     }
 
@@ -157,9 +127,7 @@ namespace Proto
 
         public event EventHandler<GetRemoteConfigUpdatesCompletedEventArgs> GetRemoteConfigUpdatesCompleted;
 
-        public void GetRemoteConfigUpdatesAsync(GetRemoteConfigRequest request) => GetRemoteConfigUpdatesAsync(request, null);
-
-        public void GetRemoteConfigUpdatesAsync(GetRemoteConfigRequest request, object userState) =>
+        public void GetRemoteConfigUpdatesAsync(GetRemoteConfigRequest request, object userState = null) =>
             Invoke<GetRemoteConfigRequest, GetRemoteConfigResponse, GetRemoteConfigUpdatesCompletedEventArgs>("GetRemoteConfigUpdates", request, userState, e => GetRemoteConfigUpdatesCompleted?.Invoke(this, e));
     }
 
@@ -169,16 +137,12 @@ namespace Proto
 
         public event EventHandler<CheckEmailCompletedEventArgs> CheckEmailCompleted;
 
-        public void CheckEmailAsync(CheckEmailRequest request) => CheckEmailAsync(request, null);
-
-        public void CheckEmailAsync(CheckEmailRequest request, object userState) =>
+        public void CheckEmailAsync(CheckEmailRequest request, object userState = null) =>
             Invoke<CheckEmailRequest, CheckEmailResponse, CheckEmailCompletedEventArgs>("CheckEmail", request, userState, e => CheckEmailCompleted?.Invoke(this, e));
 
         public event EventHandler<SendInvitesCompletedEventArgs> SendInvitesCompleted;
 
-        public void SendInvitesAsync(InviteRequest request) => SendInvitesAsync(request, null);
-
-        public void SendInvitesAsync(InviteRequest request, object userState) =>
+        public void SendInvitesAsync(InviteRequest request, object userState = null) =>
             Invoke<InviteRequest, InviteResponse, SendInvitesCompletedEventArgs>("SendInvites", request, userState, e => SendInvitesCompleted?.Invoke(this, e));
     }
 
@@ -188,16 +152,12 @@ namespace Proto
 
         public event EventHandler<SubscribeCompletedEventArgs> SubscribeCompleted;
 
-        public void SubscribeAsync(SubscribeRequest request) => SubscribeAsync(request, null);
-
-        public void SubscribeAsync(SubscribeRequest request, object userState) =>
+        public void SubscribeAsync(SubscribeRequest request, object userState = null) =>
             Invoke<SubscribeRequest, SubscribeResponse, SubscribeCompletedEventArgs>("Subscribe", request, userState, e => SubscribeCompleted?.Invoke(this, e));
 
         public event EventHandler<SendAlternativePaymentInstructionCompletedEventArgs> SendAlternativePaymentInstructionCompleted;
 
-        public void SendAlternativePaymentInstructionAsync(SubscribeRequest request) => SendAlternativePaymentInstructionAsync(request, null);
-
-        public void SendAlternativePaymentInstructionAsync(SubscribeRequest request, object userState) =>
+        public void SendAlternativePaymentInstructionAsync(SubscribeRequest request, object userState = null) =>
             Invoke<SubscribeRequest, ResultResponse, SendAlternativePaymentInstructionCompletedEventArgs>("SendAlternativePaymentInstruction", request, userState, e => SendAlternativePaymentInstructionCompleted?.Invoke(this, e));
     }
 
@@ -207,9 +167,7 @@ namespace Proto
 
         public event EventHandler<ShowFinanceAnalyticCompletedEventArgs> ShowFinanceAnalyticCompleted;
 
-        public void ShowFinanceAnalyticAsync(ShowFinanceAnalyticRequest request) => ShowFinanceAnalyticAsync(request, null);
-
-        public void ShowFinanceAnalyticAsync(ShowFinanceAnalyticRequest request, object userState) =>
+        public void ShowFinanceAnalyticAsync(ShowFinanceAnalyticRequest request, object userState = null) =>
             Invoke<ShowFinanceAnalyticRequest, ShowFinanceAnalyticResponse, ShowFinanceAnalyticCompletedEventArgs>("ShowFinanceAnalytic", request, userState, e => ShowFinanceAnalyticCompleted?.Invoke(this, e));
     }
 

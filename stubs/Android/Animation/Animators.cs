@@ -15,11 +15,9 @@ public abstract class Animator : Java.Lang.Object, Java.Lang.ICloneable
     public event EventHandler AnimationEnd;
 
     public bool IsRunning { get; private set; }
-    public long Duration { get; protected set; } = 300;
-    public ITimeInterpolator Interpolator { get; private set; }
     public Java.Lang.Object Target { get; private set; }
 
-    public virtual void SetInterpolator(ITimeInterpolator value) => Interpolator = value;
+    public virtual void SetInterpolator(ITimeInterpolator value) { }
     public virtual void SetTarget(Java.Lang.Object target) => Target = target;
 
     public void Start()
@@ -51,11 +49,7 @@ public class ValueAnimator : Animator
 
     public static ValueAnimator OfFloat(params float[] values) => new ValueAnimator { Values = values };
 
-    public Animator SetDuration(long duration)
-    {
-        Duration = duration;
-        return this;
-    }
+    public Animator SetDuration(long duration) => this;
 
     public void AddUpdateListener(IAnimatorUpdateListener listener) => _listeners.Add(listener);
 
@@ -97,11 +91,7 @@ public sealed class ObjectAnimator : ValueAnimator
         return a;
     }
 
-    public new ObjectAnimator SetDuration(long duration)
-    {
-        Duration = duration;
-        return this;
-    }
+    public new ObjectAnimator SetDuration(long duration) => this;
 
     // sets the target's property (alpha, translationX, scaleY ...) through its setter, as the platform does
     internal override void Apply(float value)

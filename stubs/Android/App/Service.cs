@@ -24,9 +24,7 @@ public abstract class Service : ContextWrapper
 
 public abstract class IntentService : Service
 {
-    protected IntentService(string name) { Name = name; }
-
-    internal string Name { get; }
+    protected IntentService(string name) { }
 
     protected abstract void OnHandleIntent(Intent intent);
 

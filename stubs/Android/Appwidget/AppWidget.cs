@@ -1,4 +1,5 @@
-// Stand-in of the Android host (Mono.Android): the home-screen widget host; the stand-in's home screen has no widgets placed.
+// Stand-in of the Android host (Mono.Android): the home-screen widget host; the stand-in's home screen has no widgets
+// placed, and the last update is kept as the app's widget views (what the home screen would show).
 using Android.Content;
 using Android.Widget;
 
@@ -14,7 +15,9 @@ public class AppWidgetManager : Java.Lang.Object
 
     public int[] GetAppWidgetIds(ComponentName provider) => Array.Empty<int>();
 
-    public void UpdateAppWidget(ComponentName provider, RemoteViews views) { }
+    public RemoteViews Views { get; private set; }
+
+    public void UpdateAppWidget(ComponentName provider, RemoteViews views) => Views = views;
 }
 
 public class AppWidgetProvider : BroadcastReceiver

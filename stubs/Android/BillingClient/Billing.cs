@@ -35,8 +35,13 @@ public interface IProductDetailsResponseListener
     void OnProductDetailsResponse(BillingResult billingResult, IList<ProductDetails> productDetails);
 }
 
-public abstract class BillingClient : Java.Lang.Object
+public sealed class BillingClient : Java.Lang.Object
 {
+    readonly IPurchasesUpdatedListener _listener;
+    bool _ready;
+
+    BillingClient(IPurchasesUpdatedListener listener) { _listener = listener; }
+
     public static class ProductType
     {
         public const string Inapp = "inapp";
@@ -45,11 +50,30 @@ public abstract class BillingClient : Java.Lang.Object
 
     public static Builder NewBuilder(Context context) => new Builder();
 
-    public abstract bool IsReady { get; }
-    public abstract void StartConnection(IBillingClientStateListener listener);
-    public abstract void EndConnection();
-    public abstract void QueryProductDetailsAsync(QueryProductDetailsParams @params, IProductDetailsResponseListener listener);
-    public abstract BillingResult LaunchBillingFlow(Activity activity, BillingFlowParams @params);
+    public bool IsReady => _ready;
+
+    public void StartConnection(IBillingClientStateListener listener)
+    {
+        _ready = true;
+        Device.Post(() => listener.OnBillingSetupFinished(new BillingResult(BillingResponseCode.Ok)));
+    }
+
+    public void EndConnection() => _ready = false;
+
+    public void QueryProductDetailsAsync(QueryProductDetailsParams @params, IProductDetailsResponseListener listener)
+    {
+        if (!_ready) { Device.Post(() => listener.OnProductDetailsResponse(new BillingResult(BillingResponseCode.ServiceDisconnected), new List<ProductDetails>())); return; }
+        var details = @params.Products.Select(p => new ProductDetails(p.ProductId, p.ProductType)).ToList();
+        Device.Post(() => listener.OnProductDetailsResponse(new BillingResult(BillingResponseCode.Ok), details));
+    }
+
+    // the store's purchase screen opens and the user leaves it without paying
+    public BillingResult LaunchBillingFlow(Activity activity, BillingFlowParams @params)
+    {
+        if (!_ready) return new BillingResult(BillingResponseCode.ServiceDisconnected);
+        Device.Post(() => _listener.OnPurchasesUpdated(new BillingResult(BillingResponseCode.UserCancelled), null));
+        return new BillingResult(BillingResponseCode.Ok);
+    }
 
     public sealed class Builder : Java.Lang.Object
     {
@@ -61,40 +85,7 @@ public abstract class BillingClient : Java.Lang.Object
         public Builder EnablePendingPurchases() => this;
 
         public BillingClient Build() =>
-            new StoreClient(_listener ?? throw new ArgumentException("Please provide a valid listener for purchases updates."));
-    }
-
-    sealed class StoreClient : BillingClient
-    {
-        readonly IPurchasesUpdatedListener _listener;
-        bool _ready;
-
-        public StoreClient(IPurchasesUpdatedListener listener) { _listener = listener; }
-
-        public override bool IsReady => _ready;
-
-        public override void StartConnection(IBillingClientStateListener listener)
-        {
-            _ready = true;
-            Device.Post(() => listener.OnBillingSetupFinished(new BillingResult(BillingResponseCode.Ok)));
-        }
-
-        public override void EndConnection() => _ready = false;
-
-        public override void QueryProductDetailsAsync(QueryProductDetailsParams @params, IProductDetailsResponseListener listener)
-        {
-            if (!_ready) { Device.Post(() => listener.OnProductDetailsResponse(new BillingResult(BillingResponseCode.ServiceDisconnected), new List<ProductDetails>())); return; }
-            var details = @params.Products.Select(p => new ProductDetails(p.ProductId, p.ProductType)).ToList();
-            Device.Post(() => listener.OnProductDetailsResponse(new BillingResult(BillingResponseCode.Ok), details));
-        }
-
-        // the store's purchase screen opens and the user leaves it without paying
-        public override BillingResult LaunchBillingFlow(Activity activity, BillingFlowParams @params)
-        {
-            if (!_ready) return new BillingResult(BillingResponseCode.ServiceDisconnected);
-            Device.Post(() => _listener.OnPurchasesUpdated(new BillingResult(BillingResponseCode.UserCancelled), null));
-            return new BillingResult(BillingResponseCode.Ok);
-        }
+            new BillingClient(_listener ?? throw new ArgumentException("Please provide a valid listener for purchases updates."));
     }
 }
 

@@ -4,9 +4,11 @@ using Android.Host;
 
 namespace Android.Content;
 
-public abstract class ContentResolver : Java.Lang.Object
+public sealed class ContentResolver : Java.Lang.Object
 {
-    internal static readonly ContentResolver Instance = new DeviceContentResolver();
+    internal static readonly ContentResolver Instance = new();
+
+    ContentResolver() { }
 
     public ICursor Query(Net.Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder)
     {
@@ -25,9 +27,5 @@ public abstract class ContentResolver : Java.Lang.Object
             }).ToArray())
             .ToList();
         return new ListCursor(columns, rows);
-    }
-
-    sealed class DeviceContentResolver : ContentResolver
-    {
     }
 }

@@ -115,17 +115,16 @@ public abstract class BroadcastReceiver : Java.Lang.Object
 
 public class ComponentName : Java.Lang.Object
 {
-    public ComponentName(Context pkg, string cls) { }
+    public ComponentName(Context pkg, string cls) { ClassName = cls; }
+
+    public string ClassName { get; }
 }
 
 public class ClipData : Java.Lang.Object
 {
-    ClipData(string label, string text) { Label = label; Text = text; }
+    ClipData() { }
 
-    public string Label { get; }
-    public string Text { get; }
-
-    public static ClipData NewPlainText(string label, string text) => new(label, text);
+    public static ClipData NewPlainText(string label, string text) => new();
 }
 
 public class ClipboardManager : Java.Lang.Object
@@ -143,6 +142,4 @@ public enum DialogButtonType
 // Thrown where no activity answers an intent; the stand-in phone takes every implicit intent (Device.ExternalIntents).
 public class ActivityNotFoundException : Java.Lang.Exception
 {
-    public ActivityNotFoundException() { }
-    public ActivityNotFoundException(string message) : base(message) { }
 }

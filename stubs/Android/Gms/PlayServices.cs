@@ -54,12 +54,9 @@ namespace Android.Gms.Gcm
 
         public static GcmPubSub GetInstance(Context context) => _instance;
 
-        public List<string> Topics { get; } = new();
-
         public void Subscribe(string registrationToken, string topic, Bundle extras)
         {
             if (string.IsNullOrEmpty(registrationToken)) throw new ArgumentException("Invalid appInstanceToken: " + registrationToken);
-            lock (Topics) if (!Topics.Contains(topic)) Topics.Add(topic);
         }
     }
 }

@@ -31,19 +31,11 @@ public static class Device
         return path;
     }
 
-    public static string ResourcesDir
-    {
-        get => _resourcesDir ??= Path.Combine(AppContext.BaseDirectory, "Resources");
-        set => _resourcesDir = value;
-    }
+    public static string ResourcesDir => _resourcesDir ??= Path.Combine(AppContext.BaseDirectory, "Resources");
 
-    public static Type ResourceClass
-    {
-        get => _resourceClass ??= AppTypes().FirstOrDefault(t => t.FullName == "EvdeRen.Droid.Resource");
-        set => _resourceClass = value;
-    }
+    public static Type ResourceClass => _resourceClass ??= AppTypes().FirstOrDefault(t => t.FullName == "EvdeRen.Droid.Resource");
 
-    public static string PackageName { get; set; } = "com.torrovan.evderen.material";
+    public const string PackageName = "com.torrovan.evderen.material";
 
     public static Application Application { get; internal set; }
 
@@ -284,12 +276,10 @@ public static class Device
 
     public static List<Alarm> Alarms { get; } = new();
 
-    public static long Now => DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
-
     // `alarm`: fires the alarms due at `nowMillis` (default: now), delivering their PendingIntents.
     public static int FireAlarms(long? nowMillis = null)
     {
-        var now = nowMillis ?? Now;
+        var now = nowMillis ?? Java.Lang.JavaSystem.CurrentTimeMillis();
         List<Alarm> due;
         lock (Alarms)
         {
@@ -310,7 +300,7 @@ public static class Device
     // A received SMS: it joins the inbox and reaches the receivers of SMS_RECEIVED with its PDUs in the "pdus" extra.
     public static int DeliverSms(string sender, string text)
     {
-        var date = Now;
+        var date = Java.Lang.JavaSystem.CurrentTimeMillis();
         SmsInbox.Add(new InboxSms(SmsInbox.Count + 1, sender, text, date));
         var pdus = Telephony.SmsMessage.ToPdus(sender, text);
         var extras = new Bundle();

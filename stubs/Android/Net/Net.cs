@@ -1,15 +1,15 @@
 // Stand-in of the Android host (Mono.Android): Android.Net (Uri as text; the phone counts as connected).
 namespace Android.Net;
 
-public abstract class Uri : Java.Lang.Object, OS.IParcelable
+public sealed class Uri : Java.Lang.Object, OS.IParcelable
 {
     readonly string _text;
 
     Uri(string text) { _text = text; }
 
-    public static Uri Parse(string uriString) => new StringUri(uriString);
+    public static Uri Parse(string uriString) => new(uriString);
     public static Uri FromParts(string scheme, string ssp, string fragment) =>
-        new StringUri(scheme + ":" + ssp + (fragment != null ? "#" + fragment : ""));
+        new(scheme + ":" + ssp + (fragment != null ? "#" + fragment : ""));
 
     public override string ToString() => _text;
     public override bool Equals(object obj) => obj is Uri u && u._text == _text;
@@ -18,17 +18,12 @@ public abstract class Uri : Java.Lang.Object, OS.IParcelable
     int OS.IParcelable.DescribeContents() => 0;
     void OS.IParcelable.WriteToParcel(OS.Parcel dest, OS.ParcelableWriteFlags flags) => dest.WriteString(_text);
 
-    sealed class StringUri : Uri
-    {
-        public StringUri(string text) : base(text) { }
-    }
-
     public sealed class Builder : Java.Lang.Object
     {
         string _path = "";
 
         public Builder Path(string path) { _path = path; return this; }
-        public Uri Build() => new StringUri(_path);
+        public Uri Build() => new(_path);
     }
 }
 

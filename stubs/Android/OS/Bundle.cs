@@ -4,8 +4,12 @@ using Android.Runtime;
 
 namespace Android.OS;
 
-public class BaseBundle : Java.Lang.Object
+public sealed class Bundle : Java.Lang.Object, IParcelable, Java.Lang.ICloneable
 {
+    public Bundle() { }
+
+    internal Bundle(Bundle other) { PutAll(other); }
+
     internal readonly Dictionary<string, object> Values = new();
 
     public Java.Lang.Object Get(string key) => Wrap(Values.GetValueOrDefault(key));
@@ -17,15 +21,17 @@ public class BaseBundle : Java.Lang.Object
     public string GetString(string key) => Read<string>(key, null);
     public string GetString(string key, string defaultValue) => Read(key, defaultValue);
     public string[] GetStringArray(string key) => Values.GetValueOrDefault(key) as string[];
+    public byte[] GetByteArray(string key) => Values.GetValueOrDefault(key) as byte[];
 
     public void PutBoolean(string key, bool value) => Values[key] = value;
     public void PutInt(string key, int value) => Values[key] = value;
     public void PutIntArray(string key, int[] value) => Values[key] = value;
     public void PutString(string key, string value) => Values[key] = value;
     public void PutStringArray(string key, string[] value) => Values[key] = value;
+    public void PutByteArray(string key, byte[] value) => Values[key] = value;
 
     internal void PutObject(string key, object value) => Values[key] = value;
-    internal void PutAll(BaseBundle other) { foreach (var p in other.Values) Values[p.Key] = p.Value; }
+    internal void PutAll(Bundle other) { foreach (var p in other.Values) Values[p.Key] = p.Value; }
 
     // A value of another type than asked for is converted where it reads as one (extras typed in by the phone are text).
     internal T Read<T>(string key, T defaultValue)
@@ -54,16 +60,6 @@ public class BaseBundle : Java.Lang.Object
     };
 
     public override string ToString() => "Bundle[{" + string.Join(", ", Values.Select(p => p.Key + "=" + (p.Value is Array a ? "[" + string.Join(",", a.Cast<object>()) + "]" : p.Value))) + "}]";
-}
-
-public sealed class Bundle : BaseBundle, IParcelable, Java.Lang.ICloneable
-{
-    public Bundle() { }
-
-    internal Bundle(BaseBundle other) { PutAll(other); }
-
-    public byte[] GetByteArray(string key) => Values.GetValueOrDefault(key) as byte[];
-    public void PutByteArray(string key, byte[] value) => Values[key] = value;
 
     int IParcelable.DescribeContents() => 0;
     void IParcelable.WriteToParcel(Parcel dest, ParcelableWriteFlags flags) => dest.WriteValue(this);

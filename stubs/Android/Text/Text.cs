@@ -1,4 +1,4 @@
-// Stand-in for Android.Text (Mono.Android): spannable strings keep their text and spans; Html.FromHtml keeps the text without tags.
+// Stand-in for Android.Text (Mono.Android): spannable strings keep their text (spans are checked, nothing is drawn); Html.FromHtml keeps the text without tags.
 using System.Collections;
 using System.Net;
 using System.Text.RegularExpressions;
@@ -19,12 +19,12 @@ public interface ISpannable : ISpanned
     void SetSpan(Java.Lang.Object what, int start, int end, SpanTypes flags);
 }
 
-public abstract class SpannableStringInternal : Java.Lang.Object, ISpanned
+public class SpannableString : Java.Lang.Object, ISpannable
 {
     readonly string _text;
-    readonly List<(Java.Lang.Object What, int Start, int End)> _spans = new();
 
-    protected SpannableStringInternal(string text) { _text = text ?? ""; }
+    public SpannableString(string source) { _text = source ?? ""; }
+    public SpannableString(Java.Lang.ICharSequence source) : this(source?.ToString()) { }
 
     public int Length() => _text.Length;
 
@@ -32,20 +32,11 @@ public abstract class SpannableStringInternal : Java.Lang.Object, ISpanned
     {
         if (start < 0 || end > _text.Length || start > end)
             throw new IndexOutOfRangeException($"setSpan ({start} ... {end}) ends beyond length {_text.Length}");
-        _spans.Add((what, start, end));
     }
-
-    public IReadOnlyList<(Java.Lang.Object What, int Start, int End)> Spans => _spans;
 
     public override string ToString() => _text;
     public IEnumerator<char> GetEnumerator() => _text.GetEnumerator();
     IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
-}
-
-public class SpannableString : SpannableStringInternal, ISpannable
-{
-    public SpannableString(string source) : base(source) { }
-    public SpannableString(Java.Lang.ICharSequence source) : base(source?.ToString()) { }
 }
 
 public class Html : Java.Lang.Object

@@ -14,6 +14,8 @@ public enum LayerType { None = 0, Software = 1, Hardware = 2 }
 
 public enum Keycode { Back = 4, Enter = 66, Menu = 82 }
 
+public enum KeyEventActions { Down = 0, Up = 1 }
+
 public enum MotionEventActions { Down = 0, Up = 1, Move = 2, Cancel = 3 }
 
 public enum MeasureSpecMode { Unspecified = 0, Exactly = 1073741824, AtMost = -2147483648 }

@@ -173,36 +173,25 @@ static class ViewTypes
 {
     static Dictionary<string, Type> _byFullName;
     static Dictionary<string, Type> _bySimpleName;
-    static Assembly _appAssembly;
 
     public static Type Resolve(string name)
     {
-        var app = Android.Host.Device.ResourceClass?.Assembly;
-        if (_byFullName == null || app != _appAssembly) Build(app);
+        if (_byFullName == null) Build();
         if (_byFullName.TryGetValue(name.ToLowerInvariant(), out var t)) return t;
         var simple = name.Substring(name.LastIndexOf('.') + 1);
         return _bySimpleName.TryGetValue(simple, out t) ? t : null;
     }
 
-    static void Build(Assembly app)
+    static void Build()
     {
-        _appAssembly = app;
         _byFullName = new Dictionary<string, Type>();
         _bySimpleName = new Dictionary<string, Type>();
-        var assemblies = AppDomain.CurrentDomain.GetAssemblies().ToList();
-        if (app != null && !assemblies.Contains(app)) assemblies.Add(app);
         // framework classes first, so their short names win over project classes of the same name
-        foreach (var a in assemblies.OrderBy(a => a == typeof(View).Assembly ? 0 : 1))
+        foreach (var t in typeof(View).Assembly.GetTypes().Concat(Android.Host.Device.AppTypes()))
         {
-            Type[] types;
-            try { types = a.GetTypes(); }
-            catch (ReflectionTypeLoadException ex) { types = ex.Types.Where(x => x != null).ToArray(); }
-            foreach (var t in types)
-            {
-                if (!typeof(View).IsAssignableFrom(t) || t.IsAbstract || t.IsNested) continue;
-                _byFullName.TryAdd(t.FullName.ToLowerInvariant(), t);
-                _bySimpleName.TryAdd(t.Name, t);
-            }
+            if (!typeof(View).IsAssignableFrom(t) || t.IsAbstract || t.IsNested) continue;
+            _byFullName.TryAdd(t.FullName.ToLowerInvariant(), t);
+            _bySimpleName.TryAdd(t.Name, t);
         }
     }
 }

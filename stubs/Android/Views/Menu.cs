@@ -39,10 +39,9 @@ internal sealed class MenuItem : Java.Lang.Object, IMenuItem
 
     public int ItemId { get; }
     public string Title { get; private set; }
-    public int Icon { get; private set; }
     public IMenuItem SetTitle(string title) { Title = title; return this; }
     public IMenuItem SetTitle(int title) { Title = Android.App.Application.Context.Resources.GetString(title); return this; }
-    public IMenuItem SetIcon(int iconRes) { Icon = iconRes; return this; }
+    public IMenuItem SetIcon(int iconRes) => this;
 }
 
 public class MenuInflater : Java.Lang.Object

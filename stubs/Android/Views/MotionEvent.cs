@@ -22,4 +22,7 @@ public sealed class MotionEvent : Java.Lang.Object
 
 public class KeyEvent : Java.Lang.Object
 {
+    public KeyEvent(KeyEventActions action, Keycode code) { Action = action; }
+
+    public KeyEventActions Action { get; }
 }

@@ -229,8 +229,7 @@ public class View : Java.Lang.Object
     public void SetBackgroundDrawable(Drawable d) => _background = d;
     public void SetBackgroundResource(int resid) { }
     public void SetFadingEdgeLength(int length) { }
-    public void SetLayerType(LayerType layerType, Paint paint) => LayerType = layerType;
-    public LayerType LayerType { get; private set; }
+    public void SetLayerType(LayerType layerType, Paint paint) { }
 
     public interface IOnTouchListener
     {

@@ -299,7 +299,7 @@ public class ExpandableListView : ListView
         var (group, child) = _rows[position];
         if (child < 0)
         {
-            var e = new GroupClickEventArgs(this, view, group, _adapter.GetGroupId(group));
+            var e = new GroupClickEventArgs(group);
             GroupClick?.Invoke(this, e);
             if (GroupClick == null || !e.Handled)
             {
@@ -308,38 +308,22 @@ public class ExpandableListView : ListView
             return true;
         }
         if (!_adapter.IsChildSelectable(group, child)) return false;
-        var ce = new ChildClickEventArgs(this, view, group, child, _adapter.GetChildId(group, child));
+        var ce = new ChildClickEventArgs();
         ChildClick?.Invoke(this, ce);
         return ChildClick != null && ce.Handled;
     }
 
     public class GroupClickEventArgs : EventArgs
     {
-        public GroupClickEventArgs(ExpandableListView parent, View clickedView, int groupPosition, long id)
-        {
-            Parent = parent; ClickedView = clickedView; GroupPosition = groupPosition; Id = id;
-        }
+        public GroupClickEventArgs(int groupPosition) { GroupPosition = groupPosition; }
 
         public bool Handled { get; set; } = true;
-        public ExpandableListView Parent { get; }
-        public View ClickedView { get; }
         public int GroupPosition { get; }
-        public long Id { get; }
     }
 
     public class ChildClickEventArgs : EventArgs
     {
-        public ChildClickEventArgs(ExpandableListView parent, View clickedView, int groupPosition, int childPosition, long id)
-        {
-            Parent = parent; ClickedView = clickedView; GroupPosition = groupPosition; ChildPosition = childPosition; Id = id;
-        }
-
         public bool Handled { get; set; } = true;
-        public ExpandableListView Parent { get; }
-        public View ClickedView { get; }
-        public int GroupPosition { get; }
-        public int ChildPosition { get; }
-        public long Id { get; }
     }
 }
 

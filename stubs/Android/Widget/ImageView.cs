@@ -15,31 +15,12 @@ public class ImageView : View
     public ImageView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
     protected ImageView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
-    public int ImageResource { get; private set; }
     public Drawable Drawable { get; private set; }
-    public Bitmap ImageBitmap { get; private set; }
     public Matrix ImageMatrix { get; set; }
 
-    public virtual void SetImageResource(int resId)
-    {
-        ImageResource = resId;
-        Drawable = null;
-        ImageBitmap = null;
-    }
-
-    public void SetImageDrawable(Drawable drawable)
-    {
-        Drawable = drawable;
-        ImageResource = 0;
-        ImageBitmap = null;
-    }
-
-    public void SetImageBitmap(Bitmap bm)
-    {
-        ImageBitmap = bm;
-        Drawable = null;
-        ImageResource = 0;
-    }
+    public virtual void SetImageResource(int resId) => Drawable = null;
+    public void SetImageDrawable(Drawable drawable) => Drawable = drawable;
+    public void SetImageBitmap(Bitmap bm) => Drawable = null;
 
     public void SetScaleType(ScaleType scaleType) { }
 

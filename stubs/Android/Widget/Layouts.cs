@@ -26,8 +26,7 @@ public class LinearLayout : ViewGroup
     protected LinearLayout(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
     public Orientation Orientation { get; set; }
-    public GravityFlags Gravity { get; private set; }
-    public void SetGravity(GravityFlags gravity) => Gravity = gravity;
+    public void SetGravity(GravityFlags gravity) { }
 
     internal override ViewGroup.LayoutParams CreateLayoutParams(int width, int height) => new LayoutParams(width, height);
 
@@ -49,20 +48,17 @@ public class RelativeLayout : ViewGroup
     public RelativeLayout(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
     protected RelativeLayout(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
-    public GravityFlags Gravity { get; private set; }
-    public void SetGravity(GravityFlags gravity) => Gravity = gravity;
+    public void SetGravity(GravityFlags gravity) { }
     protected virtual void OnLayout(bool changed, int l, int t, int r, int b) { }
 
     internal override ViewGroup.LayoutParams CreateLayoutParams(int width, int height) => new LayoutParams(width, height);
 
     public new class LayoutParams : MarginLayoutParams
     {
-        readonly Dictionary<LayoutRules, int> _rules = new();
-
         public LayoutParams(int w, int h) : base(w, h) { }
 
-        public void AddRule(LayoutRules verb) => _rules[verb] = -1;
-        public void AddRule(LayoutRules verb, int subject) => _rules[verb] = subject;
+        public void AddRule(LayoutRules verb) { }
+        public void AddRule(LayoutRules verb, int subject) { }
     }
 }
 

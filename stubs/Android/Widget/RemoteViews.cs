@@ -1,4 +1,4 @@
-// Stand-in for Android.Widget.RemoteViews (Mono.Android): the home-screen widget's views; the stand-in's home screen shows no widget.
+// Stand-in for Android.Widget.RemoteViews (Mono.Android): the home-screen widget's view values, kept for the host to read.
 using Android.App;
 using Android.Graphics;
 
@@ -8,7 +8,11 @@ public class RemoteViews : Java.Lang.Object
 {
     public RemoteViews(string packageName, int layoutId) { }
 
-    public void SetTextViewText(int viewId, string text) { }
-    public void SetImageViewBitmap(int viewId, Bitmap bitmap) { }
-    public void SetOnClickPendingIntent(int viewId, PendingIntent pendingIntent) { }
+    public Dictionary<int, string> Texts { get; } = new();
+    public Dictionary<int, Bitmap> Bitmaps { get; } = new();
+    public Dictionary<int, PendingIntent> ClickIntents { get; } = new();
+
+    public void SetTextViewText(int viewId, string text) => Texts[viewId] = text;
+    public void SetImageViewBitmap(int viewId, Bitmap bitmap) => Bitmaps[viewId] = bitmap;
+    public void SetOnClickPendingIntent(int viewId, PendingIntent pendingIntent) => ClickIntents[viewId] = pendingIntent;
 }

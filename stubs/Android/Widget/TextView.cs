@@ -56,7 +56,6 @@ public class TextView : View
 
     public string Hint { get; set; }
     public Typeface Typeface { get; set; }
-    public TypefaceStyle TypefaceStyle { get; private set; }
     public GravityFlags Gravity { get; set; }
     public InputTypes InputType { get; set; }
     public int SelectionStart { get; protected set; }
@@ -64,7 +63,6 @@ public class TextView : View
     public bool ShowSoftInputOnFocus { get; set; } = true;
     public int CompoundDrawablePadding { get; set; }
     public ActionMode.ICallback CustomSelectionActionModeCallback { get; set; }
-    public float TextSize { get; private set; }
 
     public int Length() => _text.Length;
     public void SetAllCaps(bool allCaps) { }
@@ -76,13 +74,9 @@ public class TextView : View
     public void SetTextAppearance(Context context, int resId) { }
     public void SetTextColor(Color color) { }
     public void SetTextIsSelectable(bool selectable) { }
-    public void SetTextSize(ComplexUnitType unit, float size) => TextSize = size;
+    public void SetTextSize(ComplexUnitType unit, float size) { }
 
-    public void SetTypeface(Typeface tf, TypefaceStyle style)
-    {
-        Typeface = tf;
-        TypefaceStyle = style;
-    }
+    public void SetTypeface(Typeface tf, TypefaceStyle style) => Typeface = tf;
 
     public sealed class BufferType : Java.Lang.Object
     {

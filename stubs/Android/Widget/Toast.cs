@@ -9,14 +9,13 @@ public enum ToastLength { Short = 0, Long = 1 }
 
 public class Toast : Java.Lang.Object
 {
-    Toast(string text, ToastLength duration) { Text = text; Duration = duration; }
+    Toast(string text) { Text = text; }
 
     public string Text { get; }
-    public ToastLength Duration { get; }
 
-    public static Toast MakeText(Context context, string text, ToastLength duration) => new Toast(text, duration);
+    public static Toast MakeText(Context context, string text, ToastLength duration) => new Toast(text);
 
-    public static Toast MakeText(Context context, int resId, ToastLength duration) => new Toast(context.Resources.GetString(resId), duration);
+    public static Toast MakeText(Context context, int resId, ToastLength duration) => new Toast(context.Resources.GetString(resId));
 
     public void SetGravity(GravityFlags gravity, int xOffset, int yOffset) { }
 

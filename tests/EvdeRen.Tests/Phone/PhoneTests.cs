@@ -5,6 +5,12 @@ using Text = EvdeRen.Data.Text;
 
 namespace EvdeRen.Tests.Phone
 {
+    // The stand-in device is one static phone: tests that use it share this collection so they don't run at once.
+    [CollectionDefinition("Android device", DisableParallelization = true)]
+    public class AndroidDeviceCollection
+    {
+    }
+
     [Collection("Android device")]
     public class PhoneTests
     {

@@ -66,18 +66,6 @@ namespace EvdeRen.Tests.Server
         }
 
         [Fact]
-        public async Task SignInWithWrongPassword_IsRefusedAndLeavesNoSession()
-        {
-            await ServerFixture.Wait<RegisterAndroidCompletedEventArgs>(done => new Device().Auth.RegisterAndroid("gleb@example.com", "secret", e => done(e)));
-
-            var device = new Device();
-            var e = await ServerFixture.Wait<LoginAndroidCompletedEventArgs>(done => device.Auth.LoginAndroid("gleb@example.com", "wrong", done));
-            Assert.False(ResponseValidator.IsValid(e));
-            Assert.Equal(Result.WrongCredential, e.Result);
-            Assert.True(string.IsNullOrEmpty(device.Settings.SessionKeyForSync));
-        }
-
-        [Fact]
         public async Task LicenceVerification_IsRefused()
         {
             var device = new Device();

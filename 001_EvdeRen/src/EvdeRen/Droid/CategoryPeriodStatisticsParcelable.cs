@@ -90,7 +90,7 @@ namespace EvdeRen.Droid
             };
         }
 
-        public static IParcelable[] ToParcelableArray(IList<CategoryPeriodStatistics> substat)
+        public static IParcelable[] ToParcelableArray(List<CategoryPeriodStatistics> substat)
         {
             var result = new IParcelable[substat.Count];
             int index = 0;

@@ -25,10 +25,6 @@ namespace EvdeRen.Droid
         {
         }
 
-        public ChartView(Context context) : base(context)
-        {
-        }
-
         public ChartView(Context context, IAttributeSet attrs) : base(context, attrs)
         {
         }

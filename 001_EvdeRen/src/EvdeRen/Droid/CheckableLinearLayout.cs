@@ -17,15 +17,7 @@ namespace EvdeRen.Droid
         {
         }
 
-        public CheckableLinearLayout(Context context) : base(context)
-        {
-        }
-
         public CheckableLinearLayout(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
-        }
-
-        public CheckableLinearLayout(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs, defStyle)
         {
         }
 

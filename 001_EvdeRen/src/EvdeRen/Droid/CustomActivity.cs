@@ -113,20 +113,6 @@ namespace EvdeRen.Droid
 
         public virtual void ShowDeleteRecurrenceAlert(Action onNoTapped, Action onYesTapped)
         {
-            RunOnUiThread(() =>
-            {
-                DialogHelper.ShowAlert(this, Text.Current.DeleteRecurrence, Text.Current.DeleteRecurrenceTitle, Text.Current.Yes, Text.Current.No, string.Empty, action =>
-                {
-                    if (action == ActionButtonEnum.Positive)
-                    {
-                        onYesTapped();
-                    }
-                    else if (action == ActionButtonEnum.Negative)
-                    {
-                        onNoTapped();
-                    }
-                }, string.Empty, false, true);
-            });
         }
     }
 }

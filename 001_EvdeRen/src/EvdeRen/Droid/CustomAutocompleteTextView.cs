@@ -6,10 +6,6 @@ namespace EvdeRen.Droid
         {
         }
 
-        public CustomAutocompleteTextView(Context context) : base(context)
-        {
-        }
-
         public CustomAutocompleteTextView(Context context, IAttributeSet attrs) : base(context, attrs)
         {
         }

@@ -45,6 +45,11 @@ namespace EvdeRen.Droid
             SupportActionBar.Title = Intent.GetStringExtra(TitleExtra) ?? Text.Current.Feed;
 
             var categoryUid = Intent.GetStringExtra(CategoryUidExtra);
+            // a coin's feed: the feed filter holds that category while the screen is open
+            if (!string.IsNullOrEmpty(categoryUid))
+            {
+                IoCContainer.Container.Resolve<global::Logic.Statistics.IStatisticsController>().ToDefaultWithCategory(categoryUid);
+            }
             var dataManager = IoCContainer.Container.Resolve<IFeedAdapterDataManager>();
             dataManager.Setup(this, string.IsNullOrEmpty(categoryUid) ? null : new[] { categoryUid });
 
@@ -60,6 +65,15 @@ namespace EvdeRen.Droid
             _feedList.AddOnScrollListener(new FeedOnScrollListener(_adapter, layoutManager));
             new ItemTouchHelper(new FeedItemTouchCallback(this, 0, ItemTouchHelper.Start | ItemTouchHelper.End, _adapter))
                 .AttachToRecyclerView(_feedList);
+        }
+
+        protected override void OnDestroy()
+        {
+            if (!string.IsNullOrEmpty(Intent.GetStringExtra(CategoryUidExtra)))
+            {
+                IoCContainer.Container.Resolve<global::Logic.Statistics.IStatisticsController>().ToDefault();
+            }
+            base.OnDestroy();
         }
 
         public void ShowEditTransactionActivity(string transactionUid)

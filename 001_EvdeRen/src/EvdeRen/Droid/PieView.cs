@@ -20,10 +20,6 @@ namespace EvdeRen.Droid
         {
         }
 
-        public PieView(Context context) : base(context)
-        {
-        }
-
         public PieView(Context context, IAttributeSet attrs) : base(context, attrs)
         {
         }

@@ -6,16 +6,9 @@ namespace EvdeRen.Droid
         {
         }
 
-        public ScrimInsetsFrameLayout(Context context) : base(context)
-        {
-        }
-
         public ScrimInsetsFrameLayout(Context context, IAttributeSet attrs) : base(context, attrs)
         {
         }
 
-        public ScrimInsetsFrameLayout(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs, defStyle)
-        {
-        }
     }
 }

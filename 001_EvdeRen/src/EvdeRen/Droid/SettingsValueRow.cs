@@ -31,17 +31,7 @@ namespace EvdeRen.Droid
 		{
 		}
 
-		public SettingsValueRow(Context context) : base(context)
-		{
-			Initialize();
-		}
-
 		public SettingsValueRow(Context context, IAttributeSet attrs) : base(context, attrs)
-		{
-			Initialize();
-		}
-
-		public SettingsValueRow(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs, defStyle)
 		{
 			Initialize();
 		}

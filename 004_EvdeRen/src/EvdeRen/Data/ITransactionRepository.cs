@@ -9,7 +9,6 @@ namespace EvdeRen.Data
         IEnumerable<DateTime> LastSevenOperationDays { get; }
         IEnumerable<DateTime> AllOperationDays { get; }
         Transaction Get(string transactionUid);
-        bool Exists(string transactionUid);
         IList<Transaction> GetAll(bool withDeleted = false);
         IEnumerable<Transaction> GetForPeriod(DateTime from, DateTime to);
         IList<Transaction> GetForCategories(List<string> categoryUids, DateTime from, DateTime to);

@@ -17,12 +17,8 @@ namespace EvdeRen.Data
         public bool IsEmpty => Value == decimal.Zero;
     }
 
-    public class TwoValueStatistics : IDateStatistics
+    public class TwoValueStatistics
     {
-        public DateTime PeriodStartDate { get; set; }
-        public decimal FirstValue { get; set; }
-        public decimal SecondValue { get; set; }
-        public bool IsEmpty => FirstValue == decimal.Zero && SecondValue == decimal.Zero;
     }
 
     public class CategoryPeriodStatistics
@@ -35,7 +31,7 @@ namespace EvdeRen.Data
         public decimal PercentForPie { get; set; }
         public Color Color { get; set; }
         public int ColorIndex { get; set; }
-        public IList<CategoryPeriodStatistics> SubStatistics { get; set; } = new List<CategoryPeriodStatistics>();
+        public List<CategoryPeriodStatistics> SubStatistics { get; set; } = new List<CategoryPeriodStatistics>();
         public bool HasSubstatistics => SubStatistics != null && SubStatistics.Count > 0;
     }
 

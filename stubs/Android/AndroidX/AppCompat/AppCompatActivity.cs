@@ -55,8 +55,6 @@ public class ActionBarDrawerToggle : Java.Lang.Object, DrawerLayout.IDrawerListe
 
     public virtual void OnDrawerOpened(View drawerView) { }
     public virtual void OnDrawerClosed(View drawerView) { }
-    public virtual void OnDrawerSlide(View drawerView, float slideOffset) { }
-    public virtual void OnDrawerStateChanged(int newState) { }
 }
 
 public class AlertDialog : Dialog

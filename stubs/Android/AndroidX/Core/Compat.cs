@@ -17,7 +17,6 @@ namespace AndroidX.Core.View
     public sealed class GravityCompat : Java.Lang.Object
     {
         public const int Start = 8388611;
-        public const int End = 8388613;
     }
 
     public class ViewCompat : Java.Lang.Object

@@ -25,37 +25,26 @@ public class NotificationCompat : Java.Lang.Object
 
     public class Builder : Java.Lang.Object
     {
-        string _title, _text, _channelId;
-        int _icon;
-        long _when = Android.Host.Device.Now;
-        bool _autoCancel;
+        string _title, _text;
         PendingIntent _contentIntent;
         Style _style;
 
         public Builder(Context context) { }
 
-        public Builder SetAutoCancel(bool autoCancel) { _autoCancel = autoCancel; return this; }
-        public Builder SetChannelId(string channelId) { _channelId = channelId; return this; }
+        public Builder SetAutoCancel(bool autoCancel) => this;
+        public Builder SetChannelId(string channelId) => this;
         public Builder SetContentIntent(PendingIntent intent) { _contentIntent = intent; return this; }
         public Builder SetContentText(string text) { _text = text; return this; }
         public Builder SetContentTitle(string title) { _title = title; return this; }
         public Builder SetLargeIcon(Bitmap icon) => this;
         public Builder SetLights(int argb, int onMs, int offMs) => this;
-        public Builder SetSmallIcon(int icon) { _icon = icon; return this; }
+        public Builder SetSmallIcon(int icon) => this;
         public Builder SetSound(Uri sound) => this;
         public Builder SetStyle(Style style) { _style = style; return this; }
         public Builder SetVibrate(long[] pattern) => this;
-        public Builder SetWhen(long when) { _when = when; return this; }
+        public Builder SetWhen(long when) => this;
 
-        public Notification Build() => new()
-        {
-            Icon = _icon,
-            When = _when,
-            Flags = _autoCancel ? NotificationFlags.AutoCancel : 0,
-            ContentTitle = _title,
-            ContentText = (_style as BigTextStyle)?.Text ?? _text,
-            ContentIntent = _contentIntent,
-        };
+        public Notification Build() => new() { ContentTitle = _title, ContentText = (_style as BigTextStyle)?.Text ?? _text, ContentIntent = _contentIntent };
     }
 }
 

@@ -38,7 +38,5 @@ public class DrawerLayout : ViewGroup
     {
         void OnDrawerClosed(View drawerView);
         void OnDrawerOpened(View drawerView);
-        void OnDrawerSlide(View drawerView, float slideOffset);
-        void OnDrawerStateChanged(int newState);
     }
 }

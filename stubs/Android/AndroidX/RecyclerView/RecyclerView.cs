@@ -136,10 +136,7 @@ public class LinearLayoutManager : RecyclerView.LayoutManager
     public const int Vertical = 1;
 
     public LinearLayoutManager(Context context) : this(context, Vertical, false) { }
-    public LinearLayoutManager(Context context, int orientation, bool reverseLayout) { Orientation = orientation; ReverseLayout = reverseLayout; }
-
-    public int Orientation { get; }
-    public bool ReverseLayout { get; }
+    public LinearLayoutManager(Context context, int orientation, bool reverseLayout) { }
 
     // every row is laid out, so the first visible one is the first row
     public int FindFirstVisibleItemPosition() => ItemCount > 0 ? 0 : RecyclerView.NoPosition;

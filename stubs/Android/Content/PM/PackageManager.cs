@@ -5,13 +5,13 @@ using System.Xml.Linq;
 using Android.App;
 using Android.Host;
 using Android.OS;
+using Android.Views;
 
 namespace Android.Content.PM;
 
-public abstract class PackageManager : Java.Lang.Object
+public sealed class PackageManager : Java.Lang.Object
 {
-    internal static readonly PackageManager Instance = new AppPackageManager();
-    static readonly XNamespace AndroidNs = "http://schemas.android.com/apk/res/android";
+    internal static readonly PackageManager Instance = new();
 
     static XElement Manifest()
     {
@@ -22,7 +22,7 @@ public abstract class PackageManager : Java.Lang.Object
     public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags)
     {
         if (packageName != Device.PackageName) throw new NameNotFoundException(packageName);
-        return new PackageInfo { VersionName = (string)Manifest()?.Attribute(AndroidNs + "versionName") ?? "1.0" };
+        return new PackageInfo { VersionName = (string)Manifest()?.Attribute(LayoutInflater.AndroidNs + "versionName") ?? "1.0" };
     }
 
     public ApplicationInfo GetApplicationInfo(string packageName, PackageInfoFlags flags)
@@ -31,8 +31,8 @@ public abstract class PackageManager : Java.Lang.Object
         var info = new ApplicationInfo { MetaData = new Bundle() };
         foreach (var m in Manifest()?.Element("application")?.Elements("meta-data") ?? Enumerable.Empty<XElement>())
         {
-            var value = (string)m.Attribute(AndroidNs + "value");
-            info.MetaData.PutObject((string)m.Attribute(AndroidNs + "name"), int.TryParse(value, out var i) ? i : value);
+            var value = (string)m.Attribute(LayoutInflater.AndroidNs + "value");
+            info.MetaData.PutObject((string)m.Attribute(LayoutInflater.AndroidNs + "name"), int.TryParse(value, out var i) ? i : value);
         }
         return info;
     }
@@ -47,19 +47,11 @@ public abstract class PackageManager : Java.Lang.Object
     {
         public NameNotFoundException(string name) : base(name) { }
     }
-
-    sealed class AppPackageManager : PackageManager
-    {
-    }
 }
 
-public class PackageItemInfo : Java.Lang.Object
+public class ApplicationInfo : Java.Lang.Object
 {
     public Bundle MetaData { get; internal set; }
-}
-
-public class ApplicationInfo : PackageItemInfo
-{
 }
 
 public class PackageInfo : Java.Lang.Object

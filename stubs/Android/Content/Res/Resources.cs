@@ -19,7 +19,6 @@ public class Resources : Java.Lang.Object
         ["dimen"] = "Dimension", ["attr"] = "Attribute", ["anim"] = "Animation", ["bool"] = "Boolean",
     };
 
-    string _loadedFrom;
     Dictionary<(string Kind, string Name), XElement> _values;
     List<XElement> _styles;
 
@@ -68,7 +67,7 @@ public class Resources : Java.Lang.Object
     void Load()
     {
         var dir = System.IO.Path.Combine(Device.ResourcesDir, "values");
-        if (_values != null && _loadedFrom == dir) return;
+        if (_values != null) return;
         var values = new Dictionary<(string, string), XElement>();
         var styles = new List<XElement>();
         foreach (var folder in new[] { dir, dir + "-xhdpi" })
@@ -89,7 +88,6 @@ public class Resources : Java.Lang.Object
         }
         _values = values;
         _styles = styles;
-        _loadedFrom = dir;
     }
 
     // "@color/x" and "@string/x" point at other values; "?attr" references are not followed.

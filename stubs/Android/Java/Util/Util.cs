@@ -3,20 +3,18 @@ using System.Globalization;
 
 namespace Java.Util;
 
-public abstract class Calendar : Java.Lang.Object
+public sealed class Calendar : Java.Lang.Object
 {
     DateTime _local = DateTime.Now;
 
-    public static Calendar Instance => new GregorianCalendar();
+    Calendar() { }
+
+    public static Calendar Instance => new Calendar();
 
     public long TimeInMillis => new DateTimeOffset(DateTime.SpecifyKind(_local, DateTimeKind.Local)).ToUnixTimeMilliseconds();
 
     public void Set(int year, int month, int date, int hourOfDay, int minute, int second) =>
         _local = new DateTime(year, 1, 1, hourOfDay, minute, second, _local.Millisecond, DateTimeKind.Local).AddMonths(month).AddDays(date - 1);
-
-    sealed class GregorianCalendar : Calendar
-    {
-    }
 }
 
 public sealed class Locale : Java.Lang.Object

@@ -31,22 +31,23 @@ namespace EvdeRen.Droid.Helpers
 
         public ExpenseColor GetValue(string categoryUId)
         {
+            if (categoryUId == null)
+            {
+                return ExpenseColor.Default;
+            }
+
             lock (_lock)
             {
-                if (categoryUId != null && _cache.TryGetValue(categoryUId, out var color))
+                if (_cache.TryGetValue(categoryUId, out var color))
                 {
                     return color;
                 }
             }
 
-            var colors = _categoryUiController.ColorForExpense(categoryUId);
+            PrepareCache(new[] { categoryUId });
             lock (_lock)
             {
-                foreach (var pair in colors)
-                {
-                    _cache[pair.Key] = pair.Value;
-                }
-                return categoryUId != null && _cache.TryGetValue(categoryUId, out var color) ? color : ExpenseColor.Default;
+                return _cache.TryGetValue(categoryUId, out var color) ? color : ExpenseColor.Default;
             }
         }
 

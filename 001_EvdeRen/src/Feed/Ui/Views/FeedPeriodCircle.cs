@@ -16,10 +16,6 @@ namespace Feed.Ui.Views
         {
         }
 
-        public FeedPeriodCircle(Context context) : base(context)
-        {
-        }
-
         public FeedPeriodCircle(Context context, IAttributeSet attrs) : base(context, attrs)
         {
         }

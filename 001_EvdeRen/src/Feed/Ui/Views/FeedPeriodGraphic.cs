@@ -20,10 +20,6 @@ namespace Feed.Ui.Views
         {
         }
 
-        public FeedPeriodGraphic(Context context) : base(context)
-        {
-        }
-
         public FeedPeriodGraphic(Context context, IAttributeSet attrs) : base(context, attrs)
         {
         }

@@ -30,11 +30,6 @@ namespace EvdeRen.Data.Repositories
             return Find(transactionUid);
         }
 
-        public bool Exists(string transactionUid)
-        {
-            return Find(transactionUid) != null;
-        }
-
         public IList<Transaction> GetAll(bool withDeleted = false)
         {
             return withDeleted ? Table.ToList() : Table.Where(t => !t.Deleted).ToList();

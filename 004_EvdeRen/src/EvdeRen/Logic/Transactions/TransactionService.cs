@@ -175,7 +175,7 @@ namespace Evderen.Logic.Transactions
         public DateTime GetEarliestTransactionDate(IEnumerable<string> categoryUids, IEnumerable<string> tagNames, DateInterval interval)
         {
             var dates = Filtered(categoryUids, tagNames, interval).Select(t => t.Date).ToList();
-            return dates.Any() ? dates.Min() : DateTime.MinValue;
+            return dates.Any() ? dates.Min().Date : DateTime.MinValue;
         }
 
         public DateTime GetLatestTransactionDate(IEnumerable<string> categoryUids, IEnumerable<string> tagNames, DateInterval interval)

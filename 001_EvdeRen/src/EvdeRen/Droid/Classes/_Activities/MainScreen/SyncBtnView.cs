@@ -18,11 +18,6 @@ namespace EvdeRen.Droid.Classes._Activities.MainScreen
         {
         }
 
-        public SyncBtnView(Context context) : base(context)
-        {
-            Initialize();
-        }
-
         public SyncBtnView(Context context, IAttributeSet attrs) : base(context, attrs)
         {
             Initialize();

@@ -18,11 +18,6 @@ namespace EvdeRen.Droid.Classes._Activities.PremiumScreens
         {
         }
 
-        public PitchDescriptionRowView(Context context) : base(context)
-        {
-            Initialize();
-        }
-
         public PitchDescriptionRowView(Context context, IAttributeSet attrs) : base(context, attrs)
         {
             Initialize();
