@@ -1,12 +1,17 @@
 using System;
+using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
+using EvdeRen.Data.Sms;
+using EvdeRen.Logic.Sms.Converter;
+using EvdeRen.Logic.Sms.Protocol;
+using Evderen.Services.CommonLogic.Sms.Parser;
 using Proto;
 using Xunit;
 
 namespace EvdeRen.Tests.Server
 {
-    // Sync through the service client against the server replacement, and the client's answer when no server is there.
+    // Sync, currency rates and SMS pattern selection (issue 4) through the service clients and the SMS protocol, against the server replacement.
     [Collection("Server")]
     public class ServerJobsTests
     {
@@ -56,6 +61,39 @@ namespace EvdeRen.Tests.Server
         {
             var e = await Sync(SyncRequest.CreateBuilder().SetSessionKey("nobody"));
             Assert.Equal(Result.InvalidSessionKey, e.Result);
+        }
+
+        [Fact]
+        public async Task CurrencyRates_Arrive()
+        {
+            var client = new CurrencyServiceClient();
+            var e = await ServerFixture.Call<GetCompletedEventArgs>(h => client.GetCompleted += h,
+                () => client.GetAsync(CurrencyRequest.CreateBuilder().SetTimeStamp(DateTime.Now.Ticks).BuildPartial()));
+
+            Assert.Equal(Result.OK, e.Result);
+            var rates = e.Response.CurrenciesList.ToDictionary(c => c.CurrencyId, c => c.Value);
+            Assert.Equal(1, rates["USD"]);
+            Assert.True(rates["EUR"] > 0 && rates["RUB"] > rates["EUR"]);
+        }
+
+        [Fact]
+        public async Task SmsPatterns_AreSelectedByTheBanksSmsTexts()
+        {
+            var converter = new SmsProtocolConverter(new BankConverter());
+            var protocol = new SmsProtocol(converter);
+            var bank = await ServerFixture.Wait<GetBankCompletedEventArgs>(done => protocol.GetBank("900", e => done(e)));
+            Assert.Equal(RequestResult.Ok, bank.Response.Result);
+            var bankId = converter.FromBankProto(bank.Response.Bank).Uid;
+
+            var sms = new SmsMetaInfo { Uid = "sms-1", BankUid = bankId, Message = "VISA1234 Покупка 250.00р MAGNIT Баланс: 1000р" };
+            Assert.True((await ServerFixture.Wait<SendSmsToServerCompletedEventArgs>(done => protocol.SendSmsMetaInfo(new[] { sms }, e => done(e)))).HasResponse);
+
+            var selected = await ServerFixture.Wait<SelectPatternsCompletedEventArgs>(done => protocol.SelectPatterns(bankId, e => done(e)));
+            Assert.Equal(bankId, selected.Response.BankId);
+            var purposes = selected.Response.PatternsList.Select(p => converter.FromPatternProto(p).Purpose).ToList();
+            Assert.Contains(PatternPurpose.Expense, purposes);
+            Assert.Contains(PatternPurpose.Amount, purposes);
+            Assert.DoesNotContain(PatternPurpose.Income, purposes);
         }
 
         [Fact]
