@@ -5,6 +5,7 @@ using Evderen.Services.CommonLogic.Currencies;
 using Evderen.Services.CommonLogic.Enums;
 using Evderen.Services.CommonLogic.Interfaces.Objects;
 using Evderen.Services.CommonLogic.Transactions;
+using EvdeRen.Data;
 using Xunit;
 
 namespace EvdeRen.Tests.Common
@@ -31,21 +32,21 @@ namespace EvdeRen.Tests.Common
         [Fact]
         public void BudgetOfCurrentPeriodSumsExpensesBalanceAndPlans()
         {
-            var wallet = new FakeCategory { Uid = "w", CategoryType = CategoryType.Account, PeriodizedLimitAmount = 300 };
-            var euroCard = new FakeCategory { Uid = "e", CategoryType = CategoryType.Account, PeriodizedLimitAmount = 50, CurrencyId = "EUR" };
-            var hidden = new FakeCategory { Uid = "h", CategoryType = CategoryType.Account, PeriodizedLimitAmount = 999, ExceptFromBalance = true };
-            var food = new FakeCategory { Uid = "f", CategoryType = CategoryType.Expense, LimitAmount = 200, PeriodizedLimitAmount = 200, Amount = 120 };
-            var cafe = new FakeCategory { Uid = "c", CategoryType = CategoryType.Expense, LimitAmount = 50, PeriodizedLimitAmount = 50, Amount = 80 };
-            var salary = new FakeCategory { Uid = "s", CategoryType = CategoryType.Income, PeriodizedLimitAmount = 1000 };
+            var wallet = new Category { Uid = "w", CategoryType = CategoryType.Account, PeriodizedLimitAmount = 300, CurrencyId = "USD" };
+            var euroCard = new Category { Uid = "e", CategoryType = CategoryType.Account, PeriodizedLimitAmount = 50, CurrencyId = "EUR" };
+            var hidden = new Category { Uid = "h", CategoryType = CategoryType.Account, PeriodizedLimitAmount = 999, ExceptFromBalance = true, CurrencyId = "USD" };
+            var food = new Category { Uid = "f", CategoryType = CategoryType.Expense, LimitAmount = 200, PeriodizedLimitAmount = 200, Amount = 120, CurrencyId = "USD" };
+            var cafe = new Category { Uid = "c", CategoryType = CategoryType.Expense, LimitAmount = 50, PeriodizedLimitAmount = 50, Amount = 80, CurrencyId = "USD" };
+            var salary = new Category { Uid = "s", CategoryType = CategoryType.Income, PeriodizedLimitAmount = 1000, CurrencyId = "USD" };
             var distributor = new Distributor
             {
                 Transactions =
                 {
-                    new FakeTransaction { Uid = "1", SourceUid = "w", DestinationUidVer2 = "f", SourceAmount = 70, DestinationAmount = 70 },
-                    new FakeTransaction { Uid = "2", SourceUid = "e", DestinationUidVer2 = "c", SourceAmount = 25, DestinationAmount = 50 },
-                    new FakeTransaction { Uid = "3", SourceUid = "w", DestinationUidVer2 = "f", SourceAmount = 5, DestinationAmount = 5, IsComplete = false },
-                    new FakeTransaction { Uid = "4", SourceUid = "w", DestinationUidVer2 = "f", SourceAmount = 9, DestinationAmount = 9, Deleted = true },
-                    new FakeTransaction { Uid = "5", SourceUid = "s", DestinationUidVer2 = "w", SourceAmount = 500, DestinationAmount = 500 },
+                    new Transaction { Uid = "1", SourceUid = "w", DestinationUidVer2 = "f", SourceAmount = 70, DestinationAmount = 70 },
+                    new Transaction { Uid = "2", SourceUid = "e", DestinationUidVer2 = "c", SourceAmount = 25, DestinationAmount = 50 },
+                    new Transaction { Uid = "3", SourceUid = "w", DestinationUidVer2 = "f", SourceAmount = 5, DestinationAmount = 5, IsComplete = false },
+                    new Transaction { Uid = "4", SourceUid = "w", DestinationUidVer2 = "f", SourceAmount = 9, DestinationAmount = 9, Deleted = true },
+                    new Transaction { Uid = "5", SourceUid = "s", DestinationUidVer2 = "w", SourceAmount = 500, DestinationAmount = 500 },
                 }
             };
             var service = new BudgetAmountService(rates, new BudgetingPeriodService(new DateSpanCalculator()), new ThrowingLogger(), distributor);
@@ -117,8 +118,8 @@ namespace EvdeRen.Tests.Common
         public void PeriodizedLimitsScaleWithThePeriodAndRoundTrip()
         {
             var helper = new CategoryBudgetHelper();
-            var food = new FakeCategory { CategoryType = CategoryType.Expense, LimitAmount = 100 };
-            var account = new FakeCategory { CategoryType = CategoryType.Account, Amount = 500, LimitAmount = 100 };
+            var food = new Category { CategoryType = CategoryType.Expense, LimitAmount = 100, CurrencyId = "USD" };
+            var account = new Category { CategoryType = CategoryType.Account, Amount = 500, LimitAmount = 100, CurrencyId = "USD" };
 
             Assert.Equal(25m, helper.CalculatePeriodizedLimitAmount(food, DurationOfPeriod.Week));
             Assert.Equal(3.33m, helper.CalculatePeriodizedLimitAmount(food, DurationOfPeriod.Day));
