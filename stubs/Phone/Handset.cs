@@ -86,6 +86,8 @@ public sealed class Handset
     // What the app throws on the UI thread is shown, with its stack on stderr; the phone goes on.
     void Guard(Action action)
     {
+        var context = SynchronizationContext.Current;
+        SynchronizationContext.SetSynchronizationContext(Device.UiContext);   // what the app starts now answers on the UI loop
         try
         {
             action();
@@ -94,6 +96,10 @@ public sealed class Handset
         {
             _out.WriteLine($"! {e.GetType().Name}: {e.Message}");
             Console.Error.WriteLine(e);
+        }
+        finally
+        {
+            SynchronizationContext.SetSynchronizationContext(context);
         }
     }
 

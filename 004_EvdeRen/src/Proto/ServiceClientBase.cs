@@ -41,6 +41,7 @@ namespace Proto
         {
             var context = SynchronizationContext.Current;
             var url = $"{ServerAddress.Url}/{service}/{method}";
+            context?.OperationStarted();
             Task.Run(async () =>
             {
                 var args = new TArgs { UserState = userState };
@@ -56,7 +57,10 @@ namespace Proto
                 }
 
                 if (context != null)
+                {
                     context.Post(_ => raise(args), null);
+                    context.OperationCompleted();
+                }
                 else
                     raise(args);
             });

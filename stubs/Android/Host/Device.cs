@@ -75,7 +75,7 @@ public static class Device
     public static void ClaimUiThread()
     {
         _uiThread = System.Environment.CurrentManagedThreadId;
-        if (SynchronizationContext.Current == null) SynchronizationContext.SetSynchronizationContext(new LoopContext());
+        if (SynchronizationContext.Current == null) SynchronizationContext.SetSynchronizationContext(UiContext);
     }
 
     internal static void ClaimUiThreadIfUnclaimed()
@@ -102,7 +102,7 @@ public static class Device
             Action next;
             lock (_loop)
             {
-                if (_loop.Count == 0 && (quietMillis <= 0 || !Monitor.Wait(_loop, quietMillis))) break;
+                if (_loop.Count == 0 && (quietMillis <= 0 || !Monitor.Wait(_loop, quietMillis)) && (quietMillis <= 0 || _pending <= 0)) break;
                 if (_loop.Count == 0) continue;
                 next = _loop.Dequeue();
             }
@@ -112,8 +112,23 @@ public static class Device
         return ran;
     }
 
+    // The UI thread's context: posts go to the loop; server calls under way (OperationStarted/Completed) keep Drain waiting.
+    public static readonly SynchronizationContext UiContext = new LoopContext();
+    static int _pending;
+
     sealed class LoopContext : SynchronizationContext
     {
+        public override void OperationStarted() => Interlocked.Increment(ref _pending);
+
+        public override void OperationCompleted()
+        {
+            lock (_loop)
+            {
+                _pending--;
+                Monitor.PulseAll(_loop);
+            }
+        }
+
         public override void Post(SendOrPostCallback d, object state) => Device.Post(() => d(state));
 
         public override void Send(SendOrPostCallback d, object state)
