@@ -47,11 +47,14 @@ public sealed class Handset
     {
         Device.Reset();
         Device.DataDir = dataDir;
-        var app = new CKApp();
-        app.OnCreate();
-        var launch = new Intent(app, typeof(LauncherActivity));
-        launch.SetAction("android.intent.action.MAIN");
-        app.StartActivity(launch);
+        Guard(() =>
+        {
+            var app = new CKApp();
+            app.OnCreate();
+            var launch = new Intent(app, typeof(LauncherActivity));
+            launch.SetAction("android.intent.action.MAIN");
+            app.StartActivity(launch);
+        });
         // the launcher runs the app's own start on a thread of its own: wait until it hands over to a screen
         var until = DateTime.UtcNow.AddSeconds(60);
         do Guard(Settle); while (CurrentActivity is LauncherActivity && DateTime.UtcNow < until);
@@ -90,7 +93,7 @@ public sealed class Handset
         SynchronizationContext.SetSynchronizationContext(Device.UiContext);   // what the app starts now answers on the UI loop
         try
         {
-            action();
+            Device.RunAsUi(action);
         }
         catch (Exception e)
         {

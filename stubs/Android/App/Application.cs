@@ -10,11 +10,8 @@ public class Application : ContextWrapper
     public Application() { Attach(); }
     protected Application(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { Attach(); }
 
-    void Attach()
-    {
-        Device.Application = this;
-        Device.ClaimUiThreadIfUnclaimed();
-    }
+    // the UI thread is the one that drains the loop (Device.Drain), not whichever thread first touched the context
+    void Attach() => Device.Application = this;
 
     public static Context Context => Device.Application ?? new Application();
 

@@ -74,13 +74,11 @@ public static class Device
     // already has a context of its own, as a test runner's thread does).
     public static void ClaimUiThread()
     {
+        // as many pool threads as a phone's executors give the app at once: its work starts at once, so Drain sees it running
+        ThreadPool.GetMinThreads(out var workers, out var io);
+        if (workers < 16) ThreadPool.SetMinThreads(16, io);
         _uiThread = System.Environment.CurrentManagedThreadId;
         if (SynchronizationContext.Current == null) SynchronizationContext.SetSynchronizationContext(UiContext);
-    }
-
-    internal static void ClaimUiThreadIfUnclaimed()
-    {
-        if (_uiThread == 0) ClaimUiThread();
     }
 
     public static bool OnUiThread => System.Environment.CurrentManagedThreadId == _uiThread;
@@ -92,25 +90,55 @@ public static class Device
     }
 
     // Runs what is queued until the loop is empty and, when `quietMillis` is given, nothing more arrives for that long
-    // (work finishing on other threads posts back). Returns the number of actions run.
+    // while no work of the app is under way off the loop (a server call, a thread-pool item, a task or timer callback it
+    // started: they post back when done). Returns the number of actions run.
     public static int Drain(int quietMillis = 0)
     {
         ClaimUiThread();
         int ran = 0;
-        while (true)
+        RunAsUi(() =>
         {
-            Action next;
-            lock (_loop)
+            while (true)
             {
-                if (_loop.Count == 0 && (quietMillis <= 0 || !Monitor.Wait(_loop, quietMillis)) && (quietMillis <= 0 || _pending <= 0)) break;
-                if (_loop.Count == 0) continue;
-                next = _loop.Dequeue();
+                Action next;
+                lock (_loop)
+                {
+                    if (_loop.Count == 0 && (quietMillis <= 0 || !Monitor.Wait(_loop, quietMillis)) && (quietMillis <= 0 || !WorkUnderWay)) break;
+                    if (_loop.Count == 0) continue;
+                    next = _loop.Dequeue();
+                }
+                next();
+                ran++;
             }
-            next();
-            ran++;
-        }
+        });
         return ran;
     }
+
+    // What the UI thread starts off the loop carries this mark in its execution context (thread-pool items, tasks, timer
+    // callbacks and threads take the context of the code that started them); a thread counts while it runs such work.
+    static readonly AsyncLocal<object> _appWork = new(OnAppWorkContext);
+    static int _appWorkRunning;
+
+    static void OnAppWorkContext(AsyncLocalValueChangedArgs<object> e)
+    {
+        if (!e.ThreadContextChanged || OnUiThread || (e.PreviousValue == null) == (e.CurrentValue == null)) return;
+        lock (_loop)
+        {
+            _appWorkRunning += e.CurrentValue != null ? 1 : -1;
+            Monitor.PulseAll(_loop);
+        }
+    }
+
+    // The commands the phone plays run as the UI thread's work: what they start is tracked as the loop's is.
+    public static void RunAsUi(Action action)
+    {
+        var mark = _appWork.Value;
+        _appWork.Value = _appWork;
+        try { action(); }
+        finally { _appWork.Value = mark; }
+    }
+
+    static bool WorkUnderWay => _pending > 0 || _appWorkRunning > 0;
 
     // The UI thread's context: posts go to the loop; server calls under way (OperationStarted/Completed) keep Drain waiting.
     public static readonly SynchronizationContext UiContext = new LoopContext();
