@@ -147,20 +147,32 @@ namespace EvdeRen.Tests.Screens
         {
             var phone = StartAtMainScreen("coins-stats", screen);
             phone.Do(screen, Spend(Text.Current.Wallet, Text.Current.Groceries, "Five", "Zero"));
+            phone.Do(screen, Spend(Text.Current.Income2, Text.Current.BankAccount, "Five", "Zero", "Zero"));
 
             var pie = phone.Do(screen, "item drawer_list 3");
             Assert.Contains("#item_statistic_category_title \"Groceries\"", pie);
             Assert.Contains("#item_statistic_category_percent \"100 %\"", pie);
             Assert.Contains("#month_pie_sum \"$\u200e 50\"", pie);
             Assert.Contains($"#month_pie_title \"{DateTime.Now.ToString("MMMM yyyy", Text.CurrentCultureInfo)}\"", pie);
-
-            // the day's bill starts from the day of the first transaction, whatever its hour
-            Assert.Contains("#categoryNameView \"Groceries\"", phone.Do(screen, "back", "item drawer_list 2"));
+            var incomes = phone.Do(screen, "tap pie_stat_incomes_btn");
+            Assert.Contains("#item_statistic_category_title \"" + Text.Current.Income2 + "\"", incomes);
+            Assert.Contains("#month_pie_sum \"$\u200e 500\"", incomes);
 
             var history = phone.Do(screen, "back", "item drawer_list 4");
             Assert.Contains("#averageExpensesValue \" 50\"", history);
             phone.Do(screen, "item view_pager 1");
             Assert.True(Pitch(phone));
+
+            // a user since last month, with incomes on its first two days: the day's bill holds the days from the first
+            // transaction's, whatever its hour, and opens on today's
+            var lastMonth = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1).AddMonths(-1);
+            IoCContainer.Container.Resolve<ISettingsService>().PeriodStartsAt = lastMonth;
+            var transactions = IoCContainer.Container.Resolve<ITransactionController>();
+            transactions.Create(Category(Text.Current.Income2), Category(Text.Current.BankAccount), "200", "200", "", lastMonth.AddHours(12));
+            transactions.Create(Category(Text.Current.Income2), Category(Text.Current.BankAccount), "100", "100", "", lastMonth.AddDays(1).AddHours(12));
+            var bill = phone.Do(screen, "back", "back", "item drawer_list 2");
+            Assert.Contains("#dailyBillPager page 3/3", bill);
+            Assert.Contains("#categoryNameView \"Groceries\"", bill);
         }
 
         // A category whose expenses carry tags opens its single month statistics: one row per tag, the untagged part apart.

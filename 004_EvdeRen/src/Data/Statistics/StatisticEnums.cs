@@ -7,7 +7,6 @@ namespace Data.Statistics
         ExpensesByTag,
         IncomeByTag,
         Expense,
-        Incomes,
         IncomeAndExpense,
         IncomesAndExpense,
         NetIncome,
@@ -28,7 +27,9 @@ namespace Data.Statistics
         Total,
         Month,
         Week,
-        Year
+        Year,
+        // another name the code gives to the same kind: set under one name and read under another
+        Incomes = Income
     }
 
     public enum ChartType

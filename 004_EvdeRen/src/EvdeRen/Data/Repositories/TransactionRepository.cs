@@ -17,13 +17,13 @@ namespace EvdeRen.Data.Repositories
             this.currencyRateService = currencyRateService;
         }
 
-        public DateTime LastOperationDay => AllOperationDays.FirstOrDefault();
+        public DateTime LastOperationDay => AllOperationDays.LastOrDefault();
 
-        public IEnumerable<DateTime> LastSevenOperationDays => AllOperationDays.Take(7).ToList();
+        public IEnumerable<DateTime> LastSevenOperationDays => AllOperationDays.Reverse().Take(7).ToList();
 
         public IEnumerable<DateTime> AllOperationDays =>
             Table.Where(t => !t.Deleted).ToList()
-                .Where(t => t.IsComplete == true).Select(t => t.Date.Date).Distinct().OrderByDescending(d => d).ToList();
+                .Where(t => t.IsComplete == true).Select(t => t.Date.Date).Distinct().OrderBy(d => d).ToList();
 
         public Transaction Get(string transactionUid)
         {
