@@ -140,6 +140,17 @@ namespace EvdeRen.Tests.Screens
                 phone.Do(screen, "back", "back");
             }
             Assert.Equal((duration, start), (settings.DurationOfPeriod, settings.PeriodStartsAt));
+
+            // behind the gate, the week set as the period row sets it: an unspent limit becomes the week's share,
+            // a goal keeps what was put into it last month
+            var categories = IoCContainer.Container.Resolve<ICategoryUiController>();
+            categories.Create(CategoryType.Expense, "Pets", "", "USD", "400");
+            var car = categories.Create(CategoryType.Goal, "Car", "Car", "USD", "1000");
+            IoCContainer.Container.Resolve<ITransactionController>().Create(Category(Text.Current.Wallet), car, "30", "30", "", DateTime.Now.AddMonths(-1));
+            settings.DurationOfPeriod = DurationOfPeriod.Week;
+            settings.AllSettingsSynchronized = false;
+            IoCContainer.Container.Resolve<IBudgetController>().RecalculatePeriodizedLimits();
+            Assert.Equal((100m, 30m), (Category("Pets").PeriodizedLimitAmount, Category("Car").Amount));
         }
 
         [Fact]

@@ -107,18 +107,14 @@ namespace EvdeRen.Logic.Categories
             var categories = categoryRepository.GetAllExcludeDeleted();
             var parents = categories.ToDictionary(c => c.Uid, c => string.IsNullOrEmpty(c.ParentUid) ? c.Uid : c.ParentUid);
 
-            foreach (var category in categories.Where(c => string.IsNullOrEmpty(c.ParentUid) && (c.IsIncomeType || c.IsExpenseType)))
+            // goals keep what was put into them across periods: only incomes and expenses count the period's amount
+            foreach (var category in categories.Where(c => string.IsNullOrEmpty(c.ParentUid) && (c.IsIncomeType || c.CategoryType == CategoryType.Expense)))
             {
-                var amount = category.IsIncomeType
+                category.Amount = category.IsIncomeType
                     ? transactions.Where(t => ParentOf(parents, t.SourceUid) == category.Uid).Sum(t => t.SourceAmount)
                     : transactions.Where(t => ParentOf(parents, Destination(t)) == category.Uid).Sum(t => t.DestinationAmount);
-
-                if (category.Amount != amount)
-                {
-                    category.Amount = amount;
-                    category.UpdatePeriodizedLimitAmount(periodDuration);
-                    categoryRepository.Update(category);
-                }
+                category.UpdatePeriodizedLimitAmount(periodDuration);
+                categoryRepository.Update(category);
             }
         }
 
