@@ -46,7 +46,7 @@ namespace EvdeRen.Droid.Sms
             
 			var list = view.FindViewById<SelectCategoryPanelView>(Resource.Id.account_panel);
 
-			list.SetCategory(CategoryType.Expense, _categoryUid);
+			list.SetCategory(CategoryType.Account, _categoryUid);
 			list.Update(LinesCount);
 			list.LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
             list.CategorySelected += (categoryUid) =>
