@@ -1,5 +1,7 @@
+using System.Globalization;
 using EvdeRen.Droid;
 using Xunit;
+using Device = global::Android.Host.Device;
 using Handset = global::Phone.Handset;
 using Text = EvdeRen.Data.Text;
 
@@ -43,6 +45,32 @@ namespace EvdeRen.Tests.Phone
             Assert.IsType<MainScreenActivity>(phone.CurrentActivity);
             Assert.Contains(Text.Current.Wallet, screen.ToString());
             Assert.Contains(Text.Current.BankAccount, screen.ToString());
+        }
+
+        // "Continue for free" on a Russian phone sets the reminder to try the SMS feature, shown when its alarm is due
+        // (two days on); on an English phone there is none.
+        [Theory]
+        [InlineData("ru-RU", true)]
+        [InlineData("en-US", false)]
+        public void SmsFeatureReminderOnlyForARussianLocale(string locale, bool reminded)
+        {
+            var data = Path.Combine(AppContext.BaseDirectory, "phone-test-sms-" + locale);
+            if (Directory.Exists(data)) Directory.Delete(data, true);
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo(locale);
+            try
+            {
+                var phone = new Handset(TextWriter.Null) { QuietMillis = 250 };
+                phone.Start(data);
+                phone.Run(new StringReader("item view_pager 5\ntap " + Text.Current.ContinueFoFree));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+            Device.FireAlarms(new DateTimeOffset(DateTime.Now.AddDays(2).AddHours(1)).ToUnixTimeMilliseconds());
+            Device.Drain(250);
+            Assert.Equal(reminded, Device.Notifications.Values.Any(n => n.ToString().Contains(Text.Current.SmsWelcomeText)));
         }
     }
 }

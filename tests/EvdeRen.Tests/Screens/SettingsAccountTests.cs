@@ -79,7 +79,7 @@ namespace EvdeRen.Tests.Screens
         }
 
         [Fact]
-        public async Task SignInRefusesAWrongPasswordAndWithoutLicenceEndsUnsynced()
+        public async Task SignInRefusesAWrongPasswordRestoresOnlyAKnownEmailAndWithoutLicenceEndsUnsynced()
         {
             var phone = StartAtMainScreen("signin", screen);
             var signUp = await ServerFixture.Wait<RegisterAndroidCompletedEventArgs>(done => Get<IAuthController>().RegisterAndroid("walker@example.com", "secret12", e => done(e)));
@@ -89,12 +89,33 @@ namespace EvdeRen.Tests.Screens
             phone.Do(screen, "tap drawer_header_login_btn", "type email_field walker@example.com", "type password_field wrong", "tap login_btn");
             Assert.Contains(Text.Current.WrongCredential, screen.ToString());
             Assert.Contains(Text.Current.CheckMail, phone.Do(screen, "dialog OK", "tap retrive_password_lbl"));
+            Assert.Contains(Text.Current.EmailNotExists, phone.Do(screen, "dialog OK", "type email_field nobody@example.com", "tap retrive_password_lbl"));
 
-            phone.Do(screen, "dialog OK", "type password_field secret12", "tap login_btn");
+            phone.Do(screen, "dialog OK", "type email_field walker@example.com", "type password_field secret12", "tap login_btn");
             Assert.Contains("== PremiumPitchActivity", screen.ToString());
             Assert.Contains(Text.Current.ExpiredSubscriptionSync, phone.Do(screen, "back"));
             Assert.False(Get<ILicenseManager>().HasLicense);
             Assert.True(string.IsNullOrEmpty(Get<ISettingsService>().SessionKeyForSync));
+        }
+
+        // Signed in (the session kept at a new start), the profile saves a new e-mail and password, which the server then
+        // takes at sign-in; an e-mail another account uses is refused; log out clears the session.
+        [Fact]
+        public async Task ProfileChangesTheLoginAndLogsOut()
+        {
+            var phone = StartAtMainScreen("profile", screen);
+            foreach (var email in new[] { "taken@example.com", "owner@example.com" })
+                Assert.True(ResponseValidator.IsValid(await ServerFixture.Wait<RegisterAndroidCompletedEventArgs>(done => Get<IAuthController>().RegisterAndroid(email, "secret12", e => done(e)))));
+            phone.Start(DataOf("profile"));
+
+            var shown = phone.Do(screen, "tap drawer_view_btn", "item drawer_list 1", "type email_edit_txt taken@example.com", "type pass_edit_txt newpass1", "tap save_btn");
+            Assert.Contains(Text.Current.EmailAlreadyInUse, shown);
+            phone.Do(screen, "dialog OK", "type email_edit_txt new@example.com", "tap save_btn");
+            Assert.Equal("new@example.com", Get<ISettingsService>().EmailForSync);
+
+            phone.Do(screen, "tap drawer_view_btn", "item drawer_list 1", "tap logout", "dialog " + Text.Current.LogoutBtn);
+            Assert.True(string.IsNullOrEmpty(Get<ISettingsService>().SessionKeyForSync));
+            Assert.Contains("== PremiumPitchActivity", phone.Do(screen, "type email_field new@example.com", "type password_field newpass1", "tap login_btn"));
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using EvdeRen.Data;
+using EvdeRen.Data.Transactions.RepeatingTransactions;
 using EvdeRen.Droid;
 using EvdeRen.Logic;
 using EvdeRen.Logic.Categories;
@@ -111,6 +112,42 @@ namespace EvdeRen.Tests.Screens
             Assert.Equal(115m, Category(Text.Current.Wallet).Amount);
             Device.FireAlarms(new DateTimeOffset(DateTime.Today.AddDays(1).AddHours(13)).ToUnixTimeMilliseconds());
             Assert.Contains(Device.Notifications.Values, n => n.ToString().Contains(string.Format(Text.Current.FutureTransactionNotification, "$\u200e 5", Text.Current.House)));
+        }
+
+        // A start on a new day: the data folder as yesterday's start left it (the daily expense and its occurrence, the repeat
+        // and LastOpenedDate a day back); the next start makes tomorrow's occurrence and sets the daily bill on yesterday.
+        [Fact]
+        public void NewDayAtStartRepeatsTheDailyExpenseAndSetsTheDailyBill()
+        {
+            var phone = StartAtMainScreen("new-day", screen);
+            phone.Do(screen, Drag(Text.Current.Wallet, Text.Current.House), "tap btnNumpadFive", "tap btnCalcRecurring", "tap btn_done",
+                "tap add_transaction_screen_tv_btn_today");
+            var db = IoCContainer.Container.Resolve<IDbManager>().Connection;
+            foreach (var t in db.Table<Transaction>().ToList()) { t.Date = t.Date.AddDays(-1); db.Update(t); }
+            foreach (var r in db.Table<RepeatingTransaction>().ToList()) { r.LastRepeatDate = r.LastRepeatDate.AddDays(-1); db.Update(r); }
+            var settings = IoCContainer.Container.Resolve<ISettingsService>();
+            settings.LastOpenedDate = settings.LastOpenedDate.AddDays(-1);
+
+            phone.Start(Path.Combine(AppContext.BaseDirectory, "screens", "new-day"));
+            Assert.Equal(DateTime.Today.AddDays(1), Transactions.GetFutureTransactions().Single().Date);
+            Assert.Equal(DateTime.Today.AddDays(-1), IoCContainer.Container.Resolve<ISettingsService>().DateForDayBill);
+        }
+
+        // In the feed a swipe to the end confirms tomorrow's planned occurrence (its amounts move); on a past row it opens
+        // the row's repeat, whose done makes one copy.
+        [Fact]
+        public void FeedConfirmsAPlannedOccurrenceAndRepeatsAPastRow()
+        {
+            var phone = StartAtMainScreen("confirm", screen);
+            phone.Do(screen, Drag(Text.Current.Wallet, Text.Current.Groceries), "tap btnNumpadTwo", "tap add_transaction_screen_tv_btn_yestarday",
+                Drag(Text.Current.Wallet, Text.Current.House), "tap btnNumpadFive", "tap btnCalcRecurring", "tap btn_done",
+                "tap add_transaction_screen_tv_btn_today");
+            phone.Do(screen, "tap drawer_view_btn", "item drawer_list 1", "swipe feed_list 1 end");
+            Assert.True(Transactions.GetAll(false).Single(t => t.Date == DateTime.Today.AddDays(1)).IsComplete.Value);
+            Assert.Equal((108m, 10m), (Category(Text.Current.Wallet).Amount, Category(Text.Current.House).Amount));
+
+            phone.Do(screen, "swipe feed_list 7 end", "tap btn_done");
+            Assert.Equal((106m, 4m), (Category(Text.Current.Wallet).Amount, Category(Text.Current.Groceries).Amount));
         }
 
         // Opened from the feed (its row shows the repeating mark), the repetition is stopped with EditRepeatingActivity's Delete.
