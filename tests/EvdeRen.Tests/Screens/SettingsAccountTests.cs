@@ -9,6 +9,7 @@ using EvdeRen.Logic.Sms;
 using EvdeRen.Tests.Server;
 using Evderen.Logic.Transactions.Interfaces;
 using Proto;
+using System.Text.RegularExpressions;
 using Xunit;
 using static EvdeRen.Tests.Screens.ScreenFixture;
 
@@ -101,7 +102,17 @@ namespace EvdeRen.Tests.Screens
         public void PurchaseFromThePitchEndsUnpaidAndGrantsNothing()
         {
             var phone = StartAtMainScreen("premium", screen);
-            phone.Do(screen, "start PremiumPitchActivityNew", "tap onemonth_btn", "tap unlimited_btn");
+            // each button shows the price of its own product in the store's table (2.99, 19.99, 49.99)
+            Assert.Matches("(?s)#onemonth_info_txt \"\\S+ 3 /.*#oneyear_info_txt \"\\S+ 20 /.*#unlimited_info_txt \"\\S+ 50 /",
+                phone.Do(screen, "start PremiumPitchActivityNew"));
+
+            // and asks the store for it (the tap's analytics event names the product)
+            var log = new StringWriter();
+            var console = Console.Out;
+            Console.SetOut(log);
+            try { phone.Do(screen, "tap onemonth_btn", "tap oneyear_btn", "tap unlimited_btn"); }
+            finally { Console.SetOut(console); }
+            Assert.Equal(3, Regex.Matches(log.ToString(), @"ProductId=([^;]+)").Select(m => m.Groups[1].Value).Distinct().Count());
             Assert.IsType<PremiumPitchActivityNew>(phone.CurrentActivity);
             Assert.False(Get<ILicenseManager>().HasLicense);
         }
