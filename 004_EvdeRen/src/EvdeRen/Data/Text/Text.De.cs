@@ -303,7 +303,7 @@ namespace EvdeRen.Data
             ["PremiumBtnTagsTitle"] = "Tags",
             ["PremiumBudgetPeriod"] = "Wähle den passenden Budgetzeitraum",
             ["PremiumBudgetPeriod2"] = "Budget pro Woche, Monat, Quartal oder Jahr",
-            ["PremiumCreateProfileWithoutSubscription"] = "Für die Synchronisierung brauchst du Premium. Dein Profil wurde erstellt; die Synchronisierung startet, sobald du ein Abo abschließt.",
+            ["PremiumCreateProfileWithoutSubscription"] = "Für die Synchronisierung brauchst du Premium. Ohne Abo kannst du kein Profil erstellen.",
             ["PremiumDebts2"] = "Schulden im Blick",
             ["PremiumExtendedStatistic"] = "Erweiterte Statistiken",
             ["PremiumHalloweenSaleText"] = "Halloween-Angebot: Premium mit Rabatt!",

@@ -305,7 +305,7 @@ namespace EvdeRen.Data
             ["PremiumBtnTagsTitle"] = "Tags",
             ["PremiumBudgetPeriod"] = "Choose the budget period that suits you",
             ["PremiumBudgetPeriod2"] = "Budget by week, month, quarter or year",
-            ["PremiumCreateProfileWithoutSubscription"] = "Sync needs Premium. Your profile has been created; sync will start once you subscribe.",
+            ["PremiumCreateProfileWithoutSubscription"] = "Sync needs Premium. You can't create a profile without a subscription.",
             ["PremiumDebts2"] = "Keep track of debts",
             ["PremiumExtendedStatistic"] = "Extended statistics",
             ["PremiumHalloweenSaleText"] = "Halloween sale: Premium at a discount!",

@@ -303,7 +303,7 @@ namespace EvdeRen.Data
             ["PremiumBtnTagsTitle"] = "Etiquetas",
             ["PremiumBudgetPeriod"] = "Elige el periodo de presupuesto que prefieras",
             ["PremiumBudgetPeriod2"] = "Presupuesto semanal, mensual, trimestral o anual",
-            ["PremiumCreateProfileWithoutSubscription"] = "La sincronización requiere Premium. Tu perfil se ha creado; se sincronizará cuando te suscribas.",
+            ["PremiumCreateProfileWithoutSubscription"] = "La sincronización requiere Premium. No puedes crear un perfil sin suscripción.",
             ["PremiumDebts2"] = "Controla las deudas",
             ["PremiumExtendedStatistic"] = "Estadísticas ampliadas",
             ["PremiumHalloweenSaleText"] = "Oferta de Halloween: ¡Premium con descuento!",

@@ -303,7 +303,7 @@ namespace EvdeRen.Data
             ["PremiumBtnTagsTitle"] = "Étiquettes",
             ["PremiumBudgetPeriod"] = "Choisissez la période de budget qui vous convient",
             ["PremiumBudgetPeriod2"] = "Budget par semaine, mois, trimestre ou année",
-            ["PremiumCreateProfileWithoutSubscription"] = "La synchronisation nécessite Premium. Votre profil est créé ; la synchronisation démarrera dès que vous serez abonné.",
+            ["PremiumCreateProfileWithoutSubscription"] = "La synchronisation nécessite Premium. Vous ne pouvez pas créer de profil sans abonnement.",
             ["PremiumDebts2"] = "Suivez vos dettes",
             ["PremiumExtendedStatistic"] = "Statistiques avancées",
             ["PremiumHalloweenSaleText"] = "Promo d'Halloween : Premium à prix réduit !",

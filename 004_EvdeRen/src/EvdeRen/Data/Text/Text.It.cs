@@ -303,7 +303,7 @@ namespace EvdeRen.Data
             ["PremiumBtnTagsTitle"] = "Tag",
             ["PremiumBudgetPeriod"] = "Scegli il periodo di budget che preferisci",
             ["PremiumBudgetPeriod2"] = "Budget settimanale, mensile, trimestrale o annuale",
-            ["PremiumCreateProfileWithoutSubscription"] = "La sincronizzazione richiede Premium. Il profilo è stato creato; la sincronizzazione partirà quando ti abbonerai.",
+            ["PremiumCreateProfileWithoutSubscription"] = "La sincronizzazione richiede Premium. Non puoi creare un profilo senza abbonamento.",
             ["PremiumDebts2"] = "Tieni traccia dei debiti",
             ["PremiumExtendedStatistic"] = "Statistiche avanzate",
             ["PremiumHalloweenSaleText"] = "Offerta di Halloween: Premium in sconto!",

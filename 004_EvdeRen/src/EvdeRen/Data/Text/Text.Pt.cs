@@ -303,7 +303,7 @@ namespace EvdeRen.Data
             ["PremiumBtnTagsTitle"] = "Etiquetas",
             ["PremiumBudgetPeriod"] = "Escolha o período de orçamento que preferir",
             ["PremiumBudgetPeriod2"] = "Orçamento semanal, mensal, trimestral ou anual",
-            ["PremiumCreateProfileWithoutSubscription"] = "A sincronização exige Premium. Seu perfil foi criado; a sincronização começará quando você assinar.",
+            ["PremiumCreateProfileWithoutSubscription"] = "A sincronização exige Premium. Você não pode criar um perfil sem assinatura.",
             ["PremiumDebts2"] = "Controle suas dívidas",
             ["PremiumExtendedStatistic"] = "Estatísticas avançadas",
             ["PremiumHalloweenSaleText"] = "Promoção de Halloween: Premium com desconto!",

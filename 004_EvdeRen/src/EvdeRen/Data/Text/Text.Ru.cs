@@ -303,7 +303,7 @@ namespace EvdeRen.Data
             ["PremiumBtnTagsTitle"] = "Метки",
             ["PremiumBudgetPeriod"] = "Выберите удобный период бюджета",
             ["PremiumBudgetPeriod2"] = "Бюджет на неделю, месяц, квартал или год",
-            ["PremiumCreateProfileWithoutSubscription"] = "Для синхронизации нужен Премиум. Профиль создан; синхронизация начнётся после оформления подписки.",
+            ["PremiumCreateProfileWithoutSubscription"] = "Для синхронизации нужен Премиум. Без подписки профиль создать нельзя.",
             ["PremiumDebts2"] = "Учёт долгов",
             ["PremiumExtendedStatistic"] = "Расширенная статистика",
             ["PremiumHalloweenSaleText"] = "Распродажа на Хеллоуин: Премиум со скидкой!",

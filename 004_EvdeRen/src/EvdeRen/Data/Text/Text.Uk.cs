@@ -303,7 +303,7 @@ namespace EvdeRen.Data
             ["PremiumBtnTagsTitle"] = "Мітки",
             ["PremiumBudgetPeriod"] = "Виберіть зручний період бюджету",
             ["PremiumBudgetPeriod2"] = "Бюджет на тиждень, місяць, квартал або рік",
-            ["PremiumCreateProfileWithoutSubscription"] = "Для синхронізації потрібен Преміум. Профіль створено; синхронізація почнеться після оформлення підписки.",
+            ["PremiumCreateProfileWithoutSubscription"] = "Для синхронізації потрібен Преміум. Без підписки профіль створити не можна.",
             ["PremiumDebts2"] = "Облік боргів",
             ["PremiumExtendedStatistic"] = "Розширена статистика",
             ["PremiumHalloweenSaleText"] = "Розпродаж на Гелловін: Преміум зі знижкою!",
