@@ -38,7 +38,7 @@ namespace EvdeRen.Server
 
         private static readonly (string Name, string Json, long Timestamp)[] RemoteSettings =
         {
-            ("WebGiftSetting", "{\"Enabled\":false}", 636000000000000000L),
+            ("WebGiftSetting", "{\"Enabled\":true}", 636200000000000000L),
             ("AutoRenewableABTestPercent", "{\"Enabled\":false,\"Percent\":0}", 636000000000000000L)
         };
 

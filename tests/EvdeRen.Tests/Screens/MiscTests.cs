@@ -14,7 +14,7 @@ using static EvdeRen.Tests.Screens.ScreenFixture;
 
 namespace EvdeRen.Tests.Screens
 {
-    // The drawer, the home-screen widget, the rate-us dialog, the e-mail collection screen, goals and the developer console.
+    // The drawer, the web gift, the home-screen widget, the rate-us dialog, the e-mail collection screen, goals and the developer console.
     [Collection("Android device")]
     public class MiscTests : IClassFixture<ServerFixture>
     {
@@ -35,6 +35,17 @@ namespace EvdeRen.Tests.Screens
                 Assert.IsType(screens[row - 1], phone.CurrentActivity);
                 phone.Do(screen, "back");
             }
+        }
+
+        // A week after install an unlicensed user without a profile is offered the web gift; the server refuses the claim.
+        [Fact]
+        public void WebGiftAWeekAfterInstallIsClaimedAndRefused()
+        {
+            var phone = StartAtMainScreen("gift", screen);
+            Settings.FirstTimeAppStartDateTime = DateTime.Now.AddDays(-7);
+            phone.Start(Path.Combine(AppContext.BaseDirectory, "screens", "gift"));
+            var shown = phone.Do(screen, "tap premium_pitch_close_btn", "type popup_add_email_et ann@example.com", "tap dialog_positive_btn");
+            Assert.Contains("#dialogContent \"" + Text.Current.ErrorTryLater + "\"", shown);
         }
 
         // Few stars ask what went wrong and send it by mail; the drawer then drops "rate us".
