@@ -3,19 +3,22 @@ using EvdeRen.Data;
 using EvdeRen.Droid;
 using EvdeRen.Logic;
 using EvdeRen.Logic.Authorization;
+using EvdeRen.Logic.Categories;
 using EvdeRen.Logic.License;
 using EvdeRen.Logic.Services;
 using EvdeRen.Logic.Sms;
+using EvdeRen.Logic.Synchronization;
 using EvdeRen.Tests.Server;
 using Evderen.Logic.Transactions.Interfaces;
 using Proto;
+using Services.CommonLogic.Common;
 using System.Text.RegularExpressions;
 using Xunit;
 using static EvdeRen.Tests.Screens.ScreenFixture;
 
 namespace EvdeRen.Tests.Screens
 {
-    // Settings, passcode, bank SMS, sign-in, premium and notifications as the user meets them, against the server replacement.
+    // Settings, passcode, bank SMS, sign-in, sync, premium and notifications as the user meets them, against the server replacement.
     [Collection("Android device")]
     public class SettingsAccountTests : IClassFixture<ServerFixture>
     {
@@ -97,6 +100,33 @@ namespace EvdeRen.Tests.Screens
             Assert.False(Get<ILicenseManager>().HasLicense);
             Assert.True(string.IsNullOrEmpty(Get<ISettingsService>().SessionKeyForSync));
         }
+
+        // Sync (jobs 35, 36) begins behind the licence gate, which stays shut: phone A's categories and a transaction, built and sent
+        // as SynchronizationService sends them, reach phone B, which signs in, erases its own data and syncs (DeleteLocalDataAndSync).
+        [Fact]
+        public async Task SyncCarriesOnePhonesCategoriesAndBalancesToAnother()
+        {
+            var phone = StartAtMainScreen("syncA", screen);
+            phone.Do(screen, $"start AddTransactionActivity AddTransactionExtra_SourceCategoryUid={Category(Text.Current.Wallet).Uid} " +
+                $"AddTransactionExtra_DestinationCategoryUid={Category(Text.Current.Groceries).Uid}", "tap btnNumpadFive", "tap add_transaction_screen_tv_btn_today");
+            await ServerFixture.Wait<RegisterAndroidCompletedEventArgs>(done => Get<IAuthController>().RegisterAndroid("ann@example.com", "secret12", e => done(e)));
+            Assert.True(ResponseValidator.IsValid(await SendAsTheSyncServiceDoes()));
+            var onA = Balances();
+
+            StartAtMainScreen("syncB", screen);
+            await ServerFixture.Wait<LoginAndroidCompletedEventArgs>(done => Get<IAuthController>().LoginAndroid("ann@example.com", "secret12", e => done(e)));
+            Get<ISynchronizationService>().DeleteLocalDataAndSync();
+            Assert.Empty(Balances());
+            Assert.True(ResponseValidator.IsValid(await SendAsTheSyncServiceDoes()));
+            Assert.Equal(onA, Balances());
+            Assert.False(Get<ILicenseManager>().HasLicense);
+        }
+
+        static Task<SyncCompletedEventArgs> SendAsTheSyncServiceDoes() => ServerFixture.Wait<SyncCompletedEventArgs>(done =>
+            ((SynchronizationService)Get<ISynchronizationService>()).SyncAsync(Get<ISyncBuilder>().Build(),
+                new SyncState { Callback = e => done(e), LocalSyncTimestamp = Get<IDateTimeService>().UtcTicks }));
+
+        static string Balances() => string.Join("; ", Get<ICategoryService>().GetAll(false).OrderBy(c => c.Name).Select(c => $"{c.Name} {c.CategoryType} {c.Amount}"));
 
         [Fact]
         public void PurchaseFromThePitchEndsUnpaidAndGrantsNothing()
