@@ -3,18 +3,22 @@ using EvdeRen.Data;
 using EvdeRen.Droid;
 using EvdeRen.Logic;
 using EvdeRen.Logic.Authorization;
+using EvdeRen.Logic.Categories;
 using EvdeRen.Logic.License;
 using EvdeRen.Logic.Services;
 using EvdeRen.Logic.Sms;
+using EvdeRen.Logic.Synchronization;
 using EvdeRen.Tests.Server;
 using Evderen.Logic.Transactions.Interfaces;
 using Proto;
+using Services.CommonLogic.Common;
+using System.Text.RegularExpressions;
 using Xunit;
 using static EvdeRen.Tests.Screens.ScreenFixture;
 
 namespace EvdeRen.Tests.Screens
 {
-    // Settings, passcode, bank SMS, sign-in, premium and notifications as the user meets them, against the server replacement.
+    // Settings, passcode, bank SMS, sign-in, sync, premium and notifications as the user meets them, against the server replacement.
     [Collection("Android device")]
     public class SettingsAccountTests : IClassFixture<ServerFixture>
     {
@@ -118,11 +122,48 @@ namespace EvdeRen.Tests.Screens
             Assert.Contains("== PremiumPitchActivity", phone.Do(screen, "type email_field new@example.com", "type password_field newpass1", "tap login_btn"));
         }
 
+        // Sync (jobs 35, 36) begins behind the licence gate, which stays shut: phone A's categories and a transaction, built and sent
+        // as SynchronizationService sends them, reach phone B, which signs in, erases its own data and syncs (DeleteLocalDataAndSync).
+        [Fact]
+        public async Task SyncCarriesOnePhonesCategoriesAndBalancesToAnother()
+        {
+            var phone = StartAtMainScreen("syncA", screen);
+            phone.Do(screen, $"start AddTransactionActivity AddTransactionExtra_SourceCategoryUid={Category(Text.Current.Wallet).Uid} " +
+                $"AddTransactionExtra_DestinationCategoryUid={Category(Text.Current.Groceries).Uid}", "tap btnNumpadFive", "tap add_transaction_screen_tv_btn_today");
+            await ServerFixture.Wait<RegisterAndroidCompletedEventArgs>(done => Get<IAuthController>().RegisterAndroid("ann@example.com", "secret12", e => done(e)));
+            Assert.True(ResponseValidator.IsValid(await SendAsTheSyncServiceDoes()));
+            var onA = Balances();
+
+            StartAtMainScreen("syncB", screen);
+            await ServerFixture.Wait<LoginAndroidCompletedEventArgs>(done => Get<IAuthController>().LoginAndroid("ann@example.com", "secret12", e => done(e)));
+            Get<ISynchronizationService>().DeleteLocalDataAndSync();
+            Assert.Empty(Balances());
+            Assert.True(ResponseValidator.IsValid(await SendAsTheSyncServiceDoes()));
+            Assert.Equal(onA, Balances());
+            Assert.False(Get<ILicenseManager>().HasLicense);
+        }
+
+        static Task<SyncCompletedEventArgs> SendAsTheSyncServiceDoes() => ServerFixture.Wait<SyncCompletedEventArgs>(done =>
+            ((SynchronizationService)Get<ISynchronizationService>()).SyncAsync(Get<ISyncBuilder>().Build(),
+                new SyncState { Callback = e => done(e), LocalSyncTimestamp = Get<IDateTimeService>().UtcTicks }));
+
+        static string Balances() => string.Join("; ", Get<ICategoryService>().GetAll(false).OrderBy(c => c.Name).Select(c => $"{c.Name} {c.CategoryType} {c.Amount}"));
+
         [Fact]
         public void PurchaseFromThePitchEndsUnpaidAndGrantsNothing()
         {
             var phone = StartAtMainScreen("premium", screen);
-            phone.Do(screen, "start PremiumPitchActivityNew", "tap onemonth_btn", "tap unlimited_btn");
+            // each button shows the price of its own product in the store's table (2.99, 19.99, 49.99)
+            Assert.Matches("(?s)#onemonth_info_txt \"\\S+ 3 /.*#oneyear_info_txt \"\\S+ 20 /.*#unlimited_info_txt \"\\S+ 50 /",
+                phone.Do(screen, "start PremiumPitchActivityNew"));
+
+            // and asks the store for it (the tap's analytics event names the product)
+            var log = new StringWriter();
+            var console = Console.Out;
+            Console.SetOut(log);
+            try { phone.Do(screen, "tap onemonth_btn", "tap oneyear_btn", "tap unlimited_btn"); }
+            finally { Console.SetOut(console); }
+            Assert.Equal(3, Regex.Matches(log.ToString(), @"ProductId=([^;]+)").Select(m => m.Groups[1].Value).Distinct().Count());
             Assert.IsType<PremiumPitchActivityNew>(phone.CurrentActivity);
             Assert.False(Get<ILicenseManager>().HasLicense);
         }
