@@ -1,3 +1,4 @@
+using System.Globalization;
 using Android.Host;
 using EvdeRen.Data;
 using EvdeRen.Droid;
@@ -28,6 +29,18 @@ namespace EvdeRen.Tests.Screens
         public void CurrencyAndLanguageAreKeptAcrossARestartAndThePeriodIsPremium()
         {
             var phone = StartAtMainScreen("settings", screen);
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");   // the phone now speaks German, whose region pays in euros
+            try
+            {
+                phone.Start(DataOf("settings"));
+                Assert.Equal("USD", Get<ICurrencyService>().DefaultCurrencyCode);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+
             phone.Do(screen, "start SettingsActivity", "tap currencyRow", "item dialog_list_view 2", "tap languageRow", "item dialog_list_view 5");
             Assert.Contains("Redémarrez", screen.ToString());
             Assert.Contains("== PremiumPitchActivityNew", phone.Do(screen, "tap budgetPeriodRow"));

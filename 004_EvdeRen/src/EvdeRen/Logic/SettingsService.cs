@@ -153,7 +153,7 @@ namespace EvdeRen.Logic
 
         public string CurrencyId
         {
-            get { return storage.GetString("CurrencyId") ?? SystemCurrencyIsoCode; }
+            get { return storage.GetString("CurrencyId") ?? (CurrencyId = SystemCurrencyIsoCode); }
             set { storage.SetString("CurrencyId", value); }
         }
 
