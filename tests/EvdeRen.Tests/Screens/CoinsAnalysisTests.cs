@@ -130,6 +130,9 @@ namespace EvdeRen.Tests.Screens
             phone.Do(screen, Edit(Text.Current.Groceries), "type amountEditText 400", "tap rightImageButton");
             var shown = phone.Do(screen, Spend(Text.Current.Wallet, Text.Current.Groceries, "Five", "Zero"));
             Assert.Contains("#plan_value \"$\u200e 350\"", shown[shown.LastIndexOf("== MainScreenActivity")..]);
+            Assert.Contains("#textAmountDown \"$\u200e 350\"", shown[shown.LastIndexOf("== MainScreenActivity")..]);
+            shown = phone.Do(screen, "start SettingsActivity", "tap budgetRow", "back");   // "show budget" off: the rest under the coin goes
+            Assert.DoesNotContain("#textAmountDown \"$\u200e 350\"", shown[shown.LastIndexOf("== MainScreenActivity")..]);
 
             var settings = IoCContainer.Container.Resolve<ISettingsService>();
             var (duration, start) = (settings.DurationOfPeriod, settings.PeriodStartsAt);

@@ -32,7 +32,7 @@ namespace EvdeRen.Logic.Services
                     return FormatMoney(category.LimitAmount, category.CurrencyId);
                 case AmountDescriptionMode.Remaining:
                     var limit = category.PeriodizedLimitAmount != 0 ? category.PeriodizedLimitAmount : category.LimitAmount;
-                    return limit == 0 ? string.Empty : FormatMoney(limit - category.Amount, category.CurrencyId);
+                    return limit == 0 || !settingsService.ShowBudgettingValuesInMainScreen ? string.Empty : FormatMoney(limit - category.Amount, category.CurrencyId);
                 default:
                     return FormatMoney(category.Amount, category.CurrencyId);
             }
