@@ -107,6 +107,8 @@ public sealed class Handset
     {
         switch (command)
         {
+            case "tap" when rest.StartsWith("notification ", StringComparison.OrdinalIgnoreCase):
+                return TapNotification(rest["notification ".Length..]);
             case "screen":
                 return true;
             case "tap":
@@ -195,6 +197,16 @@ public sealed class Handset
     bool Say(string message)
     {
         if (message != null) _out.WriteLine(message);
+        return true;
+    }
+
+    // `tap notification <id>`: the shade sends the notification's content intent
+    bool TapNotification(string id)
+    {
+        Notification notification = null;
+        lock (Device.Notifications)
+            if (!int.TryParse(id, out var n) || !Device.Notifications.TryGetValue(n, out notification)) return Say($"no notification {id}");
+        notification.ContentIntent.Send();
         return true;
     }
 

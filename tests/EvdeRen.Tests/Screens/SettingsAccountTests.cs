@@ -129,19 +129,22 @@ namespace EvdeRen.Tests.Screens
             Assert.Contains(promo.GetSnippets(), s => s.UId.StartsWith("card-sync-"));
         }
 
+        static int Shown(string text) => Device.Notifications.First(n => n.Value.ToString().Contains(text)).Key;
+
         [Fact]
         public void PushAndDueAlarmsBecomeNotificationsThatOpenTheirScreen()
         {
             var phone = StartAtMainScreen("notify", screen);
             phone.Do(screen, "push {\"message\":[{\"Message\":\"Your weekly report\",\"Langauge\":\"en\"}],\"screen\":\"EvdeRen.Droid.FeedActivity\"}");
-            var push = Device.Notifications.Values.Single(n => n.ToString().Contains("Your weekly report"));
-            push.ContentIntent.Send();
-            Device.Drain(250);
-            Assert.IsType<FeedActivity>(phone.CurrentActivity);
+            Assert.Contains("== FeedActivity", phone.Do(screen, "tap notification " + Shown("Your weekly report")));
 
-            // the reminders the app set for the coming days go off
-            Assert.True(Device.FireAlarms(new DateTimeOffset(DateTime.Today.AddDays(2)).ToUnixTimeMilliseconds()) > 0);
+            // a daily expense plans tomorrow's; the reminders the app set for the coming days go off
+            phone.Do(screen, "back", $"start AddTransactionActivity AddTransactionExtra_SourceCategoryUid={Category(Text.Current.Wallet).Uid} AddTransactionExtra_DestinationCategoryUid={Category(Text.Current.House).Uid}",
+                "tap btnNumpadFive", "tap btnCalcRecurring", "tap btn_done", "tap add_transaction_screen_tv_btn_today");
+            Assert.True(Device.FireAlarms(new DateTimeOffset(DateTime.Today.AddDays(3)).ToUnixTimeMilliseconds()) > 0);
             Assert.Contains(Device.Notifications.Values, n => n.ToString().Contains(Text.Current.RetentionNotificationForRegular));
+            var planned = Shown(string.Format(Text.Current.FutureTransactionNotification, "$\u200e 5", Text.Current.House));
+            Assert.Contains("== FeedActivity", phone.Do(screen, "tap notification " + planned));
         }
     }
 }

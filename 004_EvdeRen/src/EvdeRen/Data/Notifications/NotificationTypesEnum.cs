@@ -4,23 +4,24 @@ namespace EvdeRen.Data.Notifications
     {
         Undefined,
         Debt,
-        LendMoney,
         Sale,
-        SaleNotification,
         RepeatingTransactions,
-        RepeatingTransactionAlert,
         FutureTransactions,
-        TransactionInFuture,
         DailyBill,
-        DailyBillNotification,
         Daily,
         ProactiveDaily,
         MissedTransactions,
-        MissedTransactionsNotification,
         OverdueUpcomingProactive,
         Retention,
-        Retencion,
         RetencionInactive,
-        RetentionAlert
+        // other names the code gives to the same kinds: each is set under one name and read under another
+        LendMoney = Debt,
+        SaleNotification = Sale,
+        RepeatingTransactionAlert = RepeatingTransactions,
+        TransactionInFuture = FutureTransactions,
+        DailyBillNotification = DailyBill,
+        MissedTransactionsNotification = MissedTransactions,
+        Retencion = Retention,
+        RetentionAlert = Retention
     }
 }
