@@ -99,7 +99,9 @@ namespace EvdeRen.Tests.Screens
             Assert.Equal(["$\u200e 3 120"], views.Bitmaps[Resource.Id.widget_balance_amount].DrawnText);
 
             phone.Do(screen, $"start AddTransactionActivity AddTransactionExtra_SourceCategoryUid={Category(Text.Current.Wallet).Uid} AddTransactionExtra_DestinationCategoryUid={Category(Text.Current.Groceries).Uid}",
-                "tap btnNumpadFive", "tap add_transaction_screen_tv_btn_today", "tap drawer_view_btn", "item drawer_list 7");
+                "tap btnNumpadFive", "tap add_transaction_screen_tv_btn_today");
+            Assert.Equal(["$\u200e 3 115"], AppWidgetManager.GetInstance(null).Views.Bitmaps[Resource.Id.widget_balance_amount].DrawnText);
+            phone.Do(screen, "tap drawer_view_btn", "item drawer_list 7");
             views.ClickIntents[Resource.Id.widget_buttonApp].Send();
             phone.Do(screen, "screen");
             Assert.IsType<MainScreenActivity>(phone.CurrentActivity);

@@ -80,6 +80,7 @@ namespace EvdeRen.Droid
 
         protected virtual void OnBudgetUpdated(BudgetData budgetData)
         {
+            IoCContainer.Container.Resolve<IAndroidUtils>().SendBroadcastToUpdateWidget(this);
         }
 
         public void SetStatusBarColor(Color color)
