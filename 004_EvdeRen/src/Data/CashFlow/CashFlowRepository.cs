@@ -25,7 +25,7 @@ namespace Data.CashFlow
         // Both ends included.
         public void DeleteTicksRange(DateTime fromDate, DateTime date)
         {
-            Db.Execute("DELETE FROM [CashFlowData] WHERE Date >= ? AND Date <= ?", fromDate.Ticks, date.Ticks);
+            Db.Execute("DELETE FROM [CashFlowData] WHERE Date >= ? AND Date <= ?", fromDate.Date.Ticks, date.Ticks);
         }
     }
 }

@@ -158,15 +158,14 @@ namespace EvdeRen.Logic
         {
             switch (categoryType)
             {
-                case CategoryType.Income:
+                case CategoryType.Expense:
                     {
                         return false;
                     }
-                case CategoryType.Spending:
                 case CategoryType.DebtorCategory:
                 case CategoryType.BankCredit:
                     return !categoryIsSource;
-                case CategoryType.Transfer:
+                case CategoryType.Income:
                 case CategoryType.Savings:
                     {
                         return true;
@@ -178,7 +177,7 @@ namespace EvdeRen.Logic
 
         private bool AmountIsNeutral(Category source, Category destination)
         {
-            if (source.CategoryType == CategoryType.Transfer || destination.CategoryType == CategoryType.Income)
+            if (source.CategoryType == CategoryType.Income || destination.CategoryType == CategoryType.Expense)
             {
                 return false;
             }
