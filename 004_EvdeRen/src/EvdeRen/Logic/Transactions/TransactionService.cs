@@ -90,7 +90,7 @@ namespace Evderen.Logic.Transactions
             var tags = ToSet(tagNames);
             // virtual transactions (an account's opening or corrected balance) have no source category: not feed items
             return GetAll(false)
-                .Where(t => !t.Virtual && t.Date >= startDateTimeInclude && t.Date <= endDateTimeEnclude)
+                .Where(t => !t.Virtual && t.Date >= startDateTimeInclude && t.Date < endDateTimeEnclude)
                 .Where(t => categories == null || categories.Contains(t.SourceUid) || categories.Contains(Destination(t)))
                 .Where(t => accounts == null || accounts.Contains(t.SourceUid) || accounts.Contains(Destination(t)))
                 .Where(t => tags == null || t.GetTagUIds().Any(tags.Contains))
