@@ -11,6 +11,7 @@ using Evderen.Services.CommonLogic.Enums;
 using Feed.Adapter;
 using Feed.Ui;
 using Feed.Ui.Interfaces;
+using Google.Android.Material.Snackbar;
 using Logic.Categories;
 using Logic.Feed.Cards;
 using Text = EvdeRen.Data.Text;
@@ -57,6 +58,8 @@ namespace EvdeRen.Droid
             _adapter.ShowRepeatTransactionDialog += ShowRepeatTransactionActivity;
             _adapter.ShowDebtPayOffActivity += ShowDebtPayOffActivity;
             _adapter.ScrollToPosition += position => _feedList.ScrollToPosition(position);
+            _adapter.ShowSnackBar += undo => Snackbar.Make(_feedList, Text.Current.TransactionDeleted, Snackbar.LengthLong)
+                .SetAction(Text.Current.Undo, view => undo()).Show();
 
             var layoutManager = new LinearLayoutManager(this);
             _feedList = FindViewById<RecyclerView>(Resource.Id.feed_list);

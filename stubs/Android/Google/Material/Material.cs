@@ -1,4 +1,4 @@
-// Stand-in for Google.Android.Material (TabLayout, TextInputLayout, TextInputEditText, FloatingActionButton).
+// Stand-in for Google.Android.Material (TabLayout, TextInputLayout, TextInputEditText, FloatingActionButton, Snackbar).
 using Android.Content;
 using Android.Util;
 using Android.Widget;
@@ -57,5 +57,51 @@ namespace Google.Android.Material.FloatingActionButton
     {
         public FloatingActionButton(Context context) : base(context) { }
         public FloatingActionButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
+    }
+}
+
+namespace Google.Android.Material.Snackbar
+{
+    using global::Android.Views;
+
+    // Shown at the bottom of the screen of the view it is made for: its text and its action's button join that screen's views
+    // (one snackbar at a time); the action runs its handler and the snackbar goes. No timer: it stays until then or the next one.
+    public class Snackbar : Java.Lang.Object
+    {
+        public const int LengthLong = 0;
+
+        static Snackbar _shown;
+        readonly ViewGroup _root;
+        readonly LinearLayout _layout;
+
+        Snackbar(View view, string text)
+        {
+            _root = (ViewGroup)view.RootView;
+            _layout = new LinearLayout(view.Context);
+            _layout.AddView(new TextView(view.Context) { Text = text });
+        }
+
+        public static Snackbar Make(View view, string text, int duration) => new Snackbar(view, text);
+
+        public Snackbar SetAction(string text, Action<View> clickHandler)
+        {
+            var button = new Button(_layout.Context) { Text = text };
+            button.Click += (s, e) => { clickHandler(button); Dismiss(); };
+            _layout.AddView(button);
+            return this;
+        }
+
+        public void Show()
+        {
+            _shown?.Dismiss();
+            _shown = this;
+            _root.AddView(_layout);
+        }
+
+        void Dismiss()
+        {
+            (_layout.Parent as ViewGroup)?.RemoveView(_layout);
+            if (_shown == this) _shown = null;
+        }
     }
 }

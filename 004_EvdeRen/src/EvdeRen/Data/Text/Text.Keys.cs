@@ -516,6 +516,7 @@ namespace EvdeRen.Data
         public string ToTry => Get();
         public string Today => Get();
         public string Total => Get();
+        public string TransactionDeleted => Get();
         public string TransactionDestAccountTitle => Get();
         public string TransactionDestExpenseTitle => Get();
         public string TransactionSourceTitle => Get();
@@ -529,6 +530,7 @@ namespace EvdeRen.Data
         public string USD => Get();
         public string UYU => Get();
         public string UZS => Get();
+        public string Undo => Get();
         public string UnlimitedSubscriptionMessage => Get();
         public string UseDiscount => Get();
         public string UseInBalance => Get();
