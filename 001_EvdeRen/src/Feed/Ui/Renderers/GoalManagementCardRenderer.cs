@@ -153,7 +153,7 @@ namespace Feed.Ui.Renderers
 
             DialogHelper.ShowAlert(
                this.GetContext() as AppCompatActivity,
-               text.SureWantToReturnAccumulated,
+               string.Format(text.SureWantToReturnAccumulated, IoCContainer.Container.Resolve<EvdeRen.Logic.Categories.ICategoryService>().Get(this.GetCard().GoalUid).Name),
                string.Empty,
                text.Yes,
                text.AlertCancel,
