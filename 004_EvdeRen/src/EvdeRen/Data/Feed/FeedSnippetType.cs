@@ -18,6 +18,7 @@ namespace EvdeRen.Data.Feed
         Overspending,
         SmsRequest,
         Sync,
-        Tip
+        // another name the code gives to the same kind: set as News (the server's cards), read as Tip
+        Tip = News
     }
 }

@@ -61,8 +61,8 @@ namespace Logic.Feed.Builders
 
         private DateTime GetDate(DateTime latestTransactionDate){
             return latestTransactionDate <= _dateTimeService.Now
-                ? latestTransactionDate.Date.AddDays(-1).AddHours(1)
-                : _dateTimeService.Now.Date.AddDays(-1).AddHours(1);
+                ? latestTransactionDate.Date.AddHours(1)
+                : _dateTimeService.Now.Date.AddHours(1);
         }
 
         private IEnumerable<FeedSnippet> GetPremiumSnippets()

@@ -76,6 +76,7 @@ namespace Logic.Feed.Snippets
 
 			_settingsService.PromoCardsLanguage = lang;
 			_settingsService.PromoCardsLastServerTS = e.Response.ServerTimeStamp;
+			_settingsService.FeedNotificationsCount = updatedCount;
 
 			Downloaded(updatedCount);
 		}
