@@ -129,14 +129,15 @@ namespace EvdeRen.Tests.Screens
             Assert.Equal((70m, 3050m), (Category(Text.Current.Wallet).Amount, Category(Text.Current.BankAccount).Amount));
         }
 
-        // "Return savings" deletes what was put into the goal; the goal stays, empty.
+        // "Return savings" (the question names the goal) deletes what was put into the goal; the goal stays, empty.
         [Fact]
         public void GoalSavingsReturnToTheWallet()
         {
             var phone = GoalWithMoney("goal-return", screen);
-            phone.Do(screen, $"start FeedActivity FeedActivityTitle=Car TransactionsListExtra_CategoryUid={Category("Car").Uid}",
+            var shown = phone.Do(screen, $"start FeedActivity FeedActivityTitle=Car TransactionsListExtra_CategoryUid={Category("Car").Uid}",
                 "tap ReturnGoalBtn", "dialog " + Text.Current.Yes);
 
+            Assert.Contains(string.Format(Text.Current.SureWantToReturnAccumulated, "Car"), shown);
             Assert.Equal((0m, 120m), (Category("Car").Amount, Category(Text.Current.Wallet).Amount));
         }
 

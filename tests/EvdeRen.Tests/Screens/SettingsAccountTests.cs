@@ -106,14 +106,23 @@ namespace EvdeRen.Tests.Screens
             Assert.False(Get<ILicenseManager>().HasLicense);
         }
 
-        // the feed's promo cards are fetched at the start's sync, in the phone's language
+        // the feed's promo cards are fetched at the start's sync, in the phone's language, and show in the feed as news cards;
+        // closing one is premium (the pitch comes): behind the gate, the card hidden leaves the feed
         [Fact]
-        public void PromoCardsArriveFromTheServerInThePhonesLanguage()
+        public void PromoCardsArriveFromTheServerInThePhonesLanguageAndCloseInTheFeed()
         {
-            StartAtMainScreen("promo", screen);
+            var phone = StartAtMainScreen("promo", screen);
             var promo = Get<global::Logic.Feed.Snippets.IPromoCardsService>();
             Assert.True(SpinWait.SpinUntil(() => promo.GetSnippets().Any(), 5000));
-            Assert.Contains(promo.GetSnippets(), s => s.UId.StartsWith("card-sync-"));
+            var sync = promo.GetSnippets().Single(s => s.UId.StartsWith("card-sync-"));
+
+            var shown = phone.Do(screen, "tap drawer_view_btn", "item drawer_list 1");
+            Assert.Contains("#FeedNewsCardTitleTextView \"" + sync.Title + "\"", shown);
+            Assert.Contains("== PremiumPitchActivityNew", phone.Do(screen, "tap FeedNewsCardCloseButton", "dialog " + Text.Current.HideAd));
+            phone.Do(screen, "back");
+            promo.HideSnippet(sync.UId);
+            ((FeedActivity)phone.CurrentActivity).UpdateFeedSnippetCards();
+            Assert.DoesNotContain("\"" + sync.Title + "\"", phone.Do(screen, "screen"));
         }
 
         [Fact]

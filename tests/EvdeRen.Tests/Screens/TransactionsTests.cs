@@ -65,18 +65,30 @@ namespace EvdeRen.Tests.Screens
             Assert.InRange(transfer.DestinationAmount, 1m, 99.99m);
         }
     
-        // The feed lists what the user entered; the accounts' opening balances (virtual, without a source) are no rows of it:
-        // they used to show as blank rows whose tap crashed EditTransactionActivity (NullReferenceException in CreateDebtSectionIfNeeded).
+        // The feed lists what the user entered, an expense negative, an income positive, and each day's change and available;
+        // the accounts' opening balances (virtual, without a source) are no rows of it: they used to show as blank rows whose tap crashed
+        // EditTransactionActivity (NullReferenceException in CreateDebtSectionIfNeeded). A daily repeating expense waits as one planned row.
         [Fact]
-        public void FeedListsTheTransactionsButNoOpeningBalances()
+        public void FeedListsTheTransactionsWithTheDaysChangeButNoOpeningBalances()
         {
             var phone = StartAtMainScreen("feed", screen);
-            phone.Do(screen, Drag(Text.Current.Income2, Text.Current.Wallet), "tap btnNumpadSeven", "tap add_transaction_screen_tv_btn_today");
+            phone.Do(screen, Drag(Text.Current.Income2, Text.Current.Wallet), "tap btnNumpadFive", "tap btnNumpadZero", "tap btnNumpadZero", "tap add_transaction_screen_tv_btn_today",
+                Drag(Text.Current.Wallet, Text.Current.Groceries), "tap btnNumpadFour", "tap btnNumpadTwo", "tap add_transaction_screen_tv_btn_today",
+                Drag(Text.Current.Wallet, Text.Current.House), "tap btnNumpadFive", "tap btnCalcRecurring", "tap btn_done", "tap add_transaction_screen_tv_btn_today");
             var shown = phone.Do(screen, "tap drawer_view_btn", "item drawer_list 1");
 
-            Assert.Contains("#HistoryCardTransactionAmountTextView \"$\u200e 7\"", shown);
+            Assert.Contains("#HistoryCardTransactionAmountTextView \"+$\u200e 500\"", shown);
             Assert.Contains("#HistoryCardTransactionUserTitleTextView \"" + Text.Current.Income2 + "\"", shown);
+            Assert.Contains("#HistoryCardTransactionAmountTextView \"-$\u200e 42\"", shown);
+            Assert.Contains("#HistoryCardSummaryPeriodAmountTextView \"+$\u200e 453\"", shown);
             Assert.DoesNotContain("#HistoryCardTransactionAmountTextView \"\"", shown);
+
+            // one more expense: the day's available follows; a row swiped away leaves tomorrow's planned row once
+            shown = phone.Do(screen, "back", Drag(Text.Current.Wallet, Text.Current.Groceries), "tap btnNumpadEight", "tap add_transaction_screen_tv_btn_today",
+                "tap drawer_view_btn", "item drawer_list 1");
+            Assert.Contains("#HistoryCardSummaryAllBalanceAmountTextView \"$\u200e 3 565\"", shown);
+            shown = phone.Do(screen, "swipe feed_list 4 start");
+            Assert.Single(shown.Split('\n'), line => line.Contains("#HistoryCardSummaryAllBalanceAmountTextView \"-\""));
         }
 
         [Fact]
@@ -91,9 +103,15 @@ namespace EvdeRen.Tests.Screens
             Assert.IsType<FeedActivity>(phone.CurrentActivity);
             Assert.Equal((90m, 30m), (Category(Text.Current.Wallet).Amount, Category(Text.Current.Groceries).Amount));
 
-            phone.Do(screen, "swipe feed_list 1 start");
+            shown = phone.Do(screen, "swipe feed_list 1 start");
             Assert.DoesNotContain(Transactions.GetAll(false), t => !t.Virtual);
             Assert.Equal((120m, 0m), (Category(Text.Current.Wallet).Amount, Category(Text.Current.Groceries).Amount));
+
+            // the snackbar's undo brings it back
+            Assert.Contains("TextView \"" + Text.Current.TransactionDeleted + "\"", shown);
+            shown = phone.Do(screen, "tap " + Text.Current.Undo);
+            Assert.Contains("#HistoryCardTransactionAmountTextView \"-$\u200e 30\"", shown);
+            Assert.Equal((90m, 30m), (Category(Text.Current.Wallet).Amount, Category(Text.Current.Groceries).Amount));
         }
 
         // A repeating expense: EditRepeatingActivity gives the period ("never" ending), the next occurrence waits as a planned
