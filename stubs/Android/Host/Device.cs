@@ -103,8 +103,11 @@ public static class Device
                 Action next;
                 lock (_loop)
                 {
-                    if (_loop.Count == 0 && (quietMillis <= 0 || !Monitor.Wait(_loop, quietMillis)) && (quietMillis <= 0 || !WorkUnderWay)) break;
-                    if (_loop.Count == 0) continue;
+                    // quiet: nothing posted for quietMillis, and no app work under way that could still post
+                    var quietUntil = DateTime.UtcNow.AddMilliseconds(quietMillis);
+                    while (_loop.Count == 0 && quietMillis > 0 && (WorkUnderWay || DateTime.UtcNow < quietUntil))
+                        Monitor.Wait(_loop, WorkUnderWay ? quietMillis : Math.Max(1, (int)(quietUntil - DateTime.UtcNow).TotalMilliseconds));
+                    if (_loop.Count == 0) break;
                     next = _loop.Dequeue();
                 }
                 next();
@@ -123,10 +126,7 @@ public static class Device
     {
         if (!e.ThreadContextChanged || OnUiThread || (e.PreviousValue == null) == (e.CurrentValue == null)) return;
         lock (_loop)
-        {
-            _appWorkRunning += e.CurrentValue != null ? 1 : -1;
-            Monitor.PulseAll(_loop);
-        }
+            if ((_appWorkRunning += e.CurrentValue != null ? 1 : -1) == 0) Monitor.PulseAll(_loop);
     }
 
     // The commands the phone plays run as the UI thread's work: what they start is tracked as the loop's is.
