@@ -1,5 +1,6 @@
 // Plays the phone's part: launches the app on the Android stand-in, turns each command line into what a user (or the
 // system: an SMS, a push, an alarm, another app's intent) does on the phone, and prints the screen after it.
+using System.Globalization;
 using System.Reflection;
 using System.Text;
 using System.Text.Json;
@@ -17,7 +18,7 @@ namespace Phone;
 
 public sealed class Handset
 {
-    const string Help = "commands: screen | tap <id-name|text|menu item> | longtap <id-name|text> | type <id-name> <text> | item <list-id-name> <n> | swipe <list-id-name> <n> start|end | back"
+    const string Help = "commands: screen | tap <id-name|text|menu item> | longtap <id-name|text> | drop <source coin> <destination coin> | type <id-name|picker> <text|value> | item <list-id-name> <n> | swipe <list-id-name> <n> start|end | back"
         + " | dialog <button-text> | start <ActivityClass> [key=value ...] | sms <sender> <text> | push <json> | alarm | notifications | quit";
 
     readonly TextWriter _out;
@@ -116,25 +117,38 @@ public sealed class Handset
                 if (view == null && command == "tap" && MenuItem(rest) is { } menuItem)
                     return Say(CurrentActivity.OnOptionsItemSelected(menuItem) ? null : "(the menu item does nothing)");
                 if (view == null) return Say($"no view '{rest}' on the screen");
-                view = Press(view) ?? view;
-                if (command == "tap")
-                {
-                    view.DispatchTouchEvent(MotionEvent.Obtain(0, 0, MotionEventActions.Up, 0, 0, 0));
-                    return true;
-                }
-                // a long press: the finger stays down past the long-press time, the long click fires, the press ends without a click
+                var pressed = Press(view, command == "tap");
+                if (command == "tap") return true;
+                // a long press: the finger stays down past the long-press time, the long click fires (on a list's row: the list's
+                // item long-click), the press ends without a click
                 Device.Drain(700);
-                view.PerformLongClick();
-                view.DispatchTouchEvent(MotionEvent.Obtain(0, 0, MotionEventActions.Cancel, 0, 0, 0));
+                if (RowOf(view) is ({ } list, { } row)) list.PerformItemLongClick(row, list.IndexOfChild(row), ItemId(list, list.IndexOfChild(row)));
+                else (pressed.taker ?? view).PerformLongClick();
+                foreach (var v in pressed.views) v.DispatchTouchEvent(MotionEvent.Obtain(0, 0, MotionEventActions.Cancel, 0, 0, 0));
                 return true;
             }
+            case "drop":
+                return Drop(rest);
             case "type":
             {
+                // a text field, or a picker (by id name, else by its type as printed) set as a user's scroll sets it
                 var (name, text) = Split(rest);
-                if (Find(name) is not TextView field) return Say($"no text field '{name}' on the screen");
-                field.RequestFocus();
-                field.Text = Unquote(text);
-                return true;
+                text = Unquote(text);
+                switch (Find(name) ?? Roots().SelectMany(Walk).FirstOrDefault(v => v.GetType().Name == name))
+                {
+                    case DatePicker date when DateTime.TryParseExact(text, "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var day):
+                        date.UpdateDate(day.Year, day.Month - 1, day.Day);
+                        return true;
+                    case NumberPicker number when int.TryParse(text, out var value):
+                        number.Turn(value);
+                        return true;
+                    case TextView field:
+                        field.RequestFocus();
+                        field.Text = text;
+                        return true;
+                    default:
+                        return Say($"no text field '{name}' on the screen, nor a picker taking '{text}'");
+                }
             }
             case "item":
             {
@@ -184,11 +198,54 @@ public sealed class Handset
         }
     }
 
-    // the finger goes down on the view; a press the view doesn't take goes on to its parents, as on the phone
-    static View Press(View view)
+    // the finger goes down on the view (for a tap, it comes up on the same view); a press the view doesn't take goes on to its
+    // parents, as on the phone. The views pressed, and the one that took the press (null: none)
+    static (List<View> views, View taker) Press(View view, bool tap)
+    {
+        var views = new List<View>();
+        for (var v = view; v != null; v = v.Parent as View)
+        {
+            views.Add(v);
+            var taken = v.DispatchTouchEvent(MotionEvent.Obtain(0, 0, MotionEventActions.Down, 0, 0, 0)) || v.HasOnClickListeners;
+            if (tap) v.DispatchTouchEvent(MotionEvent.Obtain(0, 0, MotionEventActions.Up, 0, 0, 0));
+            if (taken) return (views, v);
+        }
+        return (views, null);
+    }
+
+    // the list and the row of it that holds the view, if the view sits in an AdapterView's row
+    static (AdapterView, View) RowOf(View view)
+    {
+        for (var v = view; v?.Parent is View parent; v = parent)
+            if (parent is AdapterView list) return (list, v);
+        return (null, null);
+    }
+
+    // `drop <source coin> <destination coin>`: what CoinEventDispatcher does once the coin under the finger is known (the
+    // stand-in lays nothing out, so there is no hit-test by position): the destination's OnCoinOver, OnCoinDropping, OnCoinDropped
+    bool Drop(string rest)
+    {
+        for (var i = rest.IndexOf(' '); i > 0; i = rest.IndexOf(' ', i + 1))
+            if (Coin(rest[..i]) is { } source && Coin(rest[(i + 1)..]) is { } destination)
+            {
+                var args = new CoinEventArgs { source = source };
+                destination.OnCoinOver(args);
+                if (destination.OnCoinDropping(args)) destination.OnCoinDropped(args);
+                else Say("(the coin is not taken)");
+                return true;
+            }
+        return Say($"no two coins '{rest}' on the screen");
+    }
+
+    // a coin (an income, account, expense or SMS coin) by the name it shows
+    BaseItemView Coin(string name) => Roots().SelectMany(Walk).OfType<TextView>()
+        .Where(t => string.Equals(t.Text, Unquote(name), StringComparison.OrdinalIgnoreCase))
+        .Select(ItemViewOf).FirstOrDefault(coin => coin != null);
+
+    static BaseItemView ItemViewOf(View view)
     {
         for (var v = view; v != null; v = v.Parent as View)
-            if (v.DispatchTouchEvent(MotionEvent.Obtain(0, 0, MotionEventActions.Down, 0, 0, 0)) || v.HasOnClickListeners) return v;
+            if (v is BaseItemView item) return item;
         return null;
     }
 
@@ -281,7 +338,13 @@ public sealed class Handset
     {
         if (view.Visibility != ViewStates.Visible) yield break;
         yield return view;
-        if (view is ViewGroup group)
+        if (view is ViewPager { Adapter: not null } pager)
+        {
+            if (pager.ShownPage is { } page)
+                foreach (var v in Walk(page))
+                    yield return v;
+        }
+        else if (view is ViewGroup group)
             for (int i = 0; i < group.ChildCount; i++)
                 foreach (var v in Walk(group.GetChildAt(i)))
                     yield return v;

@@ -87,6 +87,14 @@ public abstract class AdapterView : ViewGroup
 
     public virtual bool PerformItemClick(View view, int position, long id) => ItemClicked(view, position, id);
 
+    // a long press on a row: the list's item long-click, as AbsListView's long-press check raises it
+    public bool PerformItemLongClick(View view, int position, long id)
+    {
+        if (ItemLongClick == null) return false;
+        ItemLongClick(this, new ItemLongClickEventArgs(this, view, position, id));
+        return true;
+    }
+
     internal bool ItemClicked(View view, int position, long id)
     {
         if (ItemClick == null) return false;

@@ -36,6 +36,14 @@ public class NumberPicker : LinearLayout
         set => _value = Math.Clamp(value, _min, _max);
     }
 
+    // the user turning the wheel to a value: the app hears of the change, as it does of a scroll on the platform
+    public void Turn(int value)
+    {
+        var old = _value;
+        Value = value;
+        if (_value != old) ValueChanged?.Invoke(this, new ValueChangeEventArgs(_value));
+    }
+
     public class ValueChangeEventArgs : EventArgs
     {
         public ValueChangeEventArgs(int newVal) { NewVal = newVal; }

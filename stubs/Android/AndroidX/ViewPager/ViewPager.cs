@@ -47,6 +47,9 @@ namespace AndroidX.ViewPager.Widget
 
         public int CurrentItem { get; private set; }
 
+        // the view of the page that is shown (the phone finds views there only)
+        public View ShownPage => _pages.TryGetValue(CurrentItem, out var page) ? (page as AndroidX.Fragment.App.Fragment)?.View ?? page as View : null;
+
         public int OffscreenPageLimit
         {
             get => _limit;
