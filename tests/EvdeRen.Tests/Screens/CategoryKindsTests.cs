@@ -8,6 +8,7 @@ using Text = EvdeRen.Data.Text;
 namespace EvdeRen.Tests.Screens
 {
     // The history names a debt by the kind of its destination: money from the debt coin into an account was borrowed.
+    // Debts are premium (the drop shows the pitch to an unlicensed user): the test starts behind that gate, on the screen the drop opens.
     [Collection("Android device")]
     public class CategoryKindsTests
     {

@@ -1,6 +1,7 @@
 using Android.Host;
 using EvdeRen.Droid;
 using EvdeRen.Droid.Intro;
+using EvdeRen.Droid.Premium;
 using EvdeRen.Logic;
 using EvdeRen.Logic.Categories;
 using EvdeRen.Logic.Services;
@@ -15,8 +16,8 @@ using Text = EvdeRen.Data.Text;
 namespace EvdeRen.Tests.Screens
 {
     // Coins (adding, editing, deleting categories) and analysis (budget, statistics, tags, export) for the unlicensed user.
-    // Coins are picked by their text; gestures the phone can't play (a tap on a coin in edit mode, a drag) are sent as the
-    // intents the app's views send (EditCategoryActivity / AddTransactionActivity with the uids).
+    // Coins are picked by their text; the coin editor is opened with the intent a tap on a coin in edit mode sends
+    // (EditCategoryActivity with the uid, as CategoryItemView.OnClick does).
     [Collection("Android device")]
     public class CoinsAnalysisTests
     {
@@ -25,9 +26,9 @@ namespace EvdeRen.Tests.Screens
         static string Edit(string name) =>
             $"start EditCategoryActivity EditCategoryExtra_CategoryType={(int)Category(name).CategoryType} EditCategoryExtra_CategoryUid={Category(name).Uid}";
 
+        // the first transaction (each test makes one) brings the newsletter screen, then the pitch: `back` past both
         static string[] Spend(string from, string to, params string[] digits) =>
-            new[] { $"start AddTransactionActivity AddTransactionExtra_SourceCategoryUid={Category(from).Uid} AddTransactionExtra_DestinationCategoryUid={Category(to).Uid}" }
-                .Concat(digits.Select(d => "tap btnNumpad" + d)).Append("tap actionbar_button_ok").ToArray();
+            new[] { $"drop {from} {to}" }.Concat(digits.Select(d => "tap btnNumpad" + d)).Concat(new[] { "tap actionbar_button_ok", "back", "back" }).ToArray();
 
         static bool Pitch(Handset phone) => phone.CurrentActivity.GetType().Name.StartsWith("PremiumPitch");
 
@@ -90,6 +91,25 @@ namespace EvdeRen.Tests.Screens
             categories.Create(CategoryType.Goal, "Car", "", "USD", "0");
             phone.Do(screen, "back", "tap " + Text.Current.AddNewExpense);
             Assert.True(Pitch(phone));
+        }
+
+        // Incomes made while premium (more than the one IncomeLimits leaves free): the drop of one asks which income stays free;
+        // "Done" wants one chosen; the one chosen stays free and the others are locked.
+        [Fact]
+        public void DropOfAnIncomeOverTheFreeLimitAsksWhichStaysFree()
+        {
+            var phone = StartAtMainScreen("coins-block", screen);
+            var categories = IoCContainer.Container.Resolve<ICategoryUiController>();
+            categories.Create(CategoryType.Income, "Freelance", "", "USD", "0");
+            categories.Create(CategoryType.Income, "Rent", "", "USD", "0");
+            phone.Do(screen, $"drop Freelance {Text.Current.Wallet}");
+            Assert.IsType<BlockCategoryActivity>(phone.CurrentActivity);
+
+            Assert.Contains(Text.Current.NotEnoughCategoriesAlert, phone.Do(screen, "tap buttonDone"));
+            phone.Do(screen, "dialog OK", "item categoriesList 1", "tap buttonDone");
+            Assert.IsType<MainScreenActivity>(phone.CurrentActivity);
+            var incomes = IoCContainer.Container.Resolve<ICategoryService>().Get(CategoryType.Income);
+            Assert.Equal(["Freelance"], incomes.Where(c => c.Free).Select(c => c.Name));
         }
 
         [Fact]
@@ -182,7 +202,8 @@ namespace EvdeRen.Tests.Screens
             Assert.Contains("#item_statistic_category_title \"" + Text.Current.WithoutTags + "\"", month);
         }
 
-        // Tags on a transaction are premium; the tag editor makes a tag a favourite of the category it was opened for.
+        // Tags on a transaction are premium; the tag editor makes a tag a favourite of the category it was opened for,
+        // and a long press on a tag's row deletes it.
         [Fact]
         public void TagsArePremiumOnTheTransactionAndTheEditorMakesFavourites()
         {
@@ -195,6 +216,9 @@ namespace EvdeRen.Tests.Screens
                 "type new_tag_edit milk", "tap add_tag_btn");
             var favourite = Assert.Single(IoCContainer.Container.Resolve<ITagControllerNew>().GetTagScrollPresentation(groceries));
             Assert.Equal(("milk", true), (favourite.Name, favourite.IsFavorite));
+
+            phone.Do(screen, $"start EditTagsActivityNew EditSubcategoriesExtra_CategoryUid={groceries}", "longtap milk", "dialog " + Text.Current.Delete);
+            Assert.Empty(IoCContainer.Container.Resolve<ITagControllerNew>().GetTagScrollPresentation(groceries));
         }
 
         // Export is premium from the settings; the export screen writes the CSV to the card and hands it to a mail app.

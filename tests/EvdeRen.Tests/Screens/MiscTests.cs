@@ -68,8 +68,8 @@ namespace EvdeRen.Tests.Screens
         {
             var phone = StartAtMainScreen("rate15", screen);
             Settings.TransactionOperationsCount = 14;
-            var shown = phone.Do(screen, $"start AddTransactionActivity AddTransactionExtra_SourceCategoryUid={Category(Text.Current.Wallet).Uid} AddTransactionExtra_DestinationCategoryUid={Category(Text.Current.Groceries).Uid}",
-                "tap btnNumpadFive", "tap add_transaction_screen_tv_btn_today");
+            var shown = phone.Do(screen, $"drop {Text.Current.Wallet} {Text.Current.Groceries}", "tap btnNumpadFive", "tap add_transaction_screen_tv_btn_today",
+                "back", "back");   // past the newsletter screen and the pitch that follow the first transaction
 
             Assert.Contains("#dialog_title \"" + Text.Current.RateUsPopupTitle + "\"", shown);
             Assert.Equal((0, 1), (Settings.TransactionOperationsCount, Settings.RateUsPopupShownCount));
@@ -98,15 +98,18 @@ namespace EvdeRen.Tests.Screens
             Assert.Equal(Text.Current.BalanceLbl, views.Texts[Resource.Id.widget_balance_lable]);
             Assert.Equal(["$\u200e 3 120"], views.Bitmaps[Resource.Id.widget_balance_amount].DrawnText);
 
-            phone.Do(screen, $"start AddTransactionActivity AddTransactionExtra_SourceCategoryUid={Category(Text.Current.Wallet).Uid} AddTransactionExtra_DestinationCategoryUid={Category(Text.Current.Groceries).Uid}",
-                "tap btnNumpadFive", "tap add_transaction_screen_tv_btn_today", "tap drawer_view_btn", "item drawer_list 7");
+            // the first transaction brings the newsletter screen, then the pitch: `back` past both
+            phone.Do(screen, $"drop {Text.Current.Wallet} {Text.Current.Groceries}", "tap btnNumpadFive", "tap add_transaction_screen_tv_btn_today", "back", "back",
+                "tap drawer_view_btn", "item drawer_list 7");
             views.ClickIntents[Resource.Id.widget_buttonApp].Send();
             phone.Do(screen, "screen");
             Assert.IsType<MainScreenActivity>(phone.CurrentActivity);
             Assert.Equal(["$\u200e 3 115"], AppWidgetManager.GetInstance(null).Views.Bitmaps[Resource.Id.widget_balance_amount].DrawnText);
         }
 
-        // A goal (made as the new-expense screen makes it) gets 50 dragged from the wallet; its coin opens the feed with the goal's card.
+        // A goal (made as the new-expense screen makes it) gets 50 from the wallet on the screen a drop opens: the app takes no coin
+        // dropped on a goal's coin (CategoryItemView.IsCoinAcceptable names no Goal destination), so the intent is sent with `start`.
+        // Its coin opens the feed with the goal's card.
         static Handset GoalWithMoney(string name, StringWriter screen)
         {
             var phone = StartAtMainScreen(name, screen);

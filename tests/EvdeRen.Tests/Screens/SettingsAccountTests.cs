@@ -54,8 +54,8 @@ namespace EvdeRen.Tests.Screens
             Assert.IsType<MainScreenActivity>(phone.CurrentActivity);
         }
 
-        // The card is linked to the wallet as SmsSettingsActivity.CreateLinking does with the wizard's answer; the SMS coin dropped
-        // on an expense starts AddSmsTransactionActivity with the extras CategoryItemView.ShowAddSmsTransactionActivity passes.
+        // The card is linked to the wallet as SmsSettingsActivity.CreateLinking does with the wizard's answer; the drawer's SMS item
+        // shows the SMS panel, whose coin (named after the linked account) is dropped on an expense.
         [Fact]
         public void BankSmsIsParsedShownAndBecomesATransaction()
         {
@@ -71,8 +71,7 @@ namespace EvdeRen.Tests.Screens
             var sms = Get<ISmsService>().GetRecognizedSms().Single();
             Assert.Equal((250m, "RUB", "Magnit", "VISA1234", wallet.Uid), (sms.Amount, sms.Currency, sms.Merchant, sms.CardNumber, sms.CategoryUid));
 
-            phone.Do(screen, $"start AddSmsTransactionActivity AddTransactionExtra_SourceCategoryUid={wallet.Uid} " +
-                $"AddTransactionExtra_DestinationCategoryUid={Category(Text.Current.Groceries).Uid} AddTransactionExtra_SmsInfoUid={sms.Uid}", "tap btn_done");
+            phone.Do(screen, "item drawer_list 6", $"drop {wallet.Name} {Text.Current.Groceries}", "tap btn_done");
             var expense = Get<ITransactionService>().GetAll(false).Single(t => !t.Virtual);
             Assert.Equal((wallet.Uid, Category(Text.Current.Groceries).Uid), (expense.SourceUid, expense.DestinationUid));
             Assert.True(expense.SourceAmount > 0);

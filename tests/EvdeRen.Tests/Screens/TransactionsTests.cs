@@ -11,15 +11,14 @@ using static EvdeRen.Tests.Screens.ScreenFixture;
 
 namespace EvdeRen.Tests.Screens
 {
-    // Transactions from the main screen. A coin dropped on another coin starts AddTransactionActivity with both uids,
-    // as CategoryItemView.ShowAddTransactionActivity does; the phone sends that intent with `start`.
+    // Transactions from the main screen: a coin dropped on another coin (the phone's `drop`) opens AddTransactionActivity
+    // where the app takes the drop; after the first transaction come the newsletter screen and the pitch, which `back` skips.
     [Collection("Android device")]
     public class TransactionsTests
     {
         readonly StringWriter screen = new();
 
-        static string Drag(string source, string destination) =>
-            $"start AddTransactionActivity AddTransactionExtra_SourceCategoryUid={Category(source).Uid} AddTransactionExtra_DestinationCategoryUid={Category(destination).Uid}";
+        static string Drag(string source, string destination) => $"drop {source} {destination}";
 
         static ITransactionService Transactions => IoCContainer.Container.Resolve<ITransactionService>();
 
@@ -27,11 +26,18 @@ namespace EvdeRen.Tests.Screens
         public void ExpenseWithNoteForYesterdayMovesTheAmounts()
         {
             var phone = StartAtMainScreen("expense", screen);
-            var shown = phone.Do(screen, Drag(Text.Current.Wallet, Text.Current.Groceries),
+            // the app takes no coin from an income onto an expense, nor from an expense onto an account
+            phone.Do(screen, Drag(Text.Current.Income2, Text.Current.Groceries), Drag(Text.Current.Groceries, Text.Current.Wallet));
+            Assert.IsType<MainScreenActivity>(phone.CurrentActivity);
+            Assert.DoesNotContain(Transactions.GetAll(false), t => !t.Virtual);
+
+            phone.Do(screen, Drag(Text.Current.Wallet, Text.Current.Groceries),
                 "tap btnNumpadTwo", "tap btnNumpadFive",
                 "tap btnCalcNote", "type EditTextDialogContent Milk", "tap btnPositive",
                 "tap add_transaction_screen_tv_btn_yestarday");
+            Assert.IsType<OnboardingSubscriptionActivity>(phone.CurrentActivity);
 
+            var shown = phone.Do(screen, "back", "back");   // the newsletter, then the pitch
             Assert.IsType<MainScreenActivity>(phone.CurrentActivity);
             Assert.Equal(95m, Category(Text.Current.Wallet).Amount);
             Assert.Equal(25m, Category(Text.Current.Groceries).Amount);
@@ -71,7 +77,7 @@ namespace EvdeRen.Tests.Screens
         public void FeedListsTheTransactionsButNoOpeningBalances()
         {
             var phone = StartAtMainScreen("feed", screen);
-            phone.Do(screen, Drag(Text.Current.Income2, Text.Current.Wallet), "tap btnNumpadSeven", "tap add_transaction_screen_tv_btn_today");
+            phone.Do(screen, Drag(Text.Current.Income2, Text.Current.Wallet), "tap btnNumpadSeven", "tap add_transaction_screen_tv_btn_today", "back", "back");
             var shown = phone.Do(screen, "tap drawer_view_btn", "item drawer_list 1");
 
             Assert.Contains("#HistoryCardTransactionAmountTextView \"$\u200e 7\"", shown);
@@ -83,7 +89,7 @@ namespace EvdeRen.Tests.Screens
         public void EditThenDeleteATransactionFromTheFeed()
         {
             var phone = StartAtMainScreen("edit", screen);
-            phone.Do(screen, Drag(Text.Current.Wallet, Text.Current.Groceries), "tap btnNumpadTwo", "tap btnNumpadFive", "tap add_transaction_screen_tv_btn_today");
+            phone.Do(screen, Drag(Text.Current.Wallet, Text.Current.Groceries), "tap btnNumpadTwo", "tap btnNumpadFive", "tap add_transaction_screen_tv_btn_today", "back", "back");
             var shown = phone.Do(screen, "tap drawer_view_btn", "item drawer_list 1", "item feed_list 1",
                 "tap btnNumpadBackspace", "tap btnNumpadBackspace", "tap btnNumpadThree", "tap btnNumpadZero", "tap btn_done");
 
@@ -119,7 +125,7 @@ namespace EvdeRen.Tests.Screens
         {
             var phone = StartAtMainScreen("repeat-stop", screen);
             phone.Do(screen, Drag(Text.Current.Wallet, Text.Current.House), "tap btnNumpadFive", "tap btnCalcRecurring", "tap btn_done",
-                "tap add_transaction_screen_tv_btn_today", "tap drawer_view_btn", "item drawer_list 1");
+                "tap add_transaction_screen_tv_btn_today", "back", "back", "tap drawer_view_btn", "item drawer_list 1");
             var shown = phone.Do(screen, "item feed_list 1", "tap btnCalcRecurring", "tap repeating_stop_btn", "tap btn_done");
 
             Assert.Contains("#repeating_stop_btn \"" + Text.Current.Delete + "\"", shown);
@@ -127,16 +133,19 @@ namespace EvdeRen.Tests.Screens
             Assert.Empty(IoCContainer.Container.Resolve<IRepeatingTransactionService>().GetAll());
         }
 
-        // Lending: the debt screen asks whom and until when; the reminder comes on the pay date; a swipe to the end pays it off.
+        // Lending: debts are premium, so the drop onto the debt coin shows the pitch; behind that gate (the screen the drop opens
+        // for a licensed user) the debt screen asks whom and until when; the reminder comes on the pay date; a swipe to the end pays it off.
         [Fact]
         public void LendMoneyThenPayItOff()
         {
             var phone = StartAtMainScreen("debt", screen);
             IoCContainer.Container.Resolve<ICategoryUiController>().Create(CategoryType.Debt, "Debts", "Cash", "", "0");
-            phone.Do(screen, Drag(Text.Current.Wallet, "Debts"), "tap btnNumpadFour", "tap btnNumpadZero",
-                "tap debt_creditor", "type EditTextDialogContent Bob", "tap btnPositive", "tap debt_date");
-            ((global::Android.App.DatePickerDialog)Device.OpenDialog).DatePicker.UpdateDate(2030, 0, 15);
-            phone.Do(screen, "dialog OK", "tap add_transaction_screen_tv_btn_today");
+            phone.Do(screen, Drag(Text.Current.Wallet, "Debts"));
+            Assert.StartsWith("PremiumPitch", phone.CurrentActivity.GetType().Name);
+
+            phone.Do(screen, "back", $"start AddTransactionActivity AddTransactionExtra_SourceCategoryUid={Category(Text.Current.Wallet).Uid} AddTransactionExtra_DestinationCategoryUid={Category("Debts").Uid}",
+                "tap btnNumpadFour", "tap btnNumpadZero", "tap debt_creditor", "type EditTextDialogContent Bob", "tap btnPositive",
+                "tap debt_date", "type DatePicker 2030-01-15", "dialog OK", "tap add_transaction_screen_tv_btn_today");
 
             var debt = Transactions.GetAll(false).Single(t => !t.Virtual);
             Assert.Equal(("Bob", new DateTime(2030, 1, 15), 80m), (debt.DebtorCreditor, debt.DebtDeadLine.Date, Category(Text.Current.Wallet).Amount));
