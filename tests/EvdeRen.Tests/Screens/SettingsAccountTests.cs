@@ -71,8 +71,8 @@ namespace EvdeRen.Tests.Screens
             Assert.IsType<MainScreenActivity>(phone.CurrentActivity);
         }
 
-        // The card is linked to the wallet as SmsSettingsActivity.CreateLinking does with the wizard's answer; the SMS coin dropped
-        // on an expense starts AddSmsTransactionActivity with the extras CategoryItemView.ShowAddSmsTransactionActivity passes.
+        // The card is linked to the wallet as SmsSettingsActivity.CreateLinking does with the wizard's answer; the drawer's SMS item
+        // shows the SMS panel, whose coin (named after the linked account) is dropped on an expense.
         [Fact]
         public void BankSmsIsParsedShownAndBecomesATransaction()
         {
@@ -88,8 +88,7 @@ namespace EvdeRen.Tests.Screens
             var sms = Get<ISmsService>().GetRecognizedSms().Single();
             Assert.Equal((250m, "RUB", "Magnit", "VISA1234", wallet.Uid), (sms.Amount, sms.Currency, sms.Merchant, sms.CardNumber, sms.CategoryUid));
 
-            phone.Do(screen, $"start AddSmsTransactionActivity AddTransactionExtra_SourceCategoryUid={wallet.Uid} " +
-                $"AddTransactionExtra_DestinationCategoryUid={Category(Text.Current.Groceries).Uid} AddTransactionExtra_SmsInfoUid={sms.Uid}", "tap btn_done");
+            phone.Do(screen, "item drawer_list 6", $"drop {wallet.Name} {Text.Current.Groceries}", "tap btn_done");
             var expense = Get<ITransactionService>().GetAll(false).Single(t => !t.Virtual);
             Assert.Equal((wallet.Uid, Category(Text.Current.Groceries).Uid), (expense.SourceUid, expense.DestinationUid));
             Assert.True(expense.SourceAmount > 0);
@@ -141,8 +140,7 @@ namespace EvdeRen.Tests.Screens
         public async Task SyncCarriesOnePhonesCategoriesAndBalancesToAnother()
         {
             var phone = StartAtMainScreen("syncA", screen);
-            phone.Do(screen, $"start AddTransactionActivity AddTransactionExtra_SourceCategoryUid={Category(Text.Current.Wallet).Uid} " +
-                $"AddTransactionExtra_DestinationCategoryUid={Category(Text.Current.Groceries).Uid}", "tap btnNumpadFive", "tap add_transaction_screen_tv_btn_today");
+            phone.Do(screen, $"drop {Text.Current.Wallet} {Text.Current.Groceries}", "tap btnNumpadFive", "tap add_transaction_screen_tv_btn_today", "back", "back");
             await ServerFixture.Wait<RegisterAndroidCompletedEventArgs>(done => Get<IAuthController>().RegisterAndroid("ann@example.com", "secret12", e => done(e)));
             Assert.True(ResponseValidator.IsValid(await SendAsTheSyncServiceDoes()));
             var onA = Balances();
@@ -210,8 +208,8 @@ namespace EvdeRen.Tests.Screens
             Assert.Contains("== FeedActivity", phone.Do(screen, "tap notification " + Shown("Your weekly report")));
 
             // a daily expense plans tomorrow's; the reminders the app set for the coming days go off
-            phone.Do(screen, "back", $"start AddTransactionActivity AddTransactionExtra_SourceCategoryUid={Category(Text.Current.Wallet).Uid} AddTransactionExtra_DestinationCategoryUid={Category(Text.Current.House).Uid}",
-                "tap btnNumpadFive", "tap btnCalcRecurring", "tap btn_done", "tap add_transaction_screen_tv_btn_today");
+            phone.Do(screen, "back", $"drop {Text.Current.Wallet} {Text.Current.House}",
+                "tap btnNumpadFive", "tap btnCalcRecurring", "tap btn_done", "tap add_transaction_screen_tv_btn_today", "back", "back");
             Assert.True(Device.FireAlarms(new DateTimeOffset(DateTime.Today.AddDays(3)).ToUnixTimeMilliseconds()) > 0);
             Assert.Contains(Device.Notifications.Values, n => n.ToString().Contains(Text.Current.RetentionNotificationForRegular));
             var planned = Shown(string.Format(Text.Current.FutureTransactionNotification, "$\u200e 5", Text.Current.House));
