@@ -181,7 +181,7 @@ namespace EvdeRen.Tests.Screens
         {
             var phone = StartAtMainScreen("coins-stats", screen);
             phone.Do(screen, Spend(Text.Current.Wallet, Text.Current.Groceries, "Five", "Zero"));
-            phone.Do(screen, Spend(Text.Current.Income2, Text.Current.BankAccount, "Five", "Zero", "Zero"));
+            phone.Do(screen, Spend(Text.Current.Income2, Text.Current.BankAccount, "Five", "Zero", "Zero").SkipLast(2).ToArray());   // no newsletter twice
 
             var pie = phone.Do(screen, "item drawer_list 3");
             Assert.Contains("#item_statistic_category_title \"Groceries\"", pie);

@@ -163,7 +163,7 @@ namespace EvdeRen.Tests.Screens
         public void FeedConfirmsAPlannedOccurrenceAndRepeatsAPastRow()
         {
             var phone = StartAtMainScreen("confirm", screen);
-            phone.Do(screen, Drag(Text.Current.Wallet, Text.Current.Groceries), "tap btnNumpadTwo", "tap add_transaction_screen_tv_btn_yestarday",
+            phone.Do(screen, Drag(Text.Current.Wallet, Text.Current.Groceries), "tap btnNumpadTwo", "tap add_transaction_screen_tv_btn_yestarday", "back", "back",
                 Drag(Text.Current.Wallet, Text.Current.House), "tap btnNumpadFive", "tap btnCalcRecurring", "tap btn_done",
                 "tap add_transaction_screen_tv_btn_today");
             phone.Do(screen, "tap drawer_view_btn", "item drawer_list 1", "swipe feed_list 1 end");
