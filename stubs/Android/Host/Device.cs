@@ -63,6 +63,7 @@ public static class Device
 
     public static void Post(Action action)
     {
+        if (_appWork.Value is { } run && run != _run) return;   // from a run of the app that a new start ended
         lock (_loop)
         {
             _loop.Enqueue(action);
@@ -117,42 +118,53 @@ public static class Device
         return ran;
     }
 
-    // What the UI thread starts off the loop carries this mark in its execution context (thread-pool items, tasks, timer
+    // What the UI thread starts off the loop carries the app's run in its execution context (thread-pool items, tasks, timer
     // callbacks and threads take the context of the code that started them); a thread counts while it runs such work.
-    static readonly AsyncLocal<object> _appWork = new(OnAppWorkContext);
-    static int _appWorkRunning;
-
-    static void OnAppWorkContext(AsyncLocalValueChangedArgs<object> e)
+    // A new start of the phone is a new run: what the old one still does (its timers) no longer reaches the screen.
+    sealed class AppRun
     {
-        if (!e.ThreadContextChanged || OnUiThread || (e.PreviousValue == null) == (e.CurrentValue == null)) return;
+        public int Running, Pending;
+    }
+
+    static AppRun _run = new();
+    static readonly AsyncLocal<AppRun> _appWork = new(OnAppWorkContext);
+
+    static void OnAppWorkContext(AsyncLocalValueChangedArgs<AppRun> e)
+    {
+        if (!e.ThreadContextChanged) return;
         lock (_loop)
-            if ((_appWorkRunning += e.CurrentValue != null ? 1 : -1) == 0) Monitor.PulseAll(_loop);
+        {
+            if (e.PreviousValue != null && --e.PreviousValue.Running == 0) Monitor.PulseAll(_loop);
+            if (e.CurrentValue != null) e.CurrentValue.Running++;
+        }
     }
 
     // The commands the phone plays run as the UI thread's work: what they start is tracked as the loop's is.
     public static void RunAsUi(Action action)
     {
-        var mark = _appWork.Value;
-        _appWork.Value = _appWork;
+        var outer = _appWork.Value;
+        _appWork.Value = _run;
         try { action(); }
-        finally { _appWork.Value = mark; }
+        finally { _appWork.Value = outer; }
     }
 
-    static bool WorkUnderWay => _pending > 0 || _appWorkRunning > 0;
+    static bool WorkUnderWay => _run.Pending > 0 || _run.Running > 0;
 
     // The UI thread's context: posts go to the loop; server calls under way (OperationStarted/Completed) keep Drain waiting.
     public static readonly SynchronizationContext UiContext = new LoopContext();
-    static int _pending;
 
     sealed class LoopContext : SynchronizationContext
     {
-        public override void OperationStarted() => Interlocked.Increment(ref _pending);
+        public override void OperationStarted()
+        {
+            lock (_loop) (_appWork.Value ?? _run).Pending++;
+        }
 
         public override void OperationCompleted()
         {
             lock (_loop)
             {
-                _pending--;
+                (_appWork.Value ?? _run).Pending--;
                 Monitor.PulseAll(_loop);
             }
         }
@@ -162,6 +174,7 @@ public static class Device
         public override void Send(SendOrPostCallback d, object state)
         {
             if (OnUiThread) { d(state); return; }
+            if (_appWork.Value is { } run && run != _run) return;   // the run that asks has ended
             using var done = new ManualResetEventSlim();
             Device.Post(() => { try { d(state); } finally { done.Set(); } });
             done.Wait();
@@ -359,6 +372,7 @@ public static class Device
     // Forgets everything the device holds in memory (a new stand-in instance); the data folder stays as it is.
     public static void Reset()
     {
+        _run = new AppRun();
         lock (_loop) _loop.Clear();
         _activities.Clear();
         _services.Clear();
