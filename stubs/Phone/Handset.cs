@@ -18,7 +18,7 @@ namespace Phone;
 
 public sealed class Handset
 {
-    const string Help = "commands: screen | tap <id-name|text|menu item> | longtap <id-name|text> | drop <source coin> <destination coin> | type <id-name|picker> <text|value> | item <list-id-name> <n> | swipe <list-id-name> <n> start|end | back"
+    const string Help = "commands: screen | tap <id-name|text|menu item> | tap coin <name> | longtap <id-name|text> | drop <source coin> <destination coin> | type <id-name|picker> <text|value> | item <list-id-name> <n> | swipe <list-id-name> <n> start|end | back"
         + " | dialog <button-text> | start <ActivityClass> [key=value ...] | sms <sender> <text> | push <json> | alarm | notifications | quit";
 
     readonly TextWriter _out;
@@ -113,6 +113,8 @@ public sealed class Handset
         {
             case "tap" when rest.StartsWith("notification ", StringComparison.OrdinalIgnoreCase):
                 return TapNotification(rest["notification ".Length..]);
+            case "tap" when rest.StartsWith("coin ", StringComparison.OrdinalIgnoreCase):
+                return TapCoin(rest["coin ".Length..]);
             case "screen":
                 return true;
             case "tap":
@@ -240,6 +242,15 @@ public sealed class Handset
                 return true;
             }
         return Say($"no two coins '{rest}' on the screen");
+    }
+
+    // `tap coin <name>`: the finger on the coin's picture, not on its name under it (a selectable coin takes only that); the
+    // stand-in lays nothing out, so the containers' hit-test by position is left out, as for `drop`
+    bool TapCoin(string name)
+    {
+        if (Coin(name) is not { } coin) return Say($"no coin '{name}' on the screen");
+        Press(Walk(coin).OfType<BaseCoinView>().First(), true);
+        return true;
     }
 
     // a coin (an income, account, expense or SMS coin) by the name it shows

@@ -71,26 +71,30 @@ namespace EvdeRen.Tests.Screens
             Assert.IsType<MainScreenActivity>(phone.CurrentActivity);
         }
 
-        // The card is linked to the wallet as SmsSettingsActivity.CreateLinking does with the wizard's answer; the drawer's SMS item
-        // shows the SMS panel, whose coin (named after the linked account) is dropped on an expense.
+        // Nothing linked yet, the drawer's SMS item opens the bank SMS settings, whose wizard links the card of a received SMS to the
+        // bank account (its coin tapped, the SMS's sender, the card number typed); the SMS panel's coin (named after the linked
+        // account) is dropped on an expense.
         [Fact]
         public void BankSmsIsParsedShownAndBecomesATransaction()
         {
             var phone = StartAtMainScreen("sms", screen);
-            var wallet = Category(Text.Current.Wallet);
-            Get<ILinkingService>().Create(wallet.Uid, Get<IBankService>().CreateBankIfNeeded("900").Uid, "VISA1234");
+            const string Sms = "sms 900 \"VISA1234 Покупка 250р Magnit Баланс 1750р\"";
+            var linked = phone.Do(screen, Sms, "item drawer_list 6", "tap thirdFab", "tap coin " + Text.Current.BankAccount, "item list 0", "dialog " + Text.Current.GotItAlert,
+                "tap sms_wizard_number_menu_manual_input", "type EditTextDialogContent VISA1234", "dialog " + Text.Current.SaveButton);
+            Assert.Contains($"#categoryName \"{Text.Current.BankAccount}\"", linked);
+            var account = Category(Text.Current.BankAccount);
             // the bank and its SMS patterns come from the server
             Assert.True(SpinWait.SpinUntil(() => Get<IPatternService>().SelectByBankWithPurpose(Get<IBankService>().FindByPhoneNumber("900").Uid,
                 Evderen.Services.CommonLogic.Sms.Parser.PatternPurpose.Merchant).Any(), 5000));
 
-            var shown = phone.Do(screen, "sms 900 \"VISA1234 Покупка 250р Magnit Баланс 1750р\"");
+            var shown = phone.Do(screen, Sms);
             Assert.Contains("notification", shown);
             var sms = Get<ISmsService>().GetRecognizedSms().Single();
-            Assert.Equal((250m, "RUB", "Magnit", "VISA1234", wallet.Uid), (sms.Amount, sms.Currency, sms.Merchant, sms.CardNumber, sms.CategoryUid));
+            Assert.Equal((250m, "RUB", "Magnit", "VISA1234", account.Uid), (sms.Amount, sms.Currency, sms.Merchant, sms.CardNumber, sms.CategoryUid));
 
-            phone.Do(screen, "item drawer_list 6", $"drop {wallet.Name} {Text.Current.Groceries}", "tap btn_done");
+            phone.Do(screen, "back", "item drawer_list 6", $"drop {account.Name} {Text.Current.Groceries}", "tap btn_done");
             var expense = Get<ITransactionService>().GetAll(false).Single(t => !t.Virtual);
-            Assert.Equal((wallet.Uid, Category(Text.Current.Groceries).Uid), (expense.SourceUid, expense.DestinationUid));
+            Assert.Equal((account.Uid, Category(Text.Current.Groceries).Uid), (expense.SourceUid, expense.DestinationUid));
             Assert.True(expense.SourceAmount > 0);
         }
 
