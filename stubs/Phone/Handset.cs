@@ -18,7 +18,7 @@ namespace Phone;
 
 public sealed class Handset
 {
-    const string Help = "commands: screen | tap <id-name|text|menu item> | tap coin <name> | longtap <id-name|text> | drop <source coin> <destination coin> | type <id-name|picker> <text|value> | item <list-id-name> <n> | swipe <list-id-name> <n> start|end | back"
+    const string Help = "commands: screen | tap <id-name|text|menu item> | tap notification <id> | tap coin <name> | longtap <id-name|text> | drop <source coin> <destination coin> | type <id-name|picker> <text|value> | item <list-id-name> <n> | swipe <list-id-name> <n> start|end | back"
         + " | dialog <button-text> | start <ActivityClass> [key=value ...] | sms <sender> <text> | push <json> | alarm | notifications | quit";
 
     readonly TextWriter _out;
