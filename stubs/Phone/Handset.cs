@@ -80,7 +80,9 @@ public sealed class Handset
         Guard(() =>
         {
             Device.Drain();
-            if (!Perform(command.ToLowerInvariant(), rest)) _out.WriteLine(Help);
+            var known = true;
+            Device.RunAction(() => known = Perform(command.ToLowerInvariant(), rest));
+            if (!known) _out.WriteLine(Help);
             Settle();
         });
         PrintScreen();

@@ -1,6 +1,8 @@
 // Stand-in of the Android host: the phone's side of the stand-in (data folder, UI loop, activity stack, and what the
 // system shows or keeps: toasts, dialogs, notifications, alarms, the SMS inbox).
+using DiagnosticListener = System.Diagnostics.DiagnosticListener;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using Android.App;
 using Android.Content;
 using Android.OS;
@@ -66,8 +68,34 @@ public static class Device
         if (_appWork.Value is { } run && run != _run) return;   // from a run of the app that a new start ended
         lock (_loop)
         {
-            _loop.Enqueue(action);
+            if (_inAction && !OnUiThread) _arrived.Add(action);
+            else _loop.Enqueue(action);
             Monitor.PulseAll(_loop);
+        }
+    }
+
+    // What other threads post (a server's answer, a timer) while the UI thread runs an action queues after what that action
+    // posts itself: on a phone the network is slower than the rest of the action that sent the request.
+    static readonly List<Action> _arrived = new();
+    static bool _inAction;
+
+    // Runs one action of the UI thread: a command the phone plays, or what the loop holds.
+    public static void RunAction(Action action)
+    {
+        bool outer;
+        lock (_loop) (outer, _inAction) = (_inAction, true);
+        try { action(); }
+        finally { EndAction(outer); }
+    }
+
+    static void EndAction(bool outer)
+    {
+        lock (_loop)
+        {
+            _inAction = outer;
+            if (outer) return;
+            foreach (var action in _arrived) _loop.Enqueue(action);
+            _arrived.Clear();
         }
     }
 
@@ -97,6 +125,9 @@ public static class Device
     {
         ClaimUiThread();
         int ran = 0;
+        bool outer;
+        lock (_loop) outer = _inAction;
+        EndAction(false);   // the loop turns: what arrived during the action that drains it comes now
         RunAsUi(() =>
         {
             while (true)
@@ -104,17 +135,26 @@ public static class Device
                 Action next;
                 lock (_loop)
                 {
-                    // quiet: nothing posted for quietMillis, and no app work under way that could still post
+                    // quiet: for quietMillis nothing posted and no app work under way that could still post
                     var quietUntil = DateTime.UtcNow.AddMilliseconds(quietMillis);
-                    while (_loop.Count == 0 && quietMillis > 0 && (WorkUnderWay || DateTime.UtcNow < quietUntil))
-                        Monitor.Wait(_loop, WorkUnderWay ? quietMillis : Math.Max(1, (int)(quietUntil - DateTime.UtcNow).TotalMilliseconds));
+                    while (_loop.Count == 0 && quietMillis > 0)
+                    {
+                        if (WorkUnderWay)
+                        {
+                            Monitor.Wait(_loop, quietMillis);
+                            quietUntil = DateTime.UtcNow.AddMilliseconds(quietMillis);
+                        }
+                        else if (DateTime.UtcNow < quietUntil) Monitor.Wait(_loop, Math.Max(1, (int)(quietUntil - DateTime.UtcNow).TotalMilliseconds));
+                        else break;
+                    }
                     if (_loop.Count == 0) break;
                     next = _loop.Dequeue();
                 }
-                next();
+                RunAction(next);
                 ran++;
             }
         });
+        lock (_loop) _inAction = outer;
         return ran;
     }
 
@@ -149,6 +189,44 @@ public static class Device
     }
 
     static bool WorkUnderWay => _run.Pending > 0 || _run.Running > 0;
+
+    // The app's requests to its server, from whatever thread it sends them: one under way keeps Drain waiting
+    // (HttpClient reports each request it sends and its end to the process's diagnostic listeners).
+    static readonly IDisposable _httpWatch = DiagnosticListener.AllListeners.Subscribe(new HttpWatch());
+
+    sealed class HttpWatch : IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>
+    {
+        readonly ConditionalWeakTable<object, AppRun> _requests = new();
+
+        public void OnNext(DiagnosticListener listener)
+        {
+            if (listener.Name == "HttpHandlerDiagnosticListener") listener.Subscribe(this, name => name.StartsWith("System.Net.Http.HttpRequestOut"));
+        }
+
+        public void OnNext(KeyValuePair<string, object> e)
+        {
+            var request = e.Value?.GetType().GetProperty("Request")?.GetValue(e.Value);
+            if (request == null) return;
+            lock (_loop)
+            {
+                if (e.Key.EndsWith(".Start") && _appWork.Value is { } run)
+                {
+                    run.Pending++;
+                    _requests.AddOrUpdate(request, run);
+                }
+                else if (e.Key.EndsWith(".Stop") && _requests.TryGetValue(request, out var sent))
+                {
+                    _requests.Remove(request);
+                    sent.Pending--;
+                    Monitor.PulseAll(_loop);
+                }
+            }
+        }
+
+        public void OnCompleted() { }
+
+        public void OnError(Exception error) { }
+    }
 
     // The UI thread's context: posts go to the loop; server calls under way (OperationStarted/Completed) keep Drain waiting.
     public static readonly SynchronizationContext UiContext = new LoopContext();
