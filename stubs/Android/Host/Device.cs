@@ -228,25 +228,11 @@ public static class Device
         public void OnError(Exception error) { }
     }
 
-    // The UI thread's context: posts go to the loop; server calls under way (OperationStarted/Completed) keep Drain waiting.
+    // The UI thread's context: posts go to the loop (server calls under way keep Drain waiting through HttpWatch).
     public static readonly SynchronizationContext UiContext = new LoopContext();
 
     sealed class LoopContext : SynchronizationContext
     {
-        public override void OperationStarted()
-        {
-            lock (_loop) (_appWork.Value ?? _run).Pending++;
-        }
-
-        public override void OperationCompleted()
-        {
-            lock (_loop)
-            {
-                (_appWork.Value ?? _run).Pending--;
-                Monitor.PulseAll(_loop);
-            }
-        }
-
         public override void Post(SendOrPostCallback d, object state) => Device.Post(() => d(state));
 
         public override void Send(SendOrPostCallback d, object state)
