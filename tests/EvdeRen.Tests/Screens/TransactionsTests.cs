@@ -122,9 +122,20 @@ namespace EvdeRen.Tests.Screens
         }
 
         // A repeating expense: EditRepeatingActivity gives the period ("never" ending), the next occurrence waits as a planned
-        // transaction for tomorrow and its alarm brings the notification.
+        // transaction for tomorrow and its alarm brings the notification. Opened on the planned day at 9 o'clock (the phone's
+        // time zone moved so), the app sets the day's reminders again and the noon one still comes.
         [Fact]
         public void RepeatingExpenseCreatesTheNextOccurrenceAndItsNotification()
+        {
+            var zone = Environment.GetEnvironmentVariable("TZ");
+            var offset = (9 - DateTime.UtcNow.Hour + 36) % 24 - 12;
+            Environment.SetEnvironmentVariable("TZ", "Etc/GMT" + (offset > 0 ? "-" : "+") + Math.Abs(offset));
+            TimeZoneInfo.ClearCachedData();
+            try { RepeatAt9(); }
+            finally { Environment.SetEnvironmentVariable("TZ", zone); TimeZoneInfo.ClearCachedData(); }
+        }
+
+        void RepeatAt9()
         {
             var phone = StartAtMainScreen("repeat", screen);
             var shown = phone.Do(screen, Drag(Text.Current.Wallet, Text.Current.House), "tap btnNumpadFive",
@@ -135,6 +146,12 @@ namespace EvdeRen.Tests.Screens
             Assert.Equal((DateTime.Today.AddDays(1), false, 5m), (next.Date, next.IsComplete.Value, next.SourceAmount));
             Assert.Equal(115m, Category(Text.Current.Wallet).Amount);
             Device.FireAlarms(new DateTimeOffset(DateTime.Today.AddDays(1).AddHours(13)).ToUnixTimeMilliseconds());
+            Assert.Contains(Device.Notifications.Values, n => n.ToString().Contains(string.Format(Text.Current.FutureTransactionNotification, "$\u200e 5", Text.Current.House)));
+
+            next.Date = DateTime.Today;
+            IoCContainer.Container.Resolve<IDbManager>().Connection.Update(next);
+            phone.Start(Path.Combine(AppContext.BaseDirectory, "screens", "repeat"));
+            Device.FireAlarms(new DateTimeOffset(DateTime.Today.AddHours(13)).ToUnixTimeMilliseconds());
             Assert.Contains(Device.Notifications.Values, n => n.ToString().Contains(string.Format(Text.Current.FutureTransactionNotification, "$\u200e 5", Text.Current.House)));
         }
 
@@ -153,7 +170,7 @@ namespace EvdeRen.Tests.Screens
             settings.LastOpenedDate = settings.LastOpenedDate.AddDays(-1);
 
             phone.Start(Path.Combine(AppContext.BaseDirectory, "screens", "new-day"));
-            Assert.Equal(DateTime.Today.AddDays(1), Transactions.GetFutureTransactions().Single().Date);
+            Assert.Equal(new[] { DateTime.Today, DateTime.Today.AddDays(1) }, Transactions.GetFutureTransactions().Select(t => t.Date));
             Assert.Equal(DateTime.Today.AddDays(-1), IoCContainer.Container.Resolve<ISettingsService>().DateForDayBill);
         }
 

@@ -218,8 +218,8 @@ namespace Evderen.Logic.Transactions
 
         public IEnumerable<Transaction> GetFutureTransactions()
         {
-            var now = dateTimeService.Now;
-            return GetAll(false).Where(t => t.IsComplete == false && t.Date > now).OrderBy(t => t.Date).ToList();
+            var today = dateTimeService.Now.Date;
+            return GetAll(false).Where(t => t.IsComplete == false && t.Date >= today).OrderBy(t => t.Date).ToList();
         }
 
         private void ApplyAmounts(Transaction transaction, int sign)
