@@ -55,7 +55,7 @@ namespace Evderen.Services.CommonLogic.Enums
         PersonalLiability = BankAccount,
         Custom = BankAccount,
         Expenses = Account,
-        AccumulateFree = ClassicGoal,
+        AccumulateFree = Goal,
         Earned = Account,
         AccountFrom = DebtAccount,
         RealBankAccount = BankAccount,

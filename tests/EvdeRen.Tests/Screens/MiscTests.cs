@@ -119,16 +119,18 @@ namespace EvdeRen.Tests.Screens
             Assert.Equal(["$\u200e 3 115"], AppWidgetManager.GetInstance(null).Views.Bitmaps[Resource.Id.widget_balance_amount].DrawnText);
         }
 
-        // A goal (made as the new-expense screen makes it) gets 50 from the wallet on the screen a drop opens: the app takes no coin
-        // dropped on a goal's coin (CategoryItemView.IsCoinAcceptable names no Goal destination), so the intent is sent with `start`.
-        // Its coin opens the feed with the goal's card.
+        // A goal (made as the new-expense screen makes it) takes no income's coin; the wallet's coin dropped on it puts 50 there,
+        // set aside in the wallet (its amount stays, the balance goes down). Its coin opens the feed with the goal's card.
         static Handset GoalWithMoney(string name, StringWriter screen)
         {
             var phone = StartAtMainScreen(name, screen);
-            var car = IoCContainer.Container.Resolve<ICategoryUiController>().Create(CategoryType.Goal, "Car", "Car", "USD", "1000");
-            phone.Do(screen, $"start AddTransactionActivity AddTransactionExtra_SourceCategoryUid={Category(Text.Current.Wallet).Uid} AddTransactionExtra_DestinationCategoryUid={car.Uid}",
-                "tap btnNumpadFive", "tap btnNumpadZero", "tap add_transaction_screen_tv_btn_today");
-            Assert.Equal(50m, Category("Car").Amount);
+            IoCContainer.Container.Resolve<ICategoryUiController>().Create(CategoryType.Goal, "Car", "Car", "USD", "1000");
+            phone.Do(screen, "drop " + Text.Current.Income2 + " Car");
+            Assert.IsType<MainScreenActivity>(phone.CurrentActivity);
+            var shown = phone.Do(screen, "drop " + Text.Current.Wallet + " Car", "tap btnNumpadFive", "tap btnNumpadZero",
+                "tap add_transaction_screen_tv_btn_today", "back", "back");
+            Assert.Contains("#budget_value \"$\u200e 3 070\"", shown);
+            Assert.Equal((50m, 120m, 50m), (Category("Car").Amount, Category(Text.Current.Wallet).Amount, Category(Text.Current.Wallet).LimitAmount));
             return phone;
         }
 

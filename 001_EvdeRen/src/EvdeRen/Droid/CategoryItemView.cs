@@ -744,7 +744,6 @@ namespace EvdeRen.Droid
                 case CategoryType.Account:
                 case CategoryType.Custom:
                 case CategoryType.Debt:
-                case CategoryType.Goal:
                     _textAmount.SetTextColor(Resources.GetColor(Resource.Color.expense_text_color));
                     break;
                 case CategoryType.Expense:
