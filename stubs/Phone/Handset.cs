@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Text;
 using System.Text.Json;
 using Android.App;
+using Android.Appwidget;
 using Android.Content;
 using Android.Host;
 using Android.Views;
@@ -13,12 +14,13 @@ using AndroidX.AppCompat.App;
 using AndroidX.RecyclerView.Widget;
 using AndroidX.ViewPager.Widget;
 using EvdeRen.Droid;
+using Google.Android.Material.TextField;
 
 namespace Phone;
 
 public sealed class Handset
 {
-    const string Help = "commands: screen | tap <id-name|text|menu item> | tap notification <id> | tap coin <name> | longtap <id-name|text> | drop <source coin> <destination coin> | type <id-name|picker> <text|value> | item <list-id-name> <n> | swipe <list-id-name> <n> start|end | back"
+    const string Help = "commands: screen | tap <id-name|text|menu item> | tap notification <id> | tap coin <name> | tap widget | longtap <id-name|text> | drop <source coin> <destination coin> | type <id-name|picker> <text|value> | item <list-id-name> <n> | swipe <list-id-name> <n> start|end | back"
         + " | dialog <button-text> | start <ActivityClass> [key=value ...] | sms <sender> <text> | push <json> | alarm | notifications | quit";
 
     readonly TextWriter _out;
@@ -26,6 +28,7 @@ public sealed class Handset
     readonly Dictionary<string, int> _ids = new(StringComparer.OrdinalIgnoreCase);
     readonly Dictionary<int, Notification> _shownNotifications = new();
     int _shownToasts;
+    string _shownWidget;
 
     public Handset(TextWriter output)
     {
@@ -117,6 +120,11 @@ public sealed class Handset
                 return TapNotification(rest["notification ".Length..]);
             case "tap" when rest.StartsWith("coin ", StringComparison.OrdinalIgnoreCase):
                 return TapCoin(rest["coin ".Length..]);
+            case "tap" when rest.Equals("widget", StringComparison.OrdinalIgnoreCase):
+                // the home screen sends the widget's click intent
+                if (AppWidgetManager.GetInstance(null).Views?.ClickIntents.Values.FirstOrDefault() is not { } click) return Say("no widget on the home screen");
+                click.Send();
+                return true;
             case "screen":
                 return true;
             case "tap":
@@ -235,7 +243,7 @@ public sealed class Handset
     bool Drop(string rest)
     {
         for (var i = rest.IndexOf(' '); i > 0; i = rest.IndexOf(' ', i + 1))
-            if (Coin(rest[..i]) is { } source && Coin(rest[(i + 1)..]) is { } destination)
+            if (Coin(rest[..i]) is { } source && Coin(rest[(i + 1)..], source) is { } destination)
             {
                 var args = new CoinEventArgs { source = source };
                 destination.OnCoinOver(args);
@@ -255,10 +263,10 @@ public sealed class Handset
         return true;
     }
 
-    // a coin (an income, account, expense or SMS coin) by the name it shows
-    BaseItemView Coin(string name) => Roots().SelectMany(Walk).OfType<TextView>()
+    // a coin (an income, account, expense or SMS coin) by the name it shows, other than the one given (a drop's source)
+    BaseItemView Coin(string name, BaseItemView other = null) => Roots().SelectMany(Walk).OfType<TextView>()
         .Where(t => string.Equals(t.Text, Unquote(name), StringComparison.OrdinalIgnoreCase))
-        .Select(ItemViewOf).FirstOrDefault(coin => coin != null);
+        .Select(ItemViewOf).FirstOrDefault(coin => coin != null && coin != other);
 
     static BaseItemView ItemViewOf(View view)
     {
@@ -410,6 +418,11 @@ public sealed class Handset
                 s.AppendLine($"-- notification {n.Key}: {n.Value}");
                 _shownNotifications[n.Key] = n.Value;
             }
+        // the home screen's widget as the app last set it, when that changed: each label with its figure (drawn as a picture)
+        if (AppWidgetManager.GetInstance(null).Views is { } widget
+            && string.Join(", ", widget.Texts.Values.Zip(widget.Bitmaps.Values, (label, figure) => $"{label} {string.Concat(figure.DrawnText)}")) is var shown
+            && shown != _shownWidget)
+            s.AppendLine("-- widget: " + (_shownWidget = shown));
         _out.Write(s.ToString());
         _out.Flush();
     }
@@ -425,6 +438,7 @@ public sealed class Handset
         s.Append(' ', depth * 2).Append(view.GetType().Name);
         if (_idNames.TryGetValue(view.Id, out var name)) s.Append(" #").Append(name);
         if (view is TextView text) s.Append(" \"").Append(text.Text?.Replace("\n", "\\n")).Append('"');
+        if (view is TextInputLayout { Error: { Length: > 0 } error }) s.Append(" error \"").Append(error).Append('"');
         if (view is ICheckable checkable) s.Append(checkable.Checked ? " [x]" : " [ ]");
         if (view is ViewPager { Adapter: { Count: > 0 } pages } pager) s.Append($" page {pager.CurrentItem + 1}/{pages.Count}");
         if (!view.Enabled) s.Append(" (disabled)");

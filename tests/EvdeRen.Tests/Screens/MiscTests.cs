@@ -44,7 +44,9 @@ namespace EvdeRen.Tests.Screens
             var phone = StartAtMainScreen("gift", screen);
             Settings.FirstTimeAppStartDateTime = DateTime.Now.AddDays(-7);
             phone.Start(Path.Combine(AppContext.BaseDirectory, "screens", "gift"));
-            var shown = phone.Do(screen, "tap premium_pitch_close_btn", "type popup_add_email_et ann@example.com", "tap dialog_positive_btn");
+            var shown = phone.Do(screen, "tap premium_pitch_close_btn", "type popup_add_email_et nope", "tap dialog_positive_btn");
+            Assert.Contains("#popup_add_email_til error \"" + Text.Current.EnterValidEmail + "\"", shown);
+            shown = phone.Do(screen, "type popup_add_email_et ann@example.com", "tap dialog_positive_btn");
             Assert.Contains("#dialogContent \"" + Text.Current.ErrorTryLater + "\"", shown);
         }
 
@@ -105,18 +107,14 @@ namespace EvdeRen.Tests.Screens
         public void WidgetShowsTheBalanceAndOpensTheApp()
         {
             var phone = StartAtMainScreen("widget", screen);
-            var views = AppWidgetManager.GetInstance(null).Views;
-            Assert.Equal(Text.Current.BalanceLbl, views.Texts[Resource.Id.widget_balance_lable]);
-            Assert.Equal(["$\u200e 3 120"], views.Bitmaps[Resource.Id.widget_balance_amount].DrawnText);
+            Assert.Contains($"-- widget: {Text.Current.BalanceLbl} $\u200e 3 120, {Text.Current.ExpenseLbl} $\u200e 0, ", screen.ToString());
 
             // the first transaction brings the newsletter screen, then the pitch: `back` past both
-            phone.Do(screen, $"drop {Text.Current.Wallet} {Text.Current.Groceries}", "tap btnNumpadFive", "tap add_transaction_screen_tv_btn_today");
-            Assert.Equal(["$\u200e 3 115"], AppWidgetManager.GetInstance(null).Views.Bitmaps[Resource.Id.widget_balance_amount].DrawnText);
-            phone.Do(screen, "back", "back", "tap drawer_view_btn", "item drawer_list 7");
-            views.ClickIntents[Resource.Id.widget_buttonApp].Send();
-            phone.Do(screen, "screen");
+            var shown = phone.Do(screen, $"drop {Text.Current.Wallet} {Text.Current.Groceries}", "tap btnNumpadFour", "tap btnNumpadTwo", "tap add_transaction_screen_tv_btn_today");
+            Assert.Contains($"-- widget: {Text.Current.BalanceLbl} $\u200e 3 078, {Text.Current.ExpenseLbl} $\u200e 42, ", shown);
+            phone.Do(screen, "back", "back", "tap drawer_view_btn", "item drawer_list 7", "tap widget");
             Assert.IsType<MainScreenActivity>(phone.CurrentActivity);
-            Assert.Equal(["$\u200e 3 115"], AppWidgetManager.GetInstance(null).Views.Bitmaps[Resource.Id.widget_balance_amount].DrawnText);
+            Assert.Equal(["$\u200e 3 078"], AppWidgetManager.GetInstance(null).Views.Bitmaps[Resource.Id.widget_balance_amount].DrawnText);
         }
 
         // A goal (made as the new-expense screen makes it) gets 50 from the wallet on the screen a drop opens: the app takes no coin

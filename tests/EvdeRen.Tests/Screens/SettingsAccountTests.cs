@@ -73,7 +73,7 @@ namespace EvdeRen.Tests.Screens
 
         // Nothing linked yet, the drawer's SMS item opens the bank SMS settings, whose wizard links the card of a received SMS to the
         // bank account (its coin tapped, the SMS's sender, the card number typed); the SMS panel's coin (named after the linked
-        // account) is dropped on an expense.
+        // account) is dropped on its own account, then on an expense.
         [Fact]
         public void BankSmsIsParsedShownAndBecomesATransaction()
         {
@@ -92,6 +92,10 @@ namespace EvdeRen.Tests.Screens
             var sms = Get<ISmsService>().GetRecognizedSms().Single();
             Assert.Equal((250m, "RUB", "Magnit", "VISA1234", account.Uid), (sms.Amount, sms.Currency, sms.Merchant, sms.CardNumber, sms.CategoryUid));
 
+            // dropped on its own account, the SMS coin opens its transaction with the source to choose
+            var own = phone.Do(screen, "back", $"drop {account.Name} {account.Name}");
+            Assert.Contains("#btn_source \"  ???  \"", own);
+            Assert.Contains($"#btn_destination \"{account.Name}\"", own);
             phone.Do(screen, "back", "item drawer_list 6", $"drop {account.Name} {Text.Current.Groceries}", "tap btn_done");
             var expense = Get<ITransactionService>().GetAll(false).Single(t => !t.Virtual);
             Assert.Equal((account.Uid, Category(Text.Current.Groceries).Uid), (expense.SourceUid, expense.DestinationUid));
