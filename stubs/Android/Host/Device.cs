@@ -386,10 +386,12 @@ public static class Device
     // `dialog <button-text>`: clicks the open dialog's view that shows that text.
     public static bool PressDialogButton(string text) => OpenDialog?.PressButton(text) ?? false;
 
-    // the items of the current screen's options menus (those of its fragments that have one), as the overflow menu lists them
+    // the items of the current screen's options menus (those of its fragments that have one; of a view pager's pages, the shown
+    // one's), as the overflow menu lists them
     public static IEnumerable<Android.Views.IMenuItem> MenuItems =>
         CurrentActivity is AndroidX.Fragment.App.FragmentActivity activity
-            ? activity.SupportFragmentManager.Fragments.Where(f => f.Menu != null).SelectMany(f => Enumerable.Range(0, f.Menu.Size()).Select(f.Menu.GetItem)).ToList()
+            ? activity.SupportFragmentManager.Fragments.Where(f => f.Menu != null && (f.View?.Parent is not AndroidX.ViewPager.Widget.ViewPager pager || pager.ShownPage == f.View))
+                .SelectMany(f => Enumerable.Range(0, f.Menu.Size()).Select(f.Menu.GetItem)).ToList()
             : Enumerable.Empty<Android.Views.IMenuItem>();
 
     public static Dictionary<int, Notification> Notifications { get; } = new();

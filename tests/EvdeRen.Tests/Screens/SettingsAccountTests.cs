@@ -79,7 +79,9 @@ namespace EvdeRen.Tests.Screens
         {
             var phone = StartAtMainScreen("sms", screen);
             const string Sms = "sms 900 \"VISA1234 Покупка 250р Magnit Баланс 1750р\"";
-            var linked = phone.Do(screen, Sms, "item drawer_list 6", "tap thirdFab", "tap coin " + Text.Current.BankAccount, "item list 0", "dialog " + Text.Current.GotItAlert,
+            // the card page's "Enter manually" is offered once that page shows, not on the pages before it
+            Assert.DoesNotContain("#sms_wizard_number_menu_manual_input", phone.Do(screen, Sms, "item drawer_list 6", "tap thirdFab", "tap coin " + Text.Current.BankAccount));
+            var linked = phone.Do(screen, "item list 0", "dialog " + Text.Current.GotItAlert,
                 "tap sms_wizard_number_menu_manual_input", "type EditTextDialogContent VISA1234", "dialog " + Text.Current.SaveButton);
             Assert.Contains($"#categoryName \"{Text.Current.BankAccount}\"", linked);
             var account = Category(Text.Current.BankAccount);

@@ -156,6 +156,7 @@ public class FragmentManager : Java.Lang.Object
         f.OnDestroyView();
         (f.View.Parent as ViewGroup)?.RemoveView(f.View);
         f.View = null;
+        f.Menu = null;   // a detached fragment's menu goes with its view (made again when it comes back)
     }
 
     internal void Remove(Fragment f)
