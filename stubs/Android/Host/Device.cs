@@ -135,16 +135,17 @@ public static class Device
                 Action next;
                 lock (_loop)
                 {
-                    // quiet: for quietMillis nothing posted and no app work under way that could still post
-                    var quietUntil = DateTime.UtcNow.AddMilliseconds(quietMillis);
+                    // quiet: for quietMillis nothing posted and no app work under way that could still post (measured on the
+                    // monotonic clock: the wall clock may be set back meanwhile)
+                    var quietUntil = System.Environment.TickCount64 + quietMillis;
                     while (_loop.Count == 0 && quietMillis > 0)
                     {
                         if (WorkUnderWay)
                         {
                             Monitor.Wait(_loop, quietMillis);
-                            quietUntil = DateTime.UtcNow.AddMilliseconds(quietMillis);
+                            quietUntil = System.Environment.TickCount64 + quietMillis;
                         }
-                        else if (DateTime.UtcNow < quietUntil) Monitor.Wait(_loop, Math.Max(1, (int)(quietUntil - DateTime.UtcNow).TotalMilliseconds));
+                        else if (System.Environment.TickCount64 < quietUntil) Monitor.Wait(_loop, (int)Math.Max(1, quietUntil - System.Environment.TickCount64));
                         else break;
                     }
                     if (_loop.Count == 0) break;
