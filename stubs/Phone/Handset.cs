@@ -25,7 +25,7 @@ public sealed class Handset
     readonly Dictionary<int, string> _idNames = new();
     readonly Dictionary<string, int> _ids = new(StringComparer.OrdinalIgnoreCase);
     readonly Dictionary<int, Notification> _shownNotifications = new();
-    int _shownToasts;
+    int _shownToasts, _shownIntents;
 
     public Handset(TextWriter output)
     {
@@ -47,6 +47,7 @@ public sealed class Handset
     public void Start(string dataDir)
     {
         Device.Reset();
+        _shownIntents = 0;
         Device.DataDir = dataDir;
         Guard(() =>
         {
@@ -404,6 +405,9 @@ public sealed class Handset
             foreach (var toast in Device.Toasts.Skip(_shownToasts)) s.AppendLine($"-- toast: {toast}");
             _shownToasts = Device.Toasts.Count;
         }
+        // what the app hands to another app (a browser, a mail app, the store ...): none of it is played here
+        foreach (var intent in Device.ExternalIntents.Skip(_shownIntents)) s.AppendLine($"-- to another app: {intent}");
+        _shownIntents = Device.ExternalIntents.Count;
         lock (Device.Notifications)
             foreach (var n in Device.Notifications.Where(n => !_shownNotifications.TryGetValue(n.Key, out var seen) || seen != n.Value).ToList())
             {

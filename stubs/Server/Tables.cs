@@ -24,16 +24,16 @@ namespace EvdeRen.Server
             ("AlfaBank", new[] { "Moscow" })
         };
 
-        private static readonly (string UId, string Language, int Platform, int Type, int Priority, long Timestamp, string Title, string Description, string ActionTitle, string ActionLink)[] PromoCards =
+        private static readonly (string UId, string Language, int Platform, int Type, int Priority, long Timestamp, string Subject, string Title, string Description, string ActionTitle, string ActionLink)[] PromoCards =
         {
             ("card-sync-ru", "ru", Android | AndroidTest | Ios, 0, 1, 636000000000000000L,
-                "Синхронизация", "Ваши данные на всех устройствах", "Подробнее", "evderen://sync"),
+                "Премиум", "Синхронизация", "Ваши данные на всех устройствах", "Подробнее", "https://evderen.app.example/sync"),
             ("card-sync-en", "en", Android | AndroidTest | Ios, 0, 1, 636000000000000000L,
-                "Synchronization", "Your data on all your devices", "Learn more", "evderen://sync"),
+                "Premium", "Synchronization", "Your data on all your devices", "Learn more", "https://evderen.app.example/sync"),
             ("card-sms-ru", "ru", Android | AndroidTest, 0, 2, 636100000000000000L,
-                "SMS от банка", "Расходы из SMS добавляются сами", "Включить", "evderen://sms"),
+                "Советы", "SMS от банка", "Расходы из SMS добавляются сами", "Включить", "https://evderen.app.example/sms"),
             ("card-sms-en", "en", Android | AndroidTest, 0, 2, 636100000000000000L,
-                "Bank SMS", "Expenses from bank SMS are added for you", "Turn on", "evderen://sms")
+                "Tips", "Bank SMS", "Expenses from bank SMS are added for you", "Turn on", "https://evderen.app.example/sms")
         };
 
         private static readonly (string Name, string Json, long Timestamp)[] RemoteSettings =
@@ -67,7 +67,7 @@ namespace EvdeRen.Server
                 && (request.CardTypesList.Count == 0 || request.CardTypesList.Contains(c.Type))).ToList();
             return CardsResponse.CreateBuilder().SetResult(Result.OK)
                 .SetServerTimeStamp(cards.Select(c => c.Timestamp).DefaultIfEmpty(request.LastServerTimestamp).Max())
-                .AddRangeCards(cards.Select(c => CardProto.CreateBuilder().SetUId(c.UId).SetSubject(c.UId).SetType(c.Type)
+                .AddRangeCards(cards.Select(c => CardProto.CreateBuilder().SetUId(c.UId).SetSubject(c.Subject).SetType(c.Type)
                     .SetTitle(c.Title).SetDescription(c.Description).SetActionTitle(c.ActionTitle).SetActionLink(c.ActionLink)
                     .SetPriority(c.Priority).SetCardPlatform(c.Platform).Build()))
                 .Build();

@@ -185,8 +185,9 @@ namespace EvdeRen.Tests.Screens
             Assert.False(Get<ILicenseManager>().HasLicense);
         }
 
-        // the feed's promo cards are fetched at the start's sync, in the phone's language, and show in the feed as news cards;
-        // closing one is premium (the pitch comes): behind the gate, the card hidden leaves the feed
+        // the feed's promo cards are fetched at the start's sync, in the phone's language, and show in the feed as news cards
+        // under a subject of their own; a card's button opens its link in a browser; closing one is premium (the pitch comes):
+        // behind the gate, the card hidden leaves the feed
         [Fact]
         public void PromoCardsArriveFromTheServerInThePhonesLanguageAndCloseInTheFeed()
         {
@@ -197,6 +198,8 @@ namespace EvdeRen.Tests.Screens
 
             var shown = phone.Do(screen, "tap drawer_view_btn", "item drawer_list 1");
             Assert.Contains("#FeedNewsCardTitleTextView \"" + sync.Title + "\"", shown);
+            Assert.DoesNotContain("\"" + sync.UId + "\"", shown);
+            Assert.Contains("-- to another app: Intent { act=android.intent.action.VIEW dat=https://", phone.Do(screen, "tap " + sync.ActionTitle));
             Assert.Contains("== PremiumPitchActivityNew", phone.Do(screen, "tap FeedNewsCardCloseButton", "dialog " + Text.Current.HideAd));
             phone.Do(screen, "back");
             promo.HideSnippet(sync.UId);
