@@ -135,16 +135,17 @@ public static class Device
                 Action next;
                 lock (_loop)
                 {
-                    // quiet: for quietMillis nothing posted and no app work under way that could still post
-                    var quietUntil = DateTime.UtcNow.AddMilliseconds(quietMillis);
+                    // quiet: for quietMillis nothing posted and no app work under way that could still post (measured on the
+                    // monotonic clock: the wall clock may be set back meanwhile)
+                    var quietUntil = System.Environment.TickCount64 + quietMillis;
                     while (_loop.Count == 0 && quietMillis > 0)
                     {
                         if (WorkUnderWay)
                         {
                             Monitor.Wait(_loop, quietMillis);
-                            quietUntil = DateTime.UtcNow.AddMilliseconds(quietMillis);
+                            quietUntil = System.Environment.TickCount64 + quietMillis;
                         }
-                        else if (DateTime.UtcNow < quietUntil) Monitor.Wait(_loop, Math.Max(1, (int)(quietUntil - DateTime.UtcNow).TotalMilliseconds));
+                        else if (System.Environment.TickCount64 < quietUntil) Monitor.Wait(_loop, (int)Math.Max(1, quietUntil - System.Environment.TickCount64));
                         else break;
                     }
                     if (_loop.Count == 0) break;
@@ -386,10 +387,12 @@ public static class Device
     // `dialog <button-text>`: clicks the open dialog's view that shows that text.
     public static bool PressDialogButton(string text) => OpenDialog?.PressButton(text) ?? false;
 
-    // the items of the current screen's options menus (those of its fragments that have one), as the overflow menu lists them
+    // the items of the current screen's options menus (those of its fragments that have one; of a view pager's pages, the shown
+    // one's), as the overflow menu lists them
     public static IEnumerable<Android.Views.IMenuItem> MenuItems =>
         CurrentActivity is AndroidX.Fragment.App.FragmentActivity activity
-            ? activity.SupportFragmentManager.Fragments.Where(f => f.Menu != null).SelectMany(f => Enumerable.Range(0, f.Menu.Size()).Select(f.Menu.GetItem)).ToList()
+            ? activity.SupportFragmentManager.Fragments.Where(f => f.Menu != null && (f.View?.Parent is not AndroidX.ViewPager.Widget.ViewPager pager || pager.ShownPage == f.View))
+                .SelectMany(f => Enumerable.Range(0, f.Menu.Size()).Select(f.Menu.GetItem)).ToList()
             : Enumerable.Empty<Android.Views.IMenuItem>();
 
     public static Dictionary<int, Notification> Notifications { get; } = new();

@@ -79,7 +79,9 @@ namespace EvdeRen.Tests.Screens
         {
             var phone = StartAtMainScreen("sms", screen);
             const string Sms = "sms 900 \"VISA1234 Покупка 250р Magnit Баланс 1750р\"";
-            var linked = phone.Do(screen, Sms, "item drawer_list 6", "tap thirdFab", "tap coin " + Text.Current.BankAccount, "item list 0", "dialog " + Text.Current.GotItAlert,
+            // the card page's "Enter manually" is offered once that page shows, not on the pages before it
+            Assert.DoesNotContain("#sms_wizard_number_menu_manual_input", phone.Do(screen, Sms, "item drawer_list 6", "tap thirdFab", "tap coin " + Text.Current.BankAccount));
+            var linked = phone.Do(screen, "item list 0", "dialog " + Text.Current.GotItAlert,
                 "tap sms_wizard_number_menu_manual_input", "type EditTextDialogContent VISA1234", "dialog " + Text.Current.SaveButton);
             Assert.Contains($"#categoryName \"{Text.Current.BankAccount}\"", linked);
             var account = Category(Text.Current.BankAccount);
@@ -187,8 +189,9 @@ namespace EvdeRen.Tests.Screens
             Assert.False(Get<ILicenseManager>().HasLicense);
         }
 
-        // the feed's promo cards are fetched at the start's sync, in the phone's language, and show in the feed as news cards;
-        // closing one is premium (the pitch comes): behind the gate, the card hidden leaves the feed
+        // the feed's promo cards are fetched at the start's sync, in the phone's language, and show in the feed as news cards
+        // under a subject of their own; a card's button opens its link in a browser; closing one is premium (the pitch comes):
+        // behind the gate, the card hidden leaves the feed
         [Fact]
         public void PromoCardsArriveFromTheServerInThePhonesLanguageAndCloseInTheFeed()
         {
@@ -199,6 +202,8 @@ namespace EvdeRen.Tests.Screens
 
             var shown = phone.Do(screen, "tap drawer_view_btn", "item drawer_list 1");
             Assert.Contains("#FeedNewsCardTitleTextView \"" + sync.Title + "\"", shown);
+            Assert.DoesNotContain("\"" + sync.UId + "\"", shown);
+            Assert.Contains("-- to another app: Intent { act=android.intent.action.VIEW dat=https://", phone.Do(screen, "tap " + sync.ActionTitle));
             Assert.Contains("== PremiumPitchActivityNew", phone.Do(screen, "tap FeedNewsCardCloseButton", "dialog " + Text.Current.HideAd));
             phone.Do(screen, "back");
             promo.HideSnippet(sync.UId);
