@@ -50,7 +50,7 @@ public sealed class Handset
     public void Start(string dataDir)
     {
         Device.Reset();
-        _shownIntents = 0;
+        _shownToasts = _shownIntents = 0;
         Device.DataDir = dataDir;
         Guard(() =>
         {
