@@ -84,7 +84,7 @@ namespace EvdeRen.Droid
         {
             var activity = c as Android.App.Activity;
             var progressDialog = new Android.App.ProgressDialog(c);
-            if (activity != null && !activity.IsFinishing && !ContextIsDestroyed(c as FragmentActivity))
+            if (activity != null && !activity.IsFinishing && !((int)Build.VERSION.SdkInt >= 17 && activity.IsDestroyed))
             {
                 if (!string.IsNullOrEmpty(message))
 	            {
