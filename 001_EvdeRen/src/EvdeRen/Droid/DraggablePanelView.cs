@@ -89,7 +89,7 @@ namespace EvdeRen.Droid
 			if (e.Action == MotionEventActions.Cancel)
 			{
 				dragInterruptedTimer.Stop();
-				_isMoving = false;
+				FinishPanelDrag();
 				return false;
 			}
 
