@@ -32,8 +32,8 @@ namespace EvdeRen.Tests.Screens
             Assert.IsType<MainScreenActivity>(phone.CurrentActivity);
             Assert.DoesNotContain(Transactions.GetAll(false), t => !t.Virtual);
 
-            phone.Do(screen, Drag(Text.Current.Wallet, Text.Current.Groceries),
-                "tap btnNumpadTwo", "tap btnNumpadFive",
+            phone.Do(screen, Drag(Text.Current.Wallet, Text.Current.Groceries),   // 1 + 4 x 5 = 25, worked out left to right
+                "tap btnNumpadOne", "tap btnCalcPlus", "tap btnNumpadFour", "tap btnCalcMultiply", "tap btnNumpadFive", "tap btnCalcResult",
                 "tap btnCalcNote", "type EditTextDialogContent Milk", "tap btnPositive",
                 "tap add_transaction_screen_tv_btn_yestarday");
             Assert.IsType<OnboardingSubscriptionActivity>(phone.CurrentActivity);

@@ -205,6 +205,8 @@ namespace EvdeRen.Droid
 					{
 						EditTextHelper.ScaleTextSize(_sourceEditText, 34, 16);
 					}
+
+					AmountChanged();
 				};
 				ResetCalculator();
 				_mathSign = FindViewById<ImageView>(Resource.Id.ivMathSigns);
@@ -395,7 +397,6 @@ namespace EvdeRen.Droid
 			var currentEdit = _crosscurrency ? _context.CurrentFocus as EditText : _amountEditText;
 			var currentValue = AmountValidator.GetDecimalValue(currentEdit.Text != string.Empty ? currentEdit.Text : currentEdit.Hint);
 			_previousOperation = _currentOperation;
-			_currentOperation = operation;
 			if (currentValue.HasValue)
 			{
 				if (_previousValue.HasValue && !_resultValue.HasValue)
@@ -409,6 +410,8 @@ namespace EvdeRen.Droid
 
 				_calcNeedsClear = true;
 			}
+
+			_currentOperation = operation;
 		}
 
 		private void PerfomPercentOperation()
