@@ -24,6 +24,10 @@ namespace EvdeRen.Tests.Screens
 
             var shown = phone.Do(screen, "tap drawer_view_btn", "item drawer_list 1");
             Assert.Contains(Text.Current.TakeFrom.ToLower() + " Bob", shown);
+
+            // an existing debt's amount follows its transactions: the edit screen doesn't offer it
+            shown = phone.Do(screen, $"start EditCategoryActivity EditCategoryExtra_CategoryType={(int)CategoryType.Debt} EditCategoryExtra_CategoryUid={Category("Debts").Uid}");
+            Assert.Matches("#amountEditText .*\\(disabled\\)", shown);
         }
     }
 }

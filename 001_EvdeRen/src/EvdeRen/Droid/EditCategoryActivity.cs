@@ -266,7 +266,8 @@ namespace EvdeRen.Droid
                     break;
             }
 
-            _amountEditText.Enabled = _categoryType != CategoryType.WishListItem;
+            _amountEditText.Enabled = _categoryType != CategoryType.WishListItem
+                && (newCategory || _categoryType != CategoryType.Debt);
             if (_categoryType == CategoryType.WishListItem)
             {
                 _amountEditText.SetBackgroundResource(Resource.Drawable.grey_rounded_corners_background);
