@@ -179,7 +179,7 @@ namespace EvdeRen.Droid
                 var dialogTag = string.Empty;
                 int selectedPosition = 0;
 
-                if (_checkedPosition == 0)
+                if (groupPosition == 0)
                 {
                     dialogTag = "dialog_net_income_base_length_forecast";
                     selectedPosition = _baseForecastLengths.IndexOf(_forecastBaseLengthNetIncome);
@@ -206,7 +206,7 @@ namespace EvdeRen.Droid
                 var selectedPosition = 0;
                 List<ForecastLength> lengths;
 
-                if (_checkedPosition == 0)
+                if (groupPosition == 0)
                 {
                     dialogTag = "dialog_net_income_length_forecast";
                     selectedPosition = _forecastLengths.IndexOf(_forecastLengthNetIncome);
