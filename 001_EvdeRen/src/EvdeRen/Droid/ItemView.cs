@@ -69,7 +69,7 @@ public class ItemView : BaseItemView
 
     protected int GetResource()
     {
-        if(!IsSaleEnabled())
+        if(IsSaleEnabled() || promoManager.AnnouncementEnabled)
         {
             if(!promoManager.AnnouncementEnabled)
             {
