@@ -30,6 +30,7 @@ namespace EvdeRen.Droid
 
         private ISettingsService settingsService;
         private ProgressDialog progressDialog;
+        private bool appStartRequested;
 
         private const string _amplitudeKey = "YOUR_AMPLITUDE_API_KEY";
 
@@ -96,6 +97,14 @@ namespace EvdeRen.Droid
 
             if (!CKApp.App.FullyInitialized)
             {
+                if (appStartRequested)
+                {
+                    IoCContainer.Container.Resolve<IApplicationController>().LogicMigrationStarted += OnMigrationStarted;
+                    IoCContainer.Container.Resolve<IApplicationController>().LogicMigrationProgressChanged += OnMigrationProgressChanged;
+                    IoCContainer.Container.Resolve<IApplicationController>().LogicMigrationCompleted += OnMigrationCompleted;
+                    return;
+                }
+                appStartRequested = true;
                 var startAppThread = new System.Threading.Thread(() =>
                 {
                     InitApplication();
