@@ -36,7 +36,7 @@ namespace EvdeRen.Droid
             var view = inflater.Inflate(Resource.Layout.fragment_monthpager, container, false);
 
             var pager = view.FindViewById<ViewPager> (Resource.Id.view_pager_fragments);
-            pager.Adapter = new MonthFragmentsPagerAdapter(FragmentManager, _statisticsType, _items);
+            pager.Adapter = new MonthFragmentsPagerAdapter(ChildFragmentManager, _statisticsType, _items);
             
             pager.SetCurrentItem (_currentPageIdnex, false);
             pager.PageSelected += (sender, e) => {

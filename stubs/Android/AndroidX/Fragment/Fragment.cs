@@ -17,6 +17,8 @@ public class Fragment : Java.Lang.Object
     public Bundle Arguments { get; set; }
     public Context Context => Activity;
     public FragmentManager FragmentManager { get; internal set; }
+    internal FragmentManager ChildManager;
+    public FragmentManager ChildFragmentManager => ChildManager ??= new FragmentManager(RequireActivity());
     public bool HasOptionsMenu { get; set; }
     public Resources Resources => Activity?.Resources ?? throw new InvalidOperationException($"Fragment {GetType().Name} not attached to a context.");
     public string Tag { get; internal set; }
@@ -163,6 +165,7 @@ public class FragmentManager : Java.Lang.Object
     {
         if (!_fragments.Remove(f)) return;
         if (f is DialogFragment { Dialog.IsShowing: true } d) d.Dialog.Dismiss();
+        f.ChildManager?.DestroyAll();
         DestroyView(f);
         f.OnDestroy();
         f.Activity = null;
