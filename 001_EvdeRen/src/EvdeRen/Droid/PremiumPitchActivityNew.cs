@@ -205,5 +205,17 @@ namespace EvdeRen.Droid
             scrollTimerEnabled = false;
             scrollTimer.Stop();
         }
+
+        protected override void OnDestroy()
+        {
+            if (scrollTimer != null)
+            {
+                scrollTimerEnabled = false;
+                scrollTimer.Elapsed -= OnTimerElapsed;
+                scrollTimer.Stop();
+                scrollTimer.Dispose();
+            }
+            base.OnDestroy();
+        }
     }
 }
