@@ -94,6 +94,7 @@ namespace EvdeRen.Droid
 			_headerTextView = FindViewById<TextView>(Resource.Id.headerTextView);
 			_headerTextView.Typeface = TypeFaces.GetTypeFace(Context, "Roboto-Regular.ttf");
 			_switch = FindViewById<SwitchCompat>(Resource.Id.@switch);
+			_switch.CheckedChange += OnCheckedChange;
 			_separator = FindViewById<LinearLayout>(Resource.Id.separator);
 			_checkableLayout = FindViewById<CheckableRelativeLayout>(Resource.Id.checkbox_layout);
 			_lockView = FindViewById<ImageView>(Resource.Id.lockView);
