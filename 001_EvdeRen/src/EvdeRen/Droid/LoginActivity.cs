@@ -155,7 +155,7 @@ namespace EvdeRen.Droid
                 _progress = DialogHelper.ShowProgress(this, Text.Current.LoggingIn, false);
             });
 
-            _authController.LoginAndroid(_emailField.Text.ToLower().Trim(), _passField.Text, args =>
+            _authController.LoginAndroid(_emailField.Text.ToLowerInvariant().Trim(), _passField.Text, args =>
             {
                 RunOnUiThread(() =>
                 {
@@ -307,7 +307,7 @@ namespace EvdeRen.Droid
             }
 
             ProgressDialog dialog = DialogHelper.ShowProgress(this, Text.Current.RetrievingPassword, false);
-            _authController.RestorePassword(_emailField.Text.ToLower(), args =>
+            _authController.RestorePassword(_emailField.Text.ToLowerInvariant(), args =>
             {
                 RunOnUiThread(() =>
                 {

@@ -136,7 +136,7 @@ namespace EvdeRen.Droid
                 progress = DialogHelper.ShowProgress(this, Text.Current.SavingChanges, false);
             });
 
-            IoCContainer.Container.Resolve<IAuthController>().ChangeAccountInfo(emailEditTxt.Text.ToLower().Trim(), passEditTxt.Text, e =>
+            IoCContainer.Container.Resolve<IAuthController>().ChangeAccountInfo(emailEditTxt.Text.ToLowerInvariant().Trim(), passEditTxt.Text, e =>
             {
                 RunOnUiThread(() =>
                 {

@@ -142,7 +142,7 @@ namespace EvdeRen.Droid
         {
 	        var dialog = DialogHelper.ShowProgress(this, Text.Current.LoggingIn, false);
 	        var authController = IoCContainer.Container.Resolve<IAuthController>();
-	        authController.RegisterAndroid(_email.Text.ToLower().Trim(), _pass.Text,
+	        authController.RegisterAndroid(_email.Text.ToLowerInvariant().Trim(), _pass.Text,
 		        e =>
 		        {
 			        var priceDiscriminatonManager = IoCContainer.Container.Resolve<EvdeRen.Droid.Classes.Premium.Experiments.IPriceDiscriminationManager>();
