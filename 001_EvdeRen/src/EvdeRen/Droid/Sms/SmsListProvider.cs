@@ -14,7 +14,11 @@ namespace EvdeRen.Droid.Sms
         public static List<SmsGroup> SelectSmsGroups(ContentResolver contentResovler)
         {
             var inboxURI = Android.Net.Uri.Parse("content://sms/inbox");
-            var smsGroupList = SelectDataFromCursor(contentResovler.Query(inboxURI, new[] {  "_id", "address", "body", "date"}, null, null, null));
+            List<SmsGroup> smsGroupList;
+            using (var cursor = contentResovler.Query(inboxURI, new[] {  "_id", "address", "body", "date"}, null, null, null))
+            {
+                smsGroupList = SelectDataFromCursor(cursor);
+            }
             
             foreach (var group in smsGroupList)
             {
