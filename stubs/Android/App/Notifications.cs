@@ -41,10 +41,22 @@ public class NotificationManager : Java.Lang.Object
         lock (Device.Notifications) Device.Notifications[id] = notification;
     }
 
+    public void CreateNotificationChannel(NotificationChannel channel) { }
+
     public void CancelAll()
     {
         lock (Device.Notifications) Device.Notifications.Clear();
     }
+}
+
+public class NotificationChannel : Java.Lang.Object
+{
+    public NotificationChannel(string id, string name, NotificationImportance importance) { }
+}
+
+public enum NotificationImportance
+{
+    Default = 3,
 }
 
 public sealed class PendingIntent : Java.Lang.Object, IParcelable

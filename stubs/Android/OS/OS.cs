@@ -22,6 +22,7 @@ public enum BuildVersionCodes
     JellyBeanMr1 = 17,
     Lollipop = 21,
     M = 23,
+    O = 26,
 }
 
 public class Environment : Java.Lang.Object

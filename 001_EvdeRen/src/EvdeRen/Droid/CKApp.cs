@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Android.App;
+using Android.OS;
 using EvdeRen.Logic;
 using EvdeRen.Logic.Sms;
 using Microsoft.Extensions.DependencyInjection;
@@ -32,6 +33,9 @@ namespace EvdeRen.Droid
             IoCContainer.Container = new ServiceProviderContainerAdapter(services.BuildServiceProvider());
 
             Text.Init(IoCContainer.Container.Resolve<ISettingsService>().ApplicationLanguage, string.Empty);
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
+                ((NotificationManager)GetSystemService(NotificationService)).CreateNotificationChannel(
+                    new NotificationChannel(NotificationChannelId, "EvdeRen", NotificationImportance.Default));
         }
 
         public static bool CheckIfSmsRepeated(SmsMessageHolder sms)

@@ -3,6 +3,7 @@ using System.Threading;
 using Android.App;
 using Android.Content;
 using Android.OS;
+using AndroidX.Core.App;
 using EvdeRen.Data;
 using EvdeRen.Logic;
 
@@ -41,12 +42,15 @@ namespace EvdeRen.Droid
         {
             var pendingIntent = PendingIntent.GetActivity(Application.Context, 4350,
                 new Intent(Application.Context, typeof(LauncherActivity)), PendingIntentFlags.UpdateCurrent | PendingIntentFlags.Immutable);
-            var notification = new Notification();
-
-            notification.Icon = Resource.Mipmap.Logo;
-            notification.When = 0;
-            notification.Flags |= NotificationFlags.AutoCancel;
-            notification.SetLatestEventInfo(Application.Context, "EvdeRen", text, pendingIntent);
+            var notification = new NotificationCompat.Builder(Application.Context)
+                .SetSmallIcon(Resource.Mipmap.Logo)
+                .SetWhen(0)
+                .SetAutoCancel(true)
+                .SetContentTitle("EvdeRen")
+                .SetContentText(text)
+                .SetContentIntent(pendingIntent)
+                .SetChannelId(CKApp.NotificationChannelId)
+                .Build();
 
             NotificationManager notificationManager = (NotificationManager)Application.Context.GetSystemService(Context.NotificationService);
             var requestCode = _random.Next();
