@@ -192,7 +192,8 @@ namespace Feed.Adapter
                 updatedCardsForDate.RemoveAt(statisticsPosition);
             }
             internalCards.InsertRange(range.StartIndex, updatedCardsForDate);
-            return GetTransactionRangeList(updatedCardsForDate, range,0); ;
+            ranges.AddRange(GetTransactionRangeList(updatedCardsForDate, range, position));
+            return ranges;
             
         }
 
@@ -394,6 +395,10 @@ namespace Feed.Adapter
         public bool IsRepeatingUnstoppedTransaction(int adapterPosition)
         {
             var transactionCard = internalCards[adapterPosition] as TransactionCardModel;
+            if (transactionCard == null)
+            {
+                return false;
+            }
             var transaction = transactionController.Get(transactionCard.TransactionUid);
             var parent = repeatingTransactionService.Get(transaction.RepeatingParentId);
             return transactionCard != null && transactionCard.FromRepeating && parent != null && !parent.Deleted;
