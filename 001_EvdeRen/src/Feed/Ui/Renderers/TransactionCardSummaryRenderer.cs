@@ -83,6 +83,10 @@ namespace Feed.Ui.Renderers
         async void GetFormattedBalanceAsync(TextView textView, TransactionCardSummaryModel card)
         {
             var formattedBalance = await card.GetFormattedBalanceDelegate(card.Date.Date);
+            if (!ReferenceEquals(GetContent(), card))
+            {
+                return;
+            }
             textView.Text = formattedBalance;
         }
 
