@@ -70,6 +70,8 @@ public static class JNIEnv
 
     public static void DeleteLocalRef(IntPtr jobject) { }
 
+    public static void DeleteGlobalRef(IntPtr jobject) { }
+
     public static IntPtr StartCreateInstance(IntPtr jclass, IntPtr constructorId, params JValue[] constructorParameters) => Java.Lang.Object.NewHandle();
 
     public static IntPtr StartCreateInstance(Type type, string jniCtorSignature, params JValue[] constructorParameters) => Java.Lang.Object.NewHandle();

@@ -14,7 +14,9 @@ namespace Utils.BitmapProcessor
 
         protected override int SizeOf(Java.Lang.Object key, Java.Lang.Object value)
         {
-            IntPtr bitmapMethodId = JNIEnv.GetMethodID(JNIEnv.FindClass("android/graphics/Bitmap"), "getByteCount", "()I");
+            IntPtr bitmapClass = JNIEnv.FindClass("android/graphics/Bitmap");
+            IntPtr bitmapMethodId = JNIEnv.GetMethodID(bitmapClass, "getByteCount", "()I");
+            JNIEnv.DeleteGlobalRef(bitmapClass);
 
             return JNIEnv.CallIntMethod(((value as JavaObjectWrapper<Bitmap>).Value).Handle, bitmapMethodId) / 1024;
         }
