@@ -19,9 +19,9 @@ namespace Evderen.Services.CommonLogic.Common
             return new DateInterval()
             {
                 StartDateInclude = startDate == DateTime.MinValue ? DateTime.MinValue : startDate,
-                StartDateExclude = startDate == DateTime.MinValue ? DateTime.MinValue : startDate.AddDays(1),
+                StartDateExclude = startDate == DateTime.MinValue ? DateTime.MinValue : startDate.AddDays(-1),
                 EndDateExclude = endDate == DateTime.MaxValue ? DateTime.MaxValue : endDate,
-                EndDateInclude = endDate == DateTime.MaxValue ? DateTime.MaxValue : endDate.AddDays(1)
+                EndDateInclude = endDate == DateTime.MaxValue ? DateTime.MaxValue : endDate.AddDays(-1)
             };
         }
 
