@@ -657,6 +657,7 @@ namespace EvdeRen.Logic
                     Category destinationCategory = categoryRepository.Get(recur.DestinationUid);
                     decimal amount = currencyService.DefaultAmountForTransaction(recur.SourceAmount, sourceCategory.CurrencyId, recur.DestinationAmount, destinationCategory.CurrencyId);
                     Transaction transaction = transactionFactory.CreateFromRecurring(recur, amount, recur.LastRecurred, dateTimeService.Ticks, recur.TagLine);
+                    transaction.TransactionType = IoCContainer.Container.Resolve<ITransactionTypeResolver>().Resolve(sourceCategory, destinationCategory);
                     Tuple<int, RepeatingPeriod> frequencyAndPeriod = ConvertToRepeatingOptions(recur);
 
                     var repeating = repeatingFactory.CreateFrom(new RepeatingTransactionModel
