@@ -10,7 +10,7 @@ namespace EvdeRen.Logic
         {
             var attr = id.GetAttr();
 
-            return string.IsNullOrEmpty(attr.Name) ? "Not Define Event - Say hello to Developer" : attr.Name;
+            return string.IsNullOrEmpty(attr?.Name) ? "Not Define Event - Say hello to Developer" : attr.Name;
         }
 
         public static AnalyticEventDescription GetAttr(this AnalyticEventEnum p)
