@@ -57,6 +57,7 @@ namespace EvdeRen.Tests.Core
         {
             var wallet = Add(CategoryType.Account, "Wallet", "100");
             var food = Add(CategoryType.Expense, "Food");
+            Add(CategoryType.Goal, "Car");
             Transactions.Create(wallet, food, "12", "12", "in period", DateTime.Now.AddDays(-1));
             Transactions.Create(wallet, food, "7", "7", "before period", DateTime.Now.AddDays(-40));
             var export = app.Get<IExportService>();
@@ -68,6 +69,7 @@ namespace EvdeRen.Tests.Core
             Assert.Contains("\"in period\"", csv);
             Assert.DoesNotContain("before period", csv);
             Assert.Contains("\"Wallet\"", csv);
+            Assert.Contains("\"Car\"", csv);
         }
     }
 }

@@ -83,7 +83,7 @@ namespace EvdeRen.Logic
             var allAccounts = _categoryService.Get(CategoryType.Account, fullDump).
                 Union(_categoryService.Get(CategoryType.DebtIncome, fullDump)).
                 Union(_categoryService.Get(CategoryType.Debt, fullDump)).
-                Union(_categoryService.Get(CategoryType.Debt, fullDump));
+                Union(_categoryService.Get(CategoryType.Goal, fullDump));
 
             foreach (var acc in allAccounts)
             {
