@@ -652,6 +652,8 @@ namespace EvdeRen.Logic
                 IList<RecurringTransaction> recurring = recurringRepository.GetAll();
                 foreach (RecurringTransaction recur in recurring)
                 {
+                    try
+                    {
                     // I don't know how it's worked before, so I'll just copy logis as is.
                     Category sourceCategory = categoryRepository.Get(recur.SourceUid);
                     Category destinationCategory = categoryRepository.Get(recur.DestinationUid);
@@ -666,7 +668,7 @@ namespace EvdeRen.Logic
                         Period = frequencyAndPeriod.Item2,
                         LastRepeatDate = recur.LastRecurred,
                         Prototype = transaction,
-                        RepeatingDays = frequencyAndPeriod.Item2 == RepeatingPeriod.Month
+                        RepeatingDays = frequencyAndPeriod.Item2 == RepeatingPeriod.Week
                             ? new[] { recur.LastRecurred.DayOfWeek }
                             : new DayOfWeek[0],
                         RepeatPastTransaction = false,
@@ -680,6 +682,11 @@ namespace EvdeRen.Logic
                     // For some reason logic of copying creates duplicate from existing transaction, so I copied
                     // the way how it does and I need to remove original transaction.
                     this.transactionRepository.RemoveRecurrenceFor(recur.Uid);
+                    }
+                    catch (Exception ex)
+                    {
+                        logger.Report(ex, "MigrateToVersion55 recurring error");
+                    }
                 }
 
                 // clear old table
@@ -931,13 +938,13 @@ namespace EvdeRen.Logic
                 case RecurringType.Monthly:
                     return new Tuple<int, RepeatingPeriod>(1, RepeatingPeriod.Month);
                 case RecurringType.Quarterly:
-                    return new Tuple<int, RepeatingPeriod>(2, RepeatingPeriod.Month);
+                    return new Tuple<int, RepeatingPeriod>(3, RepeatingPeriod.Month);
                 case RecurringType.ThreeMonthly:
                     return new Tuple<int, RepeatingPeriod>(4, RepeatingPeriod.Month);
                 case RecurringType.Weekly:
                     return new Tuple<int, RepeatingPeriod>(1, RepeatingPeriod.Week);
                 case RecurringType.TwoWeekly:
-                    return new Tuple<int, RepeatingPeriod>(4, RepeatingPeriod.Week);
+                    return new Tuple<int, RepeatingPeriod>(2, RepeatingPeriod.Week);
                 case RecurringType.Yearly:
                     return new Tuple<int, RepeatingPeriod>(1, RepeatingPeriod.Year);
                 default:
