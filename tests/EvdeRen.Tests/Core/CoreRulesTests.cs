@@ -67,6 +67,7 @@ namespace EvdeRen.Tests.Core
         [InlineData("Pokupka 15 000 руб. Balans", 15000, "RUB")]
         [InlineData("Zachislenie $ 7 nothing", 0, null)]
         [InlineData("Debit USD 250 card", 250, "USD")]
+        [InlineData("Debit USD 1234.56 card", 1234.56, "USD")]
         public void Sms_amount_and_currency_in_the_banks_formats(string message, double amount, string currency)
         {
             Assert.Equal((decimal)amount, app.Get<IAmountParser>().Parse(message));

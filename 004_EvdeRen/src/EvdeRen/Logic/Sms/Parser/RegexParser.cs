@@ -46,7 +46,7 @@ namespace EvdeRen.Logic.Sms
 
         public string GetReverseAmountCurrencyPattern()
         {
-            return @"(?<![\p{L}])" + CurrencyGroup + @"\.?\s?" + AmountGroup;
+            return @"(?<![\p{L}])" + CurrencyGroup + @"\.?\s?" + AmountGroup + @"(?!\d)";
         }
     }
 }
