@@ -103,7 +103,9 @@ namespace EvdeRen.Logic.Transactions.Repeating
                     var nextRepeatDate = GetNextRepeatDate(repeating);
                     if (nextRepeatDate > dateTimeService.Now.Date)
                         break;
-                    RepeatTransaction(repeating, true);
+                    var repeated = RepeatTransaction(repeating, true);
+                    if(!repeated)
+                        break;
                 }
             }
             RepeatTransaction(repeating, false);
