@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using EvdeRen.Data;
+using EvdeRen.Data.Repositories;
 using Evderen.Logic.Transactions.Interfaces;
 using Evderen.Services.CommonLogic.Common;
 using Evderen.Services.CommonLogic.Interfaces.Objects;
@@ -24,14 +25,14 @@ namespace Evderen.Logic.Transactions
         {
             var transactions = transactionService.GetForPeriod(fromDate, beforeDate);
             return uids.Distinct().ToDictionary(uid => uid,
-                uid => transactions.Count(t => t.SourceUid == uid || t.DestinationUidVer2 == uid));
+                uid => transactions.Count(t => t.SourceUid == uid || TransactionRepository.Destination(t) == uid));
         }
 
         public decimal GetAllExpensesStatistics(DateInterval dateInterval)
         {
             var expenses = new HashSet<string>(categoryRepository.GetAll().Where(c => c.IsExpenseType).Select(c => c.Uid));
             return transactionService.GetForPeriod(dateInterval.StartDateInclude, dateInterval.EndDateExclude)
-                .Where(t => t.IsComplete != false && expenses.Contains(t.DestinationUidVer2))
+                .Where(t => t.IsComplete != false && expenses.Contains(TransactionRepository.Destination(t)))
                 .Sum(t => t.DefaultAmount);
         }
 
