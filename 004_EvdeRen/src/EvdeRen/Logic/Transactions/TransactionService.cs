@@ -204,7 +204,7 @@ namespace Evderen.Logic.Transactions
 
         public bool Complete(Transaction transaction)
         {
-            if (transaction == null || transaction.IsComplete == true)
+            if (transaction == null || transaction.IsComplete != false)
             {
                 return false;
             }
