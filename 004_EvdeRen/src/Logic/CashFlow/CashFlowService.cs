@@ -107,7 +107,7 @@ namespace Logic.CashFlow
 
                         CalculateAmounts(records, out incomesAmount, out expensesAmount, out virtualsAmount);
 
-                        resultAmount = _repository.Get(loadingCashFlowDate.AddDays(1).Date.Ticks).Value + expensesAmount - incomesAmount + virtualsAmount;
+                        resultAmount = _repository.Get(loadingCashFlowDate.AddDays(1).Date.Ticks).Value + expensesAmount - incomesAmount - virtualsAmount;
 
                         var cashFlowData = cashFlowFactory.Create(loadingCashFlowDate.Date.Ticks, resultAmount);
 
