@@ -141,7 +141,7 @@ namespace Logic.Feed
 				}
 				else
 				{
-					var start = new DateTime(filter.Interval.EndDateExclude.Year, filter.Interval.EndDateExclude.Month, 1);
+					var start = new DateTime(filter.Interval.EndDateInclude.Year, filter.Interval.EndDateInclude.Month, 1);
 					lastLoadedPeriod = DateInterval.Create(start, true, filter.Interval.EndDateInclude, true);
 				}
 			}
