@@ -112,6 +112,10 @@ namespace Logic.Promo
 					response.SafeRaise(WebGiftResponse.Error);
 				}
 			}
+			else
+			{
+				response.SafeRaise(WebGiftResponse.Error);
+			}
 		}
 
 		public void DeleteEmailFromGifted(string email)
