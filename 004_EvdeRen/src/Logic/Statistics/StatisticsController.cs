@@ -225,7 +225,7 @@ namespace Logic.Statistics
 					.Where(category => category.IsIncomeType);
 			}
 			
-			var accountCategories = categories
+			var accountCategories = categoryService.Get(FiltersManager.CategoryUIds)
 				.Where(category => category.IsAccountType);
 			
 			var incomeCategories = categories
