@@ -144,7 +144,7 @@ namespace EvdeRen.Tests.Screens
             Assert.Contains("== PremiumPitchActivity", phone.Do(screen, "type email_field new@example.com", "type password_field newpass1", "tap login_btn"));
         }
 
-        // Sync (jobs 35, 36) begins behind the licence gate, which stays shut: phone A's categories and a transaction, built and sent
+        // Sync begins behind the licence gate, which stays shut: phone A's categories and a transaction, built and sent
         // as SynchronizationService sends them, reach phone B, which signs in, erases its own data and syncs (DeleteLocalDataAndSync).
         [Fact]
         public async Task SyncCarriesOnePhonesCategoriesAndBalancesToAnother()

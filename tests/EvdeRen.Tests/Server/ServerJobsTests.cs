@@ -11,7 +11,7 @@ using Xunit;
 
 namespace EvdeRen.Tests.Server
 {
-    // Sync, currency rates and SMS pattern selection (issue 4) through the service clients and the SMS protocol, against the server replacement.
+    // Sync, currency rates and SMS pattern selection through the service clients and the SMS protocol, against the server replacement.
     [Collection("Server")]
     public class ServerJobsTests
     {

@@ -37,7 +37,7 @@ namespace EvdeRen.Droid
 
                 SmsMessageHolder smsMessageHolder = GetSmsMessageFromBundle(intent.Extras);
 
-                //fix issue #185 - notification is shown several times on the same sms
+                //a repeated sms would show its notification again
                 if (CKApp.CheckIfSmsRepeated(smsMessageHolder))
                 {
                     return;
