@@ -35,9 +35,9 @@ namespace EvdeRen.Droid
 
         private int _indicatorMargin = -1;
 
-        private int _indicatorBackgroundResourceId = 2131165517;
+        private int _indicatorBackgroundResourceId = Resource.Drawable.circle_indicator_selected;
 
-        private int _unselectedIndicatorBackgroundResourceId = 2131165518;
+        private int _unselectedIndicatorBackgroundResourceId = Resource.Drawable.circle_indicator_unselected;
 
         private int _animatorResId = Resource.Animator.scale_with_alpha;
 
@@ -74,7 +74,7 @@ namespace EvdeRen.Droid
 
         public void ConfigureAnimator(int width, int height, int margin)
         {
-            this.ConfigureAnimator(width, height, margin, 2131165517, 2131165517, Resource.Animator.scale_with_alpha, 0);
+            this.ConfigureAnimator(width, height, margin, Resource.Drawable.circle_indicator_selected, Resource.Drawable.circle_indicator_selected, Resource.Animator.scale_with_alpha, 0);
         }
 
         public void ConfigureAnimator(int width, int height, int margin, int unselectedBackgroundResourceId, int backgroundResourceId, int animatorId, int animatorReverseId)
@@ -109,7 +109,7 @@ namespace EvdeRen.Droid
             }
 
             this._indicatorBackgroundResourceId = (this._indicatorBackgroundResourceId == 0)
-                                                      ? 2131165517
+                                                      ? Resource.Drawable.circle_indicator_selected
                                                       : this._indicatorBackgroundResourceId;
             this._unselectedIndicatorBackgroundResourceId = (this._unselectedIndicatorBackgroundResourceId == 0) ? this._indicatorBackgroundResourceId : this
                                                                 ._unselectedIndicatorBackgroundResourceId;
@@ -338,7 +338,7 @@ namespace EvdeRen.Droid
         void AnimateCenter(int position)
         {
             var indicator = this.GetChildAt(position);
-            indicator.SetBackgroundResource(2131165517);
+            indicator.SetBackgroundResource(Resource.Drawable.circle_indicator_selected);
             this._animationOut.SetTarget(indicator);
             this._animationOut.Start();
         }
@@ -376,7 +376,7 @@ namespace EvdeRen.Droid
         private View CreateIndicator()
         {
             var indicator = new View(this.Context);
-            indicator.SetBackgroundResource(2131165518);
+            indicator.SetBackgroundResource(Resource.Drawable.circle_indicator_unselected);
             var lTexts = new LinearLayout.LayoutParams(this._indicatorWidth, this._indicatorHeight);
             lTexts.LeftMargin = this._indicatorMargin;
             lTexts.RightMargin = this._indicatorMargin;
@@ -412,7 +412,7 @@ namespace EvdeRen.Droid
                 indicator.SetX(this._centerX + ((this._indicatorWidth + (2 * this._indicatorMargin)) * (this._currentOffset - (this._itemsCount - 1))));
             }
 
-            indicator.SetBackgroundResource(2131165518);
+            indicator.SetBackgroundResource(Resource.Drawable.circle_indicator_unselected);
         }
 
         private int Dip2Px(int dp)

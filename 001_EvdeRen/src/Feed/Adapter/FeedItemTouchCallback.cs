@@ -104,7 +104,7 @@ namespace Feed.Adapter
 
 			float topMargin = GetTopMargin (resources, adapterPosition);
 		    float leftMargin = resources.GetDimension(Resource.Dimension.SectionMarginHorizontal);
-			float rightMargin = resources.GetDimension(2131099890);
+			float rightMargin = resources.GetDimension(Resource.Dimension.feed_card_swipe_margin_right);
 			float bottomMargin = GetBottomMargin (resources, adapterPosition);
 			int radius = (int)GetRadius (resources, adapterPosition);
 

@@ -56,7 +56,7 @@ namespace EvdeRen.Droid.Classes.Premium.TextFormatters
             => GetYearDiscountRate(monthProduct, yearProduct);
 
         public int GetPremiumYearTagBgResource()
-            => 2131165364;
+            => Resource.Drawable.premium_year_tag_bg_sale;
 
         public void SetPremiumBtnPrice(
             TextView                    textView, 

@@ -93,7 +93,7 @@ namespace EvdeRen.Droid.Classes.Premium.TextFormatters
         public string GetPremiumYearTag(ProductDetails monthProduct, ProductDetails yearProduct)
             => GetYearDiscountRate(monthProduct, yearProduct);
 
-        public int GetPremiumYearTagBgResource() => 2131165363;
+        public int GetPremiumYearTagBgResource() => Resource.Drawable.premium_year_tag_bg;
 
         public string GetPlatinumYearTag(ProductDetails monthProduct, ProductDetails yearProduct)
         {

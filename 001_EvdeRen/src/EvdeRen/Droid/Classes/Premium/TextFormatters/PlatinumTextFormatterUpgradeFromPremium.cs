@@ -56,7 +56,7 @@ namespace EvdeRen.Droid.Classes.Premium.TextFormatters
             => string.Empty;
 
         public int GetPremiumYearTagBgResource()
-            => 2131165363;
+            => Resource.Drawable.premium_year_tag_bg;
 
         public void SetPremiumBtnPrice(
             TextView textView,

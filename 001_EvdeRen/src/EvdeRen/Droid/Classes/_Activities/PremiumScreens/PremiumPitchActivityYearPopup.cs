@@ -58,12 +58,12 @@ namespace EvdeRen.Droid.Classes._Activities.PremiumScreens
 
         private void SetupTexts()
         {
-            categoriesTxt.SetImage(2131166092);
-            budgetTxt.SetImage(2131166094);
-            statTxt.SetImage(2131166096);
-            tagsTxt.SetImage(2131166097);
-            debtTxt.SetImage(2131166093);
-            syncTxt.SetImage(2131166095);
+            categoriesTxt.SetImage(Resource.Drawable.year_popup_pros_1_categories);
+            budgetTxt.SetImage(Resource.Drawable.year_popup_pros_3_budget);
+            statTxt.SetImage(Resource.Drawable.year_popup_pros_5_stat);
+            tagsTxt.SetImage(Resource.Drawable.year_popup_pros_6_tags);
+            debtTxt.SetImage(Resource.Drawable.year_popup_pros_2_debt);
+            syncTxt.SetImage(Resource.Drawable.year_popup_pros_4_sync);
 
             categoriesTxt.SetText(Text.Current.PremiumProsCategories);
             budgetTxt.SetText(Text.Current.PremiumProsBudget);
