@@ -43,8 +43,8 @@ namespace EvdeRen.Droid.Social.Vk
 		}
 
 		public static void StartLoginActivity(Activity activity) {
-			Intent kek = new Intent(activity.ApplicationContext, typeof(VkServiceActivity));
-			activity.StartActivityForResult(kek, 10485);
+			Intent intent = new Intent(activity.ApplicationContext, typeof(VkServiceActivity));
+			activity.StartActivityForResult(intent, 10485);
 		}
 
 		public void LoginWithWebView() {
