@@ -7,7 +7,7 @@ using EvdeRen.Data;
 using EvdeRen.Data.Common;
 using Proto;
 using Services.CommonLogic.Common;
-using static Evderen.Services.CommonLogic.Currencies.C;
+using static Evderen.Services.CommonLogic.Currencies.CurrencyCodes;
 
 namespace EvdeRen.Logic
 {

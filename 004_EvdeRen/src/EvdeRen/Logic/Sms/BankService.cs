@@ -292,7 +292,7 @@ namespace EvdeRen.Logic.Sms
             if (currencyPatternList != null && currencyPatternList.Any())
             {
                 var currencyPattern = currencyPatternList.First();
-                currencyPattern.Value = string.Join("|", Evderen.Services.CommonLogic.Currencies.C.CurrencyAliases.Keys);
+                currencyPattern.Value = string.Join("|", Evderen.Services.CommonLogic.Currencies.CurrencyCodes.CurrencyAliases.Keys);
                 this.patternRepository.Update(currencyPattern);
             }
 
@@ -310,7 +310,7 @@ namespace EvdeRen.Logic.Sms
             var amountPattern = this.patternFactory.Create(AmountPattern, GeneralBankUid, PatternPurpose.AmountDigit, DateTime.UtcNow.Ticks, false);
             this.patternRepository.Insert(amountPattern);
 
-            var currency = string.Join("|", Evderen.Services.CommonLogic.Currencies.C.CurrencyAliases.Keys);
+            var currency = string.Join("|", Evderen.Services.CommonLogic.Currencies.CurrencyCodes.CurrencyAliases.Keys);
             var currencyPattern = this.patternFactory.Create(currency, GeneralBankUid, PatternPurpose.GenericCurrency, DateTime.UtcNow.Ticks, false);
 
             this.patternRepository.Insert(currencyPattern);

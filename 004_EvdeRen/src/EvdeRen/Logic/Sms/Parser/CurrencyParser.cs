@@ -16,12 +16,12 @@ namespace EvdeRen.Logic.Sms
         {
             var amountCurrency = regexParser.SplitAmountAndCurrency(message);
             string code;
-            if (amountCurrency == null || !C.CurrencyAliases.TryGetValue(amountCurrency.Currency, out code))
+            if (amountCurrency == null || !CurrencyCodes.CurrencyAliases.TryGetValue(amountCurrency.Currency, out code))
             {
                 return null;
             }
 
-            return code == "BYR" || code == "BYN" ? C.ResolveByrOrByn() : code;
+            return code == "BYR" || code == "BYN" ? CurrencyCodes.ResolveByrOrByn() : code;
         }
     }
 }

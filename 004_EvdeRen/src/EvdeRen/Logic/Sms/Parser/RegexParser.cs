@@ -10,7 +10,7 @@ namespace EvdeRen.Logic.Sms
         private const string AmountGroup = @"(?<amount>\d{1,3}(?:[ \u00A0'.,]\d{3})*(?:[.,]\d{1,2})?|\d+(?:[.,]\d{1,2})?)";
 
         private static readonly string CurrencyGroup = "(?<currency>" + string.Join("|",
-            C.CurrencyAliases.Keys.OrderByDescending(k => k.Length).Select(Regex.Escape)) + @")(?![\p{L}])";
+            CurrencyCodes.CurrencyAliases.Keys.OrderByDescending(k => k.Length).Select(Regex.Escape)) + @")(?![\p{L}])";
 
         public Match ParseWithPatternEscape(string message, string pattern, bool ignoreCase = false)
         {

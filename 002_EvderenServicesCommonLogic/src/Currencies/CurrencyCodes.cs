@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace Evderen.Services.CommonLogic.Currencies
 {
-    public static class C
+    public static class CurrencyCodes
     {
         // Belarus replaced BYR with BYN (10000:1) on 1 July 2016.
         private static readonly DateTime ByrDenominationDate = new DateTime(2016, 7, 1);
