@@ -8,30 +8,14 @@ namespace Android.App;
 
 public sealed class Notification : Java.Lang.Object, IParcelable
 {
-    public NotificationFlags Flags { get; set; }
-    public int Icon { get; set; }
-    public long When { get; set; }
     public string ContentTitle { get; internal set; }
     public string ContentText { get; internal set; }
     public PendingIntent ContentIntent { get; internal set; }
-
-    public void SetLatestEventInfo(Context context, string contentTitle, string contentText, PendingIntent contentIntent)
-    {
-        ContentTitle = contentTitle;
-        ContentText = contentText;
-        ContentIntent = contentIntent;
-    }
 
     int IParcelable.DescribeContents() => 0;
     void IParcelable.WriteToParcel(Parcel dest, ParcelableWriteFlags flags) => dest.WriteValue(this);
 
     public override string ToString() => $"{ContentTitle}: {ContentText}";
-}
-
-[Flags]
-public enum NotificationFlags
-{
-    AutoCancel = 16,
 }
 
 public class NotificationManager : Java.Lang.Object
