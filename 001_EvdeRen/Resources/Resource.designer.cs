@@ -1059,6 +1059,7 @@ namespace EvdeRen.Droid
         public partial class Xml
         {
             public const int widget_info = 0x7F080000;
+            public const int file_paths = 0x7F080001;
         }
         // not an Android resource type: the sound the code plays as Resource.Sound is the raw coin sound
         public partial class Sound

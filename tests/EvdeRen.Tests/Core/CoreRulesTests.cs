@@ -3,6 +3,7 @@ using EvdeRen.Data;
 using EvdeRen.Logic;
 using EvdeRen.Logic.License;
 using EvdeRen.Logic.Serialization;
+using EvdeRen.Logic.Services;
 using EvdeRen.Logic.Sms;
 using Evderen.Logic.Transactions.Interfaces;
 using Evderen.Services.CommonLogic.Sms.Parser;
@@ -59,6 +60,12 @@ namespace EvdeRen.Tests.Core
             var result = app.Get<ITransactionAmountValidator>().CheckTransaction("12.5", "", null);
 
             Assert.Equal(Tuple.Create(true, 12.5m, 12.5m), result);
+        }
+
+        [Fact]
+        public void Built_in_rates_convert_each_currency_to_the_main_one()
+        {
+            Assert.Equal(100m, Math.Round(app.Get<ICurrencyService>().ConvertToDefault(15873m, "PKR")));
         }
 
         [Theory]

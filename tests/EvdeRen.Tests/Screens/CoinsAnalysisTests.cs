@@ -194,6 +194,7 @@ namespace EvdeRen.Tests.Screens
 
             var history = phone.Do(screen, "back", "item drawer_list 4");
             Assert.Contains("#averageExpensesValue \" 50\"", history);
+            Assert.Contains($"TextView \"{DateTime.Now.ToString("MMM", Text.CurrentCultureInfo)}\"", history);   // the chart's month
             phone.Do(screen, "item view_pager 1");
             Assert.True(Pitch(phone));
 
@@ -259,7 +260,7 @@ namespace EvdeRen.Tests.Screens
             phone.Do(screen, "back", "start ExportActivity", "tap done_btn");
             var csv = File.ReadAllText(Path.Combine(Device.ExternalStorageDir, "EvdeRen_export.csv"));
             Assert.Contains("\"Expense\",\"Wallet\",\"Groceries\",\"\",\"50\",\"USD\"", csv);
-            Assert.Contains(Device.ExternalIntents, i => i.Action == "android.intent.action.CHOOSER");
+            Assert.Contains(Device.ExternalIntents, i => i.Action == "android.intent.action.CHOOSER" && i.ToString().Contains("STREAM=content://"));
         }
     }
 }

@@ -8,6 +8,8 @@ namespace EvdeRen.Droid
     using Android.OS;
     using Android.Provider;
 
+    using AndroidX.Core.Content;
+
     using EvdeRen.Data;
 
     using Environment = Android.OS.Environment;
@@ -56,8 +58,10 @@ namespace EvdeRen.Droid
             return false;
         }
 
-        var uri = Uri.Parse("file://" + sdCardPath);
+        var context = Android.App.Application.Context;
+        var uri = FileProvider.GetUriForFile(context, context.PackageName + ".fileprovider", new Java.IO.File(sdCardPath));
         intent.PutExtra(Intent.ExtraStream, uri);
+        intent.AddFlags(ActivityFlags.GrantReadUriPermission);
 
         return true;
         }

@@ -95,6 +95,19 @@ namespace EvdeRen.Data
             }
         }
 
+        public void RollbackTransaction()
+        {
+            lock (transactionLock)
+            {
+                if (transactionDepth == 0)
+                {
+                    return;
+                }
+                transactionDepth = 0;
+                Connection.Rollback();
+            }
+        }
+
         public void ExecuteNonQuery(string sql)
         {
             Connection.Execute(sql);

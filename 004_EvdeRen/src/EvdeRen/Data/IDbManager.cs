@@ -7,6 +7,7 @@ namespace EvdeRen.Data
         SQLiteConnection Connection { get; }
         void BeginTransaction();
         void CommitTransaction();
+        void RollbackTransaction();
         void ExecuteNonQuery(string sql);
         T FindOne<T>(string sql) where T : new();
         void CreateTable<T>();

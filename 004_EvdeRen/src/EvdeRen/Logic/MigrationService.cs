@@ -838,6 +838,7 @@ namespace EvdeRen.Logic
             }
             catch (Exception e)
             {
+                dbManager.RollbackTransaction();
                 logger.Report(e, "");
             }
         }

@@ -82,6 +82,11 @@ namespace Logic.Denomination
             }
             catch (Exception ex)
             {
+                if (ConvertationInProgress)
+                {
+                    dbManager.RollbackTransaction();
+                    ConvertationInProgress = false;
+                }
                 logger.Report(ex, string.Format(" DenominationManager::ConvertByrToBynIfNeeded User = {0}", settingsService.EmailForSync));
             }
         }

@@ -73,9 +73,9 @@ namespace EvdeRen.Logic.Authorization
                         lang = "en";
                         break;
                 }
-
-                pushRequestBuilder.SetDeviceLanguage(lang);
             }
+
+            pushRequestBuilder.SetDeviceLanguage(lang);
 
             Console.WriteLine($"PUSHTOKEN for Device {this.settingsService.DeviceUid} was sent");
             this._syncServiceClient.RegisterPushTokenAsync(pushRequestBuilder.BuildPartial());

@@ -16,7 +16,7 @@ namespace Logic.Feed.Snippets
 		private static bool _loadingInProgress;
 		private readonly IProtoConverter protoConverter;
 
-		public CardPlatform CardPlatform { get; set; }
+		public CardPlatform CardPlatform { get; set; } = CardPlatform.AndroidTest;
 		public event Action<int> Downloaded = a => { };
 
 		public PromoCardsService(IPromoSnippetsRepository feedSnippetsRepository, ISettingsService settingsService, IProtoConverter protoConverter)
@@ -35,7 +35,6 @@ namespace Logic.Feed.Snippets
 			{
 				return;
 			}
-			CardPlatform = CardPlatform.AndroidTest;
 			if (SystemLanguageChanged())
 			{
 				RemovePromoCards();

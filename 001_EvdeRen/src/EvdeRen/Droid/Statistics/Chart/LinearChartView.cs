@@ -298,6 +298,7 @@ namespace EvdeRen.Droid.Statistics.Chart
             }
 
             var originalValues = model.Values.ToList();
+            _dates = originalValues.Select(value => value.Period.StartDateInclude).ToList();
             var minValue = originalValues.Min(value => value.Amount);
             var maxValue = originalValues.Max(value => value.Amount);
 
